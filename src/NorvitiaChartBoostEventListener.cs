@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no fields or handlers of its own.
+/// </summary>
+public class NorvitiaChartBoostEventListener : MonoBehaviour
+{
+}

@@ -1,0 +1,48 @@
+using UnityEngine;
+
+public abstract class NorvitiaPlatformMonobehavior : MonoBehaviour
+{
+    public enum PurchaseState
+    {
+        Purchasing,
+        Restoring,
+        Idle
+    };
+    public PurchaseState state = PurchaseState.Idle;
+
+    public static string IAPString = "com.mivera.android.zombiesandtrains.";
+
+    // Use this for initialization
+    public void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+    }
+
+    public virtual void EnableIAPEvents()
+    {
+    }
+
+    public virtual void DisableIAPEvents()
+    {
+    }
+
+    public virtual void StartIAPurchase()
+    {
+    }
+
+    public virtual void RestorePurchases()
+    {
+    }
+
+    public virtual void ShowOSMessageBox(string title, string message)
+    {
+    }
+
+    protected virtual void FinishPurchase()
+    {
+    }
+
+    protected virtual void PurchaseSuccessful()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections;
+using UnityEngine;
+
+public class NorvitiaiCloudEventListener : MonoBehaviour
+{
+    void keyValueStoreDidChangeEvent(ArrayList keys)
+    {
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using Prime31;
+using Norvitia;
+
+public class PlatformIOSBehavior : NorvitiaPlatformMonobehavior
+{	
+}
