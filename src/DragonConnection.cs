@@ -6,7 +6,7 @@ using System.Security.Cryptography;
 using JsonFx.Json;
 using System.Collections.Generic;
 using Norvitia;
-using DragonCommon;
+using static DragonCommon;
 
 // defines the class DragonConnection which can process IDs and Scores and send them to the server
 public class DragonConnection {

@@ -1155,7 +1155,7 @@ public class DragonFacebookBehavior : MonoBehaviour
                         value = f.slaughterKills;
                         break;
                     case DragonCommon.ScoreType.SlaughterScore:
-                        value = f.slaughterKills;
+                        value = f.slaughterScore;
                         break;
                 }
 

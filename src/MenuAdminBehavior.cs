@@ -465,7 +465,7 @@ public class MenuAdminBehavior : MonoBehaviour
 	{
 		UpdateKeys ();
 		
-		if(Globals.sp.adminBehavior.gameState != AdminBehavior.GameState.MainMenu){
+		if(Globals.sp.adminBehavior.gameState != AdminBehavior.GameState.Menu){
 			return;
 		}
 		

@@ -158,7 +158,7 @@ public class RailBehavior : MonoBehaviour
         isFireOn = true;
 
         //Check if we are on the first rail or second rail
-        if (trainBehavior.type == TrainBehavior.Type.Left_To_Right)
+        if (trainBehavior.type == TrainBehavior.TrainType.horizontal)
         {
             if (trainBehavior.trans.position.x >= -1045)
             {
@@ -337,7 +337,7 @@ public class RailBehavior : MonoBehaviour
                         fireTimers[i].Stop();
 
                         //Get the correct animation
-                        if (trainBehavior.type == TrainBehavior.Type.Left_To_Right)
+                        if (trainBehavior.type == TrainBehavior.TrainType.horizontal)
                         {
                             //Play the correct burning animation
                             animSpriteFires[i].Play(animIdBurnOutHorizontal);

@@ -177,7 +177,7 @@ public class ScoreAdderBehavior : MonoBehaviour
         {
             source2 = new Vector3(0, 0, 0);
         }
-        else if (train.type == TrainBehavior.Type.DirectionLeft)
+        else if (train.type == TrainBehavior.TrainType.horizontal)
         {
             source2 = new Vector3(-Globals.sp.currentPlatform.OriginalScreenWidth2 + 75 + ScoreLabel.GetMeshDimensionsForString(ScoreLabel.text).x / 2, train.GetColliderObject().transform.position.y, 0);       // Source is where the zombie hits the RECT on the left of the screen
         }

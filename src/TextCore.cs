@@ -57,6 +57,8 @@ public class TextCore {
 				}
 				thString = lines[i];
 			}
+			// Step back so the next [ID] line is read by the loop rather than skipped.
+			i--;
 			
 			// Strips trailing CR and LF characters so the last line of an entry carries no line
 			// break.

@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Norvitia;
-using Holoville.HOTween;
-using Holoville.HOTween.Core;
 
 public class ThemesBehaviour : MonoBehaviour {
 
@@ -46,7 +44,7 @@ public class ThemesBehaviour : MonoBehaviour {
 		var Snap = Globals.sp.menuAdminBehavior.TransformPanelThemes;
 		Snap.localPosition = kTools.sp.GetVector3WithCustomZ(Globals.sp.menuAdminBehavior.positionHidden, Snap.localPosition.z);
 		NGUITools.SetActive(Snap.gameObject, true);
-		Globals.sp.menuAdminBehavior.ShowPanel(Snap, Globals.sp.menuAdminBehavior.positionShown, 0, 1.0f, Holoville.HOTween.EaseType.EaseOutSine);
+		Globals.sp.menuAdminBehavior.ShowPanel(Snap, Globals.sp.menuAdminBehavior.positionShown, 0, 1.0f, EaseType.SineOut);
 		Globals.sp.audioManager.PlayWindowIn();
 		
 		// Always opens on the trains tab.
@@ -137,7 +135,7 @@ public class ThemesBehaviour : MonoBehaviour {
 		}
 		Globals.sp.playScreenBehavior.shouldShow = true;
 
-		Globals.sp.menuAdminBehavior.ClosePanel(Globals.sp.menuAdminBehavior.TransformPanelThemes, Globals.sp.menuAdminBehavior.positionHidden, 0, 0.5f, Holoville.HOTween.EaseType.EaseInSine);
+		Globals.sp.menuAdminBehavior.ClosePanel(Globals.sp.menuAdminBehavior.TransformPanelThemes, Globals.sp.menuAdminBehavior.positionHidden, 0, 0.5f, EaseType.SineIn);
 		Globals.sp.audioManager.PlayWindowIn();
 	}
 

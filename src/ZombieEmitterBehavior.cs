@@ -252,7 +252,7 @@ public class ZombieEmitterBehavior : MonoBehaviour {
     public ZombieBehavior GetFreeZombie() {
         // Returns null when every zombie is in use; callers must handle that case.
         foreach (ZombieBehavior zombie in zombies) {
-            if (zombie.state == ZombieBehavior.ZombieState.available)
+            if (zombie.state == ZombieBehavior.ZombieState.idle)
                 return zombie;
         }
         return null;
@@ -268,7 +268,7 @@ public class ZombieEmitterBehavior : MonoBehaviour {
         float maxTime = -1;
         ZombieDyingBehavior zombieDyingExpire = null;
         foreach (ZombieDyingBehavior zombieDying in zombiesDying) {
-            if (zombieDying.state == ZombieDyingBehavior.ZombieDyingState.available)
+            if (zombieDying.state == ZombieDyingBehavior.ZombieDyingState.idle)
                 return zombieDying;
             else if (zombieDying.timeActive > maxTime) {
                 zombieDyingExpire = zombieDying;

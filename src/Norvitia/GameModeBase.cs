@@ -593,7 +593,7 @@ namespace Norvitia
 			// Inactive zombies in the pool are skipped.
 			foreach (ZombieBehavior zombie in Globals.sp.zombieEmitterBehavior.zombies)
 			{
-				if (zombie.state != ZombieBehavior.State.inactive)
+				if (zombie.state != ZombieBehavior.ZombieState.idle)
 				{
 					if (isMassFOrcefieldDeath)
 						zombie.DeathByForcefield();

@@ -202,7 +202,7 @@ namespace Norvitia
 					
 					for(int i = 0; i < AddonManager.KillBoostAmount; i++)
 					{
-						Globals.sp.adminBehavior.RegisterZombieKill(null, AdminBehavior.ZombieKillType.KillBoost);
+						Globals.sp.adminBehavior.RegisterZombieKill(null, AdminBehavior.ZombieKillType.KillBoost, ZombieBehavior.ZombieType.none);
 					}
 
 					Globals.sp.scoreBehaviorKills.UpdateKillCount();

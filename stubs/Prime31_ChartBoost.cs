@@ -1,0 +1,17 @@
+// Stand-in for Prime31 ChartBoost (Android ads): no ad is ever loaded or shown; calls are logged to stdout.
+using System;
+
+public static class ChartBoostAndroid
+{
+    public static void init(string appId, string appSignature) { Console.WriteLine("[ChartBoost] init " + appId); }
+
+    public static void onStart() { Console.WriteLine("[ChartBoost] onStart"); }
+
+    public static void cacheMoreApps() { Console.WriteLine("[ChartBoost] cacheMoreApps: nothing cached"); }
+
+    public static void cacheInterstitial(string location) { Console.WriteLine("[ChartBoost] cacheInterstitial: nothing cached"); }
+
+    public static bool hasCachedInterstitial(string location) { return false; }
+
+    public static void showInterstitial(string location) { Console.WriteLine("[ChartBoost] showInterstitial: nothing shown"); }
+}

@@ -1,0 +1,34 @@
+using System.Linq;
+using Norvitia;
+using UnityEngine;
+using Xunit;
+
+public class StartupTests
+{
+	[Fact]
+	public void SceneLogoInitialisesTheGameAndAsksForSceneMain()
+	{
+		string prefs = TestSupport.NewInstall();
+		PlayerPrefs.SetInt("s.options.pengs", 250);
+		PlayerPrefs.SetString("s.options.language", "Norwegian");
+		PlayerPrefs.SetInt("ach.zat.deaddux", 1);
+		PlayerPrefs.SetInt("s.ooptions.rewardShareDaily", 75);
+		PlayerPrefs.Save();
+		TestSupport.Restart(prefs);
+
+		TestSupport.LoadSceneLogo();
+		Assert.True(EngineHost.RunUntil(() => EngineHost.RequestedLevels.Contains("Scene Main"), 300));
+
+		Globals g = Globals.sp;
+		Assert.False(g.firstInit);
+		Assert.Equal(250, g.options.pengs);
+		Assert.Equal(Globals.GAME_LANGUAGE_TYPE.LANGUAGE_NORWEGIAN, g.GameLanguage);
+		Assert.Equal("NORSK", g.GameTextCore.GetText("LANGUAGENAME"));
+		Assert.Equal(33, g.achievementManager.db.achievements.Length);
+		Assert.True(g.achievementManager.db.achievements.Single(a => a.id == "zat.deaddux").obtained);
+		Assert.NotNull(g.achievementRegistry.FindAchievement("DEAD DUX"));
+		Assert.Equal(75, OnlineOptions.rewardShareDaily);
+		Assert.IsType<PlatformGooglePlayBehavior>(g.currentPlatform.GetPlatformBehavior());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+}
