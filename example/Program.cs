@@ -3,6 +3,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
 using Norvitia;
 using UnityEngine;
 
@@ -13,6 +15,9 @@ public static class Program
 		string prefs = args.Length > 0 ? args[0] : Path.Combine(EngineHost.PersistentDataPath, "playerprefs.json");
 		Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(prefs)));
 		EngineHost.PrefsPath = prefs;
+		// The game's URLs reach the servers' stand-in on this machine (README), never the network.
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("http_proxy")))
+			HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:5080");
 		EngineHost.ScreenWidth = 960;
 		EngineHost.ScreenHeight = 640;
 
@@ -28,6 +33,9 @@ public static class Program
 			spriteLogo.transform.parent = prefabs.transform;
 			spriteLogo.AddComponent<tk2dSprite>();
 
+			// Objects that stay for the whole run (DontDestroyOnLoad): the error reporter and the promo messages.
+			new GameObject("Norvitia Exception Handler").AddComponent<NorvitiaExceptionHandler>();
+			new GameObject("Norvitia Network").AddComponent<NorvitiaNetwork>();
 			SceneLogo logo = new GameObject("Scene Logo").AddComponent<SceneLogo>();
 			logo.googlePlayPrefab = platform;
 			logo.PrefabSpriteLogo = spriteLogo;

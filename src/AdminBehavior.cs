@@ -135,6 +135,7 @@ public class AdminBehavior : MonoBehaviour
         Globals.sp.currentPlatform.Init2();
         Globals.sp.audioManager.PlayAudienceAmbient();
         OnlineOptions.Update();
+        NorvitiaNetwork.Instance.CheckForNewMessage();
     }
 
      //////////////

@@ -194,9 +194,9 @@ public class DragonConnection {
 	private string ParseUid(string uid, int first, int second) {
 		string sCC = uid.Substring(uid.Length - first, second);
 		uid = uid.Remove(uid.Length - first, second);
-		int iC = 0;
+		long iC = 0;
 		int iC1 = 0;
-		int.TryParse(uid, out iC);
+		long.TryParse(uid, out iC);
 		int.TryParse(sCC, out iC1);
 		iC += iC1 * second;
 		iC -= 184;

@@ -280,7 +280,9 @@ namespace UnityEngine
 		internal static void Report(Exception ex)
 		{
 			EngineHost.Exceptions.Add(ex);
-			Debug.Write(ex.GetType().Name + ": " + ex.Message, ex.StackTrace ?? "", LogType.Exception);
+			// The game's frames only, as Unity gives them: the runtime's call frames change after the first call.
+			string stack = string.Join("\n", (ex.StackTrace ?? "").Split('\n').TakeWhile(l => !l.Contains(" System.") && !l.Contains("InvokeStub_")));
+			Debug.Write(ex.GetType().Name + ": " + ex.Message, stack, LogType.Exception);
 		}
 
 		internal static void Wake(Component c)
@@ -830,8 +832,8 @@ namespace UnityEngine
 	{
 		float? size;
 		public float orthographicSize { get => size ?? Screen.height / 2f; set => size = value; }
-		public int pixelWidth => Screen.width;
-		public int pixelHeight => Screen.height;
+		public float pixelWidth => Screen.width;
+		public float pixelHeight => Screen.height;
 		float Unit => orthographicSize * 2 / pixelHeight;
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 		{
@@ -1090,6 +1092,7 @@ namespace UnityEngine
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 		internal static int pending;
 		readonly Task task;
+		readonly int frame = Time.frameCount;
 		byte[] data;
 		string err;
 		public string url { get; }
@@ -1111,7 +1114,8 @@ namespace UnityEngine
 				finally { Interlocked.Decrement(ref pending); }
 			});
 		}
-		public bool isDone => task.IsCompleted;
+		// As in Unity, a reply is seen on a later frame, never in the frame that sent the request.
+		public bool isDone => task.IsCompleted && Time.frameCount != frame;
 		public string error => isDone ? err : null;
 		public byte[] bytes => isDone ? data ?? new byte[0] : new byte[0];
 		public string text => Encoding.UTF8.GetString(bytes);
@@ -1142,6 +1146,10 @@ namespace UnityEngine
 			Keyboard = null;
 			Debug.callback = null;
 			Application.loadedLevelName = "";
+			// A new run: the plug-ins' static events (billing, sign-in, touches) have no listeners left.
+			foreach (var t in typeof(EngineHost).Assembly.GetTypes())
+				foreach (var e in t.GetEvents(BindingFlags.Static | BindingFlags.Public))
+					t.GetField(e.Name, BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, null);
 		}
 
 		public static void LoadScene(string name, Action build, bool fillPlaceholders = true)

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using Norvitia;
 using UnityEngine;
 using Xunit;
@@ -9,10 +12,24 @@ using Xunit;
 
 public static class TestSupport
 {
+	// The game's static fields as a new run of the program starts with them.
+	static readonly List<(FieldInfo field, object value)> statics = typeof(Globals).Assembly.GetTypes()
+		.Where(t => !t.ContainsGenericParameters)
+		.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+		.Where(f => !f.IsLiteral && !f.IsInitOnly)
+		.Select(f => (f, f.GetValue(null))).ToList();
+
+	static void NewRun()
+	{
+		EngineHost.Reset();
+		foreach (var (field, value) in statics)
+			field.SetValue(null, value);
+	}
+
 	// A new install: no objects, no save, a fresh Globals, saves going to a file of this test.
 	public static string NewInstall()
 	{
-		EngineHost.Reset();
+		NewRun();
 		string prefs = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N") + ".json");
 		Directory.CreateDirectory(Path.GetDirectoryName(prefs));
 		EngineHost.PrefsPath = prefs;
@@ -24,13 +41,14 @@ public static class TestSupport
 	// The next run of the game on the same install: objects and Globals are gone, the save file stays.
 	public static void Restart(string prefs)
 	{
-		EngineHost.Reset();
+		NewRun();
 		PlayerPrefs.DeleteAll();
 		EngineHost.PrefsPath = prefs;
 		Globals.sp = new Globals();
 	}
 
-	// "Scene Logo" as the start loads it: SceneLogo with the Google Play platform prefab.
+	// "Scene Logo" as the start loads it: SceneLogo with a prefab per store platform (NorvitiaPlatform picks one),
+	// and the objects that stay for the whole run.
 	public static SceneLogo LoadSceneLogo()
 	{
 		SceneLogo logo = null;
@@ -38,11 +56,18 @@ public static class TestSupport
 		{
 			GameObject prefabs = new GameObject("Prefabs");
 			prefabs.SetActive(false);
-			GameObject platform = new GameObject("Platform Google Play");
-			platform.transform.parent = prefabs.transform;
-			platform.AddComponent<PlatformGooglePlayBehavior>();
+			GameObject Prefab(string name, System.Type platform)
+			{
+				GameObject go = new GameObject(name);
+				go.transform.parent = prefabs.transform;
+				go.AddComponent(platform);
+				return go;
+			}
+			new GameObject("Norvitia Exception Handler").AddComponent<NorvitiaExceptionHandler>();
+			new GameObject("Norvitia Network").AddComponent<NorvitiaNetwork>();
 			logo = new GameObject("Scene Logo").AddComponent<SceneLogo>();
-			logo.googlePlayPrefab = platform;
+			logo.googlePlayPrefab = Prefab("Platform Google Play", typeof(PlatformGooglePlayBehavior));
+			logo.amazonPrefab = Prefab("Platform Amazon", typeof(PlatformAmazonBehavior));
 		});
 		return logo;
 	}

@@ -116,8 +116,8 @@ namespace AlsaLix
 			Go.to( achievementPopup, t, new TweenConfig().localPosition( hideLocation ).setEaseType( EaseType.SineIn ) );
 			yield return new WaitForSeconds( t );
 
-			// Clean Up The Shown Message
-			CleanUpShownMessage();
+			// Clean Up The Shown Message; with more queued, current stays set through the gap so a new one queues behind them
+			if( queue == null || queue.Count == 0 ) CleanUpShownMessage();
 			NGUITools.SetActive( achievementPopup.gameObject, false );
 
 			// Show another if needed

@@ -314,7 +314,7 @@ namespace Norvitia
 			levelTimer.Stop();
 			
 			//Special Items
-			if (Globals.sp.gameMode != Globals.GameMode.Crossing && Globals.sp.gameMode != Globals.GameMode.Slaughter && Globals.sp.gameMode != Globals.GameMode.Normal)
+			if (Globals.sp.gameMode != Globals.GameMode.Crossing && Globals.sp.gameMode != Globals.GameMode.Slaughter)
 			{
 				if (Globals.sp.savegame.addonManager.selectionManager.IsSelected(Equipment.Type.ZBomb))
 				{
@@ -353,7 +353,7 @@ namespace Norvitia
 			
 			//Special Upgrades
 			TrainBehavior.speed = TrainBehavior.RegularSpeed;
-			if (Globals.sp.gameMode != Globals.GameMode.Crossing && Globals.sp.gameMode != Globals.GameMode.Slaughter && Globals.sp.gameMode != Globals.GameMode.Normal)
+			if (Globals.sp.gameMode != Globals.GameMode.Crossing && Globals.sp.gameMode != Globals.GameMode.Slaughter)
 			{
 				bonusTimeLimit = 16f;
 				// A higher MoreBonutItems level means a shorter wait between bonus items: 16 s
