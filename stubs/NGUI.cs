@@ -126,7 +126,7 @@ public class UIFilledSprite : UISprite
 
 public class UIFont : MonoBehaviour
 {
-    public enum SymbolStyle { None, Colored }
+    public enum SymbolStyle { Colored }
     const float CharWidth = 0.5f;
     public Font dynamicFont;
     public UIFont replacement;
@@ -227,12 +227,11 @@ public class SpringPanel : MonoBehaviour
     }
 }
 
-// Reposition lays out the active children in name order, maxPerLine to a row (Horizontal) or column (Vertical).
+// Reposition lays out the active children in name order in one row (Horizontal) or column (Vertical).
 public class UIGrid : MonoBehaviour
 {
     public enum Arrangement { Horizontal, Vertical }
     public Arrangement arrangement = Arrangement.Horizontal;
-    public int maxPerLine;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
     public bool repositionNow;
@@ -256,18 +255,12 @@ public class UIGrid : MonoBehaviour
             if (t.GetChild(i).gameObject.activeSelf)
                 list.Add(t.GetChild(i));
         list.Sort((a, b) => string.CompareOrdinal(a.gameObject.name, b.gameObject.name));
-        int x = 0, y = 0;
+        int n = 0;
         foreach (var c in list)
         {
             float z = c.localPosition.z;
-            c.localPosition = arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * x, -cellHeight * y, z) : new Vector3(cellWidth * y, -cellHeight * x, z);
-            if (maxPerLine > 0 && ++x >= maxPerLine)
-            {
-                x = 0;
-                y++;
-            }
-            else if (maxPerLine <= 0)
-                x++;
+            c.localPosition = arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * n, 0f, z) : new Vector3(0f, -cellHeight * n, z);
+            n++;
         }
     }
 }

@@ -6,14 +6,10 @@ using System.Linq;
 
 public class AmazonItem
 {
-    public string sku;
-    public override string ToString() { return "AmazonItem " + sku; }
 }
 
 public class AmazonReceipt
 {
-    public string sku;
-    public override string ToString() { return "AmazonReceipt " + sku; }
 }
 
 public static class AmazonIAP
@@ -37,13 +33,13 @@ public static class AmazonIAPManager
     public static void TestCompletePurchase(string sku)
     {
         Console.WriteLine("[AmazonIAP] test purchase completed: " + sku);
-        purchaseSuccessfulEvent?.Invoke(new AmazonReceipt { sku = sku });
+        purchaseSuccessfulEvent?.Invoke(new AmazonReceipt());
     }
 
     internal static void ItemDataRequest(string[] skus)
     {
         Console.WriteLine("[AmazonIAP] item data request: " + string.Join(", ", skus));
-        itemDataRequestFinishedEvent?.Invoke(new List<string>(), skus.Select(s => new AmazonItem { sku = s }).ToList());
+        itemDataRequestFinishedEvent?.Invoke(new List<string>(), skus.Select(s => new AmazonItem()).ToList());
     }
 
     internal static void PurchaseRequest(string sku)

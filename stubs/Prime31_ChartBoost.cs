@@ -13,5 +13,8 @@ public static class ChartBoostAndroid
 
     public static bool hasCachedInterstitial(string location) { return false; }
 
-    public static void showInterstitial(string location) { Console.WriteLine("[ChartBoost] showInterstitial: nothing shown"); }
+    // Host side: how many interstitials the game asked for (none is shown).
+    public static int InterstitialsAsked;
+
+    public static void showInterstitial(string location) { InterstitialsAsked++; Console.WriteLine("[ChartBoost] showInterstitial: nothing shown"); }
 }

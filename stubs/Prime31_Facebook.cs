@@ -6,9 +6,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 
-public enum FacebookSessionDefaultAudience { None, OnlyMe, Friends, Everyone }
+public enum FacebookSessionDefaultAudience { Friends }
 
-public enum HTTPVerb { GET, POST, DELETE }
+public enum HTTPVerb { GET }
 
 public static class FacebookManager
 {

@@ -32,7 +32,8 @@ namespace UnityEngine
 		public static Object Instantiate(Object original) => Engine.Instantiate(original);
 		public static void Destroy(Object obj) => Engine.Destroy(obj);
 		public static void DestroyImmediate(Object obj) { if (obj) Engine.DestroyNow(obj); }
-		public static void DontDestroyOnLoad(Object target) { if (target) Engine.keep.Add(target); }
+		// No scene is ever unloaded here, so every object stays.
+		public static void DontDestroyOnLoad(Object target) { }
 		public static Object FindObjectOfType(Type type) => Engine.comps.FirstOrDefault(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy);
 	}
 
@@ -60,7 +61,6 @@ namespace UnityEngine
 		}
 		public T GetComponent<T>() { foreach (var c in components) if (c is T t) return t; return default; }
 		public T[] GetComponents<T>() => components.OfType<T>().ToArray();
-		public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			var list = new List<T>();
@@ -119,7 +119,6 @@ namespace UnityEngine
 		public Collider collider => go.GetComponent<Collider>();
 		public T GetComponent<T>() => go.GetComponent<T>();
 		public T[] GetComponents<T>() => go.GetComponents<T>();
-		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 	}
 
@@ -131,7 +130,6 @@ namespace UnityEngine
 			get => en;
 			set { if (en == value) return; en = value; if (this is MonoBehaviour mb) Engine.EnabledChanged(mb); }
 		}
-		public bool isActiveAndEnabled => en && gameObject.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -187,8 +185,7 @@ namespace UnityEngine
 			get => parentT == null ? localRotation : parentT.rotation * localRotation;
 			set => localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
 		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+		public Vector3 localEulerAngles => localRotation.eulerAngles;
 		public Vector3 lossyScale => parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale);
 		public void Rotate(float xAngle, float yAngle, float zAngle) => localRotation = localRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
 		public Vector3 TransformPoint(Vector3 p)
@@ -221,11 +218,7 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone => true;
-		public float progress => 1f;
-	}
+	public class AsyncOperation : YieldInstruction { }
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
@@ -234,7 +227,6 @@ namespace UnityEngine
 	{
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Component> comps = new List<Component>();
-		internal static readonly HashSet<Object> keep = new HashSet<Object>();
 		internal static readonly List<Coroutine> routines = new List<Coroutine>();
 		internal static readonly List<(MonoBehaviour mb, string name, float due)> invokes = new List<(MonoBehaviour, string, float)>();
 		internal static readonly List<Object> destroyQueue = new List<Object>();
@@ -431,7 +423,6 @@ namespace UnityEngine
 			routines.RemoveAll(r => r.owner.gameObject == (object)go);
 			go.destroyed = true;
 			objects.Remove(go);
-			keep.Remove(go);
 		}
 
 		internal static Object Instantiate(Object original)
@@ -559,7 +550,7 @@ namespace UnityEngine
 		{
 			foreach (var c in comps) c.destroyed = true;
 			foreach (var o in objects) o.destroyed = true;
-			objects.Clear(); comps.Clear(); keep.Clear(); routines.Clear(); invokes.Clear(); destroyQueue.Clear();
+			objects.Clear(); comps.Clear(); routines.Clear(); invokes.Clear(); destroyQueue.Clear();
 			touching.Clear();
 			suspend = 0;
 		}
@@ -570,20 +561,9 @@ namespace UnityEngine
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 		public static Vector2 zero => new Vector2(0, 0);
-		public float magnitude => (float)Math.Sqrt(x * x + y * y);
-		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-		public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
-		public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-		public static Vector2 operator *(float d, Vector2 a) => a * d;
-		public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-		public static bool operator ==(Vector2 a, Vector2 b) => (a - b).magnitude < 1e-5f;
-		public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
 		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-		public override bool Equals(object o) => o is Vector2 v && x == v.x && y == v.y;
-		public override int GetHashCode() => HashCode.Combine(x, y);
-		public override string ToString() => $"({x:F1}, {y:F1})";
 	}
 
 	public struct Vector3
@@ -599,12 +579,10 @@ namespace UnityEngine
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 		public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-		public static Vector3 operator *(float d, Vector3 a) => a * d;
 		public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 		public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
 		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
@@ -617,7 +595,6 @@ namespace UnityEngine
 	{
 		public float x, y, z, w;
 		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-		public override string ToString() => $"({x:F1}, {y:F1}, {z:F1}, {w:F1})";
 	}
 
 	public struct Quaternion
@@ -659,37 +636,27 @@ namespace UnityEngine
 			var r = q * new Quaternion(v.x, v.y, v.z, 0) * new Quaternion(-q.x, -q.y, -q.z, q.w);
 			return new Vector3(r.x, r.y, r.z);
 		}
-		public override string ToString() => $"({x:F1}, {y:F1}, {z:F1}, {w:F1})";
 	}
 
 	public struct Color
 	{
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public Color(float r, float g, float b) : this(r, g, b, 1) { }
 		public static Color white => new Color(1, 1, 1, 1);
-		public static Color black => new Color(0, 0, 0, 1);
-		public static Color clear => new Color(0, 0, 0, 0);
 		public static Color yellow => new Color(1, 0.92156863f, 0.015686275f, 1);
-		public static Color Lerp(Color x, Color y, float t)
-		{
-			t = Mathf.Clamp01(t);
-			return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
-		}
-		public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
 	}
 
 	public struct Rect
 	{
-		public float x, y, width, height;
-		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+		public float width, height;
+		public Rect(float x, float y, float width, float height) { this.width = width; this.height = height; }
 	}
 
 	public struct Bounds
 	{
 		public Vector3 center, extents;
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-		public Vector3 size { get => extents * 2; set => extents = value * 0.5f; }
+		public Vector3 size => extents * 2;
 		public Vector3 min => center - extents;
 		public Vector3 max => center + extents;
 		public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
@@ -717,34 +684,21 @@ namespace UnityEngine
 	{
 		public Vector3 origin, direction;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-		public Vector3 GetPoint(float distance) => origin + direction * distance;
 	}
 
 	public struct RaycastHit
 	{
 		public Collider collider { get; internal set; }
-		public Vector3 point { get; internal set; }
-		public float distance { get; internal set; }
-		public Transform transform => collider?.transform;
 	}
 
 	public static class Mathf
 	{
-		public const float PI = (float)Math.PI;
 		public static float Abs(float f) => Math.Abs(f);
-		public static int Abs(int i) => Math.Abs(i);
-		public static float Min(float a, float b) => a < b ? a : b;
-		public static int Min(int a, int b) => a < b ? a : b;
 		public static float Max(float a, float b) => a > b ? a : b;
 		public static int Max(int a, int b) => a > b ? a : b;
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
 		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
-		public static float Clamp01(float v) => Clamp(v, 0, 1);
-		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-		public static float Sin(float f) => (float)Math.Sin(f);
 		public static float Cos(float f) => (float)Math.Cos(f);
-		public static float Sqrt(float f) => (float)Math.Sqrt(f);
-		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
 		public static int RoundToInt(float f) => (int)Math.Round(f);
 	}
 
@@ -775,7 +729,7 @@ namespace UnityEngine
 		internal static void Reset() { time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0; frameCount = 0; timeScale = 1; }
 	}
 
-	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+	public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
 	public static class Debug
 	{
@@ -822,7 +776,7 @@ namespace UnityEngine
 				if (c.enabled && c.gameObject.activeInHierarchy && c.bounds.IntersectRay(ray, out float d) && d < best)
 				{
 					best = d;
-					hitInfo = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) };
+					hitInfo = new RaycastHit { collider = c };
 				}
 			return hitInfo.collider != null;
 		}
@@ -857,7 +811,7 @@ namespace UnityEngine
 		public static Camera mainCamera => main;
 	}
 
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, A = 97, Q = 113, Menu = 319, Mouse0 = 323 }
+	public enum KeyCode { Escape = 27, Q = 113, Menu = 319 }
 
 	public static class Input
 	{
@@ -878,7 +832,6 @@ namespace UnityEngine
 			if (isHeld && held.Add(button)) down.Add(button);
 			if (!isHeld) held.Remove(button);
 		}
-		internal static void Click(int button) => down.Add(button);
 	}
 
 	public static class Screen
@@ -887,12 +840,12 @@ namespace UnityEngine
 		public static int height => EngineHost.ScreenHeight;
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, WindowsWebPlayer = 5, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-	public enum SystemLanguage { English = 10, French = 14, German = 15, Norwegian = 27, Spanish = 34, Unknown = 42 }
-	public enum DeviceType { Unknown, Handheld, Console, Desktop }
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-	public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
+	public enum RuntimePlatform { WindowsPlayer = 2, WindowsWebPlayer = 5, WindowsEditor = 7, Android = 11 }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
+	public enum SystemLanguage { English = 10 }
+	public enum DeviceType { Desktop }
+	public enum TextureFormat { RGB24 = 3 }
+	public enum TouchScreenKeyboardType { Default }
 
 	public static class Application
 	{
@@ -907,7 +860,7 @@ namespace UnityEngine
 		public static bool isEditor => false;
 		public static string persistentDataPath => Directory.CreateDirectory(EngineHost.PersistentDataPath).FullName;
 		public static NetworkReachability internetReachability => EngineHost.InternetReachability;
-		public static int targetFrameRate { get; set; } = 60;
+		public static int targetFrameRate { get; } = 60;
 		public static string unityVersion => "4.6.9f1";
 		public static SystemLanguage systemLanguage => SystemLanguage.English;
 	}
@@ -932,7 +885,6 @@ namespace UnityEngine
 		public static float GetFloat(string key, float defaultValue = 0f) => values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 		public static bool HasKey(string key) => values.ContainsKey(key);
-		public static void DeleteKey(string key) => values.Remove(key);
 		public static void DeleteAll() => values.Clear();
 		public static void Save()
 		{
@@ -975,11 +927,9 @@ namespace UnityEngine
 	}
 
 	public class Font : Object { }
-	public class AudioClip : Object { }
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
 		public float volume = 1;
 		public bool ignoreListenerVolume;
 		public bool isPlaying { get; private set; }
@@ -1060,9 +1010,8 @@ namespace UnityEngine
 	public class TouchScreenKeyboard
 	{
 		public string text { get; set; }
-		public bool done { get; set; }
-		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection) =>
-			EngineHost.Keyboard = new TouchScreenKeyboard { text = text };
+		public bool done { get; }
+		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection) => new TouchScreenKeyboard { text = text };
 	}
 
 	public class AndroidJavaObject : IDisposable
@@ -1095,11 +1044,9 @@ namespace UnityEngine
 		readonly int frame = Time.frameCount;
 		byte[] data;
 		string err;
-		public string url { get; }
 		public WWW(string url) : this(url, (WWWForm)null) { }
 		public WWW(string url, WWWForm form)
 		{
-			this.url = url;
 			Interlocked.Increment(ref pending);
 			var content = form == null ? null : new FormUrlEncodedContent(form.fields);
 			task = Task.Run(async () =>
@@ -1132,7 +1079,6 @@ namespace UnityEngine
 		public static string ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 		public static string PersistentDataPath = Path.Combine(Path.GetTempPath(), "unity-standin", "persistent");
 		public static NetworkReachability InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static TouchScreenKeyboard Keyboard;
 		static string prefsPath;
 		public static string PrefsPath { get => prefsPath; set { prefsPath = value; PlayerPrefs.Load(value); } }
 
@@ -1143,7 +1089,6 @@ namespace UnityEngine
 			Input.Clear();
 			RequestedLevels.Clear(); OpenedUrls.Clear(); Exceptions.Clear();
 			QuitRequested = false;
-			Keyboard = null;
 			Debug.callback = null;
 			Application.loadedLevelName = "";
 			// A new run: the plug-ins' static events (billing, sign-in, touches) have no listeners left.
@@ -1184,7 +1129,6 @@ namespace UnityEngine
 		public static void PressButton(string name) => Input.PressButton(name);
 		public static void ReleaseKey(KeyCode key) => Input.ReleaseKey(key);
 		public static void SetMouseButton(int button, bool held) => Input.SetMouse(button, held);
-		public static void ClickMouse(int button) => Input.Click(button);
 		public static void ApplicationPause(bool paused) => Broadcast("OnApplicationPause", paused);
 		public static void ApplicationQuit() { Broadcast("OnApplicationQuit", null); PlayerPrefs.Save(); }
 		static void Broadcast(string message, object arg)

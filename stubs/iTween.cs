@@ -7,7 +7,7 @@ using UnityEngine;
 public class iTween : MonoBehaviour
 {
     public enum EaseType { linear, easeInSine, easeOutSine, easeInOutSine }
-    public enum LoopType { none, loop, pingPong }
+    public enum LoopType { none, pingPong }
 
     static readonly global::EaseType[] eases = { global::EaseType.Linear, global::EaseType.SineIn, global::EaseType.SineOut, global::EaseType.SineInOut };
     bool scaling, ignoreTimeScale, begun, stopped;
@@ -82,7 +82,7 @@ public class iTween : MonoBehaviour
         {
             int n = (int)p;
             p -= n;
-            if (loop == LoopType.pingPong && n % 2 == 1)
+            if (n % 2 == 1)
                 p = 1f - p;
         }
         Vector3 v = Go.lerp(from, to, Go.ease(eases[(int)ease], p));

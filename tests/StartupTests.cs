@@ -32,3 +32,29 @@ public class StartupTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 }
+
+public class AdTests
+{
+	// The launch ad: never on the first launch, asked for on a later one (the stand-in shows nothing), never for a
+	// player who bought coins.
+	[Fact]
+	public void TheLaunchAdIsAskedForAfterTheFirstLaunchUnlessCoinsWereBought()
+	{
+		string prefs = TestSupport.NewInstall();
+		ChartBoostAndroid.InterstitialsAsked = 0;
+		MainScene.Load();
+		Assert.Equal(0, ChartBoostAndroid.InterstitialsAsked);
+		EngineHost.ApplicationQuit();
+
+		TestSupport.Restart(prefs);
+		MainScene.Load();
+		Assert.Equal(1, ChartBoostAndroid.InterstitialsAsked);
+		Globals.sp.options.haveBoughtCoins = true;
+		EngineHost.ApplicationQuit();
+
+		TestSupport.Restart(prefs);
+		MainScene.Load();
+		Assert.Equal(1, ChartBoostAndroid.InterstitialsAsked);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+}
