@@ -25,7 +25,6 @@ namespace Norvitia
 		public int equipCannonsActive;
 		public int equipForceField2Active;
 
-		public int numCombos;
 		public int numComboKills;
 
 		// Called with the number of zombies one train ride killed, when the train stops.
@@ -34,7 +33,6 @@ namespace Norvitia
 			int minimum = Globals.sp.gameMode == Globals.GameMode.Slaughter ? ComboMinimumSlaughter : ComboMinimum;
 			if (n >= minimum)
 			{
-				numCombos++;
 				numComboKills += n;
 			}
 		}
@@ -47,7 +45,6 @@ namespace Norvitia
 
 		public void ResetComboCounter()
 		{
-			numCombos = 0;
 			numComboKills = 0;
 			comboBonus = 0;
 		}

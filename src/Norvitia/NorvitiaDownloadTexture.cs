@@ -8,7 +8,6 @@ namespace Norvitia
 	{
 		public string url;
 
-		public bool isDownloading = false;
 		public bool isDownloaded = false;
 		public string error;
 		public byte[] bytes;
@@ -24,7 +23,6 @@ namespace Norvitia
 
 		IEnumerator Download(string address)
 		{
-			isDownloading = true;
 			isDownloaded = false;
 			error = null;
 
@@ -41,7 +39,6 @@ namespace Norvitia
 				isDownloaded = true;
 			}
 			www.Dispose();
-			isDownloading = false;
 		}
 	}
 }
