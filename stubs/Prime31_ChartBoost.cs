@@ -1,4 +1,5 @@
-// Stand-in for Prime31 ChartBoost (Android ads): no ad is ever loaded or shown; calls are logged to stdout.
+// Stand-in for Prime31 ChartBoost (Android ads): no ad is ever loaded or shown; calls are logged to stdout and the
+// interstitials asked for are counted for tests.
 using System;
 
 public static class ChartBoostAndroid
