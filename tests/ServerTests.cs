@@ -24,8 +24,6 @@ public class ServerTests : IDisposable
 	public void Dispose()
 	{
 		server.ResetSettings();
-		OnlineOptions.inv_value = OnlineOptions.rewardConnectFB = 5000;
-		OnlineOptions.showrating = 0;
 	}
 
 	static string Text(string key) => Globals.sp.GameTextCore.GetText(key);

@@ -130,65 +130,58 @@ public class StoreTests
 	[InlineData(NorvitiaPlatform.PlatformType.Amazon, "com.mivera.android.zombiesandtrains.pack2")]
 	public void CoinPacksAddCoinsOnlyWhenTheAppStoreIsPaid(NorvitiaPlatform.PlatformType platform, string sku)
 	{
-		try
-		{
-			string prefs = TestSupport.NewInstall();
-			NorvitiaPlatform.platformType = platform;
-			EtceteraAndroid.ShownAlerts.Clear();
-			MainScene.Objects s = MainScene.Load();
-			Assert.IsType(platform == NorvitiaPlatform.PlatformType.Amazon ? typeof(PlatformAmazonBehavior) : typeof(PlatformGooglePlayBehavior), Globals.sp.currentPlatform.GetPlatformBehavior());
-			StoreItemsBehaviour store = OpenStore(s, 100);
-			store.ButtonClickMoreCoins();
-			EngineHost.RunFor(1.1f);
-			StoreCoinsBehaviour coins = store.TheStoreCoinsBehaviour;
-			Assert.True(s.menu.TransformPanelStoreCoins.gameObject.activeInHierarchy);
-			Assert.False(s.menu.TransformPanelStoreItems.gameObject.activeInHierarchy);
-			Assert.Equal("8,000", Pack(coins, "pack1").LabelDescription.text);
+		string prefs = TestSupport.NewInstall();
+		NorvitiaPlatform.platformType = platform;
+		EtceteraAndroid.ShownAlerts.Clear();
+		MainScene.Objects s = MainScene.Load();
+		Assert.IsType(platform == NorvitiaPlatform.PlatformType.Amazon ? typeof(PlatformAmazonBehavior) : typeof(PlatformGooglePlayBehavior), Globals.sp.currentPlatform.GetPlatformBehavior());
+		StoreItemsBehaviour store = OpenStore(s, 100);
+		store.ButtonClickMoreCoins();
+		EngineHost.RunFor(1.1f);
+		StoreCoinsBehaviour coins = store.TheStoreCoinsBehaviour;
+		Assert.True(s.menu.TransformPanelStoreCoins.gameObject.activeInHierarchy);
+		Assert.False(s.menu.TransformPanelStoreItems.gameObject.activeInHierarchy);
+		Assert.Equal("8,000", Pack(coins, "pack1").LabelDescription.text);
 
-			// Offline: the store is not asked.
-			EngineHost.InternetReachability = NetworkReachability.NotReachable;
-			Pack(coins, "pack1").ButtonClick();
-			EngineHost.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-			Assert.Equal(Text("internet unavailable"), EtceteraAndroid.ShownAlerts.Last().Title);
+		// Offline: the store is not asked.
+		EngineHost.InternetReachability = NetworkReachability.NotReachable;
+		Pack(coins, "pack1").ButtonClick();
+		EngineHost.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		Assert.Equal(Text("internet unavailable"), EtceteraAndroid.ShownAlerts.Last().Title);
 
-			// The store answers unpaid: a failure, no coins, the wait ends.
-			Pack(coins, "pack1").ButtonClick();
-			EngineHost.RunFor(1f);
-			Assert.Equal(2, EtceteraAndroid.ShownAlerts.Count);
-			Assert.StartsWith("Purchase ", EtceteraAndroid.ShownAlerts.Last().Title);
-			Assert.False(coins.PanelWaiting.activeSelf);
-			Assert.Equal(100, Globals.sp.options.pengs);
+		// The store answers unpaid: a failure, no coins, the wait ends.
+		Pack(coins, "pack1").ButtonClick();
+		EngineHost.RunFor(1f);
+		Assert.Equal(2, EtceteraAndroid.ShownAlerts.Count);
+		Assert.StartsWith("Purchase ", EtceteraAndroid.ShownAlerts.Last().Title);
+		Assert.False(coins.PanelWaiting.activeSelf);
+		Assert.Equal(100, Globals.sp.options.pengs);
 
-			// Paid by the test's own call: 30,000 coins, once, shown and saved.
-			Pack(coins, "pack2").ButtonClick();
-			EngineHost.RunFor(1f);
-			Assert.Equal(100, Globals.sp.options.pengs);
-			int alerts = EtceteraAndroid.ShownAlerts.Count;
-			if (platform == NorvitiaPlatform.PlatformType.Amazon)
-				AmazonIAPManager.TestCompletePurchase(sku);
-			else
-				GoogleIABManager.TestCompletePurchase(sku);
-			EngineHost.Step();
-			Assert.Equal(30100, Globals.sp.options.pengs);
-			Assert.Equal("30,100", coins.LabelPengs.text);
-			Assert.Equal(Text("thanks for your purchase"), EtceteraAndroid.ShownAlerts.Last().Title);
-			Assert.Equal(alerts + 1, EtceteraAndroid.ShownAlerts.Count);
-			coins.ButtonClickBack();
-			EngineHost.RunFor(0.6f);
-			Assert.False(s.menu.TransformPanelStoreCoins.gameObject.activeInHierarchy);
-			Assert.True(s.menu.TransformPanelStoreItems.gameObject.activeInHierarchy);
-			Assert.Equal("30,100", store.LabelPengs.text);
-			Assert.Empty(EngineHost.Exceptions);
+		// Paid by the test's own call: 30,000 coins, once, shown and saved.
+		Pack(coins, "pack2").ButtonClick();
+		EngineHost.RunFor(1f);
+		Assert.Equal(100, Globals.sp.options.pengs);
+		int alerts = EtceteraAndroid.ShownAlerts.Count;
+		if (platform == NorvitiaPlatform.PlatformType.Amazon)
+			AmazonIAPManager.TestCompletePurchase(sku);
+		else
+			GoogleIABManager.TestCompletePurchase(sku);
+		EngineHost.Step();
+		Assert.Equal(30100, Globals.sp.options.pengs);
+		Assert.Equal("30,100", coins.LabelPengs.text);
+		Assert.Equal(Text("thanks for your purchase"), EtceteraAndroid.ShownAlerts.Last().Title);
+		Assert.Equal(alerts + 1, EtceteraAndroid.ShownAlerts.Count);
+		coins.ButtonClickBack();
+		EngineHost.RunFor(0.6f);
+		Assert.False(s.menu.TransformPanelStoreCoins.gameObject.activeInHierarchy);
+		Assert.True(s.menu.TransformPanelStoreItems.gameObject.activeInHierarchy);
+		Assert.Equal("30,100", store.LabelPengs.text);
+		Assert.Empty(EngineHost.Exceptions);
 
-			TestSupport.Restart(prefs);
-			TestSupport.LoadSceneLogo();
-			Assert.Equal(30100, Globals.sp.options.pengs);
-			Assert.True(Globals.sp.options.haveBoughtCoins);
-		}
-		finally
-		{
-			NorvitiaPlatform.platformType = NorvitiaPlatform.PlatformType.GooglePlay;
-		}
+		TestSupport.Restart(prefs);
+		TestSupport.LoadSceneLogo();
+		Assert.Equal(30100, Globals.sp.options.pengs);
+		Assert.True(Globals.sp.options.haveBoughtCoins);
 	}
 
 	static readonly string[] Prizes = { "SA", "C1", "ZB", "MR", "CA", "C2", "FT", "W2", "SP", "C3" };
