@@ -33,9 +33,12 @@ public static class Program
 			spriteLogo.transform.parent = prefabs.transform;
 			spriteLogo.AddComponent<tk2dSprite>();
 
-			// Objects that stay for the whole run (DontDestroyOnLoad): the error reporter and the promo messages.
+			// Objects that stay for the whole run (DontDestroyOnLoad): the error reporter, and the promo messages with
+			// the listener for the answers to their alerts.
 			new GameObject("Norvitia Exception Handler").AddComponent<NorvitiaExceptionHandler>();
-			new GameObject("Norvitia Network").AddComponent<NorvitiaNetwork>();
+			GameObject network = new GameObject("Norvitia Network");
+			network.AddComponent<NorvitiaNetwork>();
+			network.AddComponent<NorvitiaEtceteraEventListener>();
 			SceneLogo logo = new GameObject("Scene Logo").AddComponent<SceneLogo>();
 			logo.googlePlayPrefab = platform;
 			logo.PrefabSpriteLogo = spriteLogo;

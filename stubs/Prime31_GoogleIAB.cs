@@ -43,6 +43,9 @@ public static class GoogleIABManager
 
     static readonly List<GooglePurchase> owned = new();
 
+    // Host side: a new install owns nothing.
+    public static void TestClearPurchases() { owned.Clear(); }
+
     public static void TestCompletePurchase(string sku)
     {
         var purchase = new GooglePurchase { productId = sku };

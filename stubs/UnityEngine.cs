@@ -220,7 +220,6 @@ namespace UnityEngine
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 	public class AsyncOperation : YieldInstruction { }
 
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 
 	static class Engine
@@ -471,7 +470,7 @@ namespace UnityEngine
 				bool ownType = all && t.Assembly == own;
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (!typeof(Delegate).IsAssignableFrom(f.FieldType) &&
-						(ownType || f.IsPublic && !f.IsNotSerialized || f.IsDefined(typeof(SerializeField))))
+						(ownType || f.IsPublic && !f.IsNotSerialized))
 						yield return f;
 			}
 		}
@@ -1009,9 +1008,10 @@ namespace UnityEngine
 
 	public class TouchScreenKeyboard
 	{
+		internal static TouchScreenKeyboard open;
 		public string text { get; set; }
-		public bool done { get; }
-		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection) => new TouchScreenKeyboard { text = text };
+		public bool done { get; internal set; }
+		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection) => open = new TouchScreenKeyboard { text = text };
 	}
 
 	public class AndroidJavaObject : IDisposable
@@ -1088,6 +1088,7 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Clear();
 			RequestedLevels.Clear(); OpenedUrls.Clear(); Exceptions.Clear();
+			TouchScreenKeyboard.open = null;
 			QuitRequested = false;
 			Debug.callback = null;
 			Application.loadedLevelName = "";
@@ -1125,6 +1126,14 @@ namespace UnityEngine
 				Engine.Frame(1 / 30f);
 			}
 			return condition();
+		}
+		// The player types into the open on-screen keyboard and finishes it.
+		public static void TypeOnKeyboard(string text)
+		{
+			TouchScreenKeyboard keyboard = TouchScreenKeyboard.open ?? throw new InvalidOperationException("no keyboard is open");
+			TouchScreenKeyboard.open = null;
+			keyboard.text = text;
+			keyboard.done = true;
 		}
 		public static void PressButton(string name) => Input.PressButton(name);
 		public static void ReleaseKey(KeyCode key) => Input.ReleaseKey(key);

@@ -6,14 +6,14 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-    public enum EaseType { linear, easeInSine, easeOutSine, easeInOutSine }
+    public enum EaseType { easeInSine, easeOutSine, easeInOutSine }
     public enum LoopType { none, pingPong }
 
-    static readonly global::EaseType[] eases = { global::EaseType.Linear, global::EaseType.SineIn, global::EaseType.SineOut, global::EaseType.SineInOut };
+    static readonly global::EaseType[] eases = { global::EaseType.SineIn, global::EaseType.SineOut, global::EaseType.SineInOut };
     bool scaling, ignoreTimeScale, begun, stopped;
     Vector3 from, to;
     float time = 1f, delay, elapsed;
-    EaseType ease = EaseType.linear;
+    EaseType ease;
     LoopType loop = LoopType.none;
     string onComplete;
 

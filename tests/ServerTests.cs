@@ -92,7 +92,6 @@ public class ServerTests : IDisposable
 		int annDid = Globals.sp.options.currentPlayerDID;
 		string annCode = Globals.sp.options.inviteCode;
 		EngineHost.ApplicationQuit();
-		FacebookAndroid.TestSignOut();
 
 		// Ben, her Facebook friend, on his phone: registered with the connect reward, Ann ranked above him.
 		TestSupport.NewInstall();
@@ -234,18 +233,24 @@ public class ServerTests : IDisposable
 		NorvitiaNetwork network = NorvitiaNetwork.Instance;
 		Assert.True(EngineHost.RunUntil(() => OnlineOptions.showrating == 1));
 
-		// This start made the first check; the fourth asks the feed. The message shows, and not again within the hour
-		// nor later with the same id.
+		// This start made the first check; the fourth asks the feed. The message shows, "Yes" opens its link, and it
+		// shows not again within the hour nor later with the same id. A new id shows; "No" opens nothing.
 		Assert.Equal(1, PlayerPrefs.GetInt(NorvitiaNetwork.PROMOUSAGE_KEY));
 		for (int i = 0; i < 3; i++) network.CheckForNewMessage();
 		Assert.True(EngineHost.RunUntil(() => EtceteraAndroid.ShownAlerts.Count == 1));
 		Assert.Equal(("New arena!", "The temple is open.\nPlay now?", "Yes", "No"), EtceteraAndroid.ShownAlerts[0]);
-		network.OpenPromoURL();
+		EtceteraAndroidManager.TestAnswerAlert("Yes");
 		network.CheckForNewMessage();
 		PlayerPrefs.SetString(NorvitiaNetwork.LASTSHOWN_PROMOUSAGE_KEY, DateTime.Now.AddHours(-2).Ticks.ToString());
 		network.CheckForNewMessage();
 		EngineHost.RunFor(3f);
 		Assert.Single(EtceteraAndroid.ShownAlerts);
+		server.Set("promo.id", "Summer26");
+		PlayerPrefs.SetString(NorvitiaNetwork.LASTSHOWN_PROMOUSAGE_KEY, DateTime.Now.AddHours(-2).Ticks.ToString());
+		network.CheckForNewMessage();
+		Assert.True(EngineHost.RunUntil(() => EtceteraAndroid.ShownAlerts.Count == 2));
+		EtceteraAndroidManager.TestAnswerAlert("No");
+		Assert.Equal(new[] { "market://details?id=com.example.temple" }, EngineHost.OpenedUrls);
 
 		// The fifth finished game asks for a rating; "yes" opens the store page. "More games" opens the studio's list.
 		for (int i = 0; i < 5; i++) network.AskRate(true);

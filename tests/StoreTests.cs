@@ -78,7 +78,7 @@ public class StoreTests
 		Assert.True(s.menu.TransformPanelBuy.gameObject.activeInHierarchy);
 		Assert.Equal(Text("buy header full"), s.menu.TheBuyBehaviour.LabelHeader.text);
 		s.menu.TheBuyBehaviour.ButtonBuy();
-		Assert.Equal(new[] { "market://details?id=com.mivera.android.zombiesandtrains" }, EngineHost.OpenedUrls);
+		Assert.Equal(new[] { NorvitiaNetwork.ASKRATE_URL_ANDROID }, EngineHost.OpenedUrls);
 		s.menu.TheBuyBehaviour.ButtonBack();
 		EngineHost.RunFor(0.6f);
 		Assert.False(s.menu.TransformPanelBuy.gameObject.activeInHierarchy);
@@ -126,9 +126,9 @@ public class StoreTests
 	}
 
 	[Theory]
-	[InlineData(NorvitiaPlatform.PlatformType.GooglePlay, "coinpack2")]
-	[InlineData(NorvitiaPlatform.PlatformType.Amazon, "com.mivera.android.zombiesandtrains.pack2")]
-	public void CoinPacksAddCoinsOnlyWhenTheAppStoreIsPaid(NorvitiaPlatform.PlatformType platform, string sku)
+	[InlineData(NorvitiaPlatform.PlatformType.GooglePlay)]
+	[InlineData(NorvitiaPlatform.PlatformType.Amazon)]
+	public void CoinPacksAddCoinsOnlyWhenTheAppStoreIsPaid(NorvitiaPlatform.PlatformType platform)
 	{
 		string prefs = TestSupport.NewInstall();
 		NorvitiaPlatform.platformType = platform;
@@ -163,9 +163,9 @@ public class StoreTests
 		Assert.Equal(100, Globals.sp.options.pengs);
 		int alerts = EtceteraAndroid.ShownAlerts.Count;
 		if (platform == NorvitiaPlatform.PlatformType.Amazon)
-			AmazonIAPManager.TestCompletePurchase(sku);
+			AmazonIAPManager.TestCompletePurchase(NorvitiaPlatformMonobehavior.IAPString + "pack2");
 		else
-			GoogleIABManager.TestCompletePurchase(sku);
+			GoogleIABManager.TestCompletePurchase(PlatformGooglePlayBehavior.appendProductID + "pack2");
 		EngineHost.Step();
 		Assert.Equal(30100, Globals.sp.options.pengs);
 		Assert.Equal("30,100", coins.LabelPengs.text);
@@ -182,6 +182,34 @@ public class StoreTests
 		TestSupport.LoadSceneLogo();
 		Assert.Equal(30100, Globals.sp.options.pengs);
 		Assert.True(Globals.sp.options.haveBoughtCoins);
+	}
+
+	[Fact]
+	public void ThePromotionCodeGivesItsCoinsOnce()
+	{
+		TestSupport.NewInstall();
+		EtceteraAndroid.ShownAlerts.Clear();
+		MainScene.Objects s = MainScene.Load();
+		StoreItemsBehaviour store = OpenStore(s, 100);
+		store.ButtonClickMoreCoins();
+		EngineHost.RunFor(1.1f);
+		StoreCoinsBehaviour coins = store.TheStoreCoinsBehaviour;
+		string Enter(string code)
+		{
+			Pack(coins, "appturbo").ButtonClick();
+			EngineHost.TypeOnKeyboard(code);
+			EngineHost.Step();
+			return EtceteraAndroid.ShownAlerts.Last().Title;
+		}
+
+		Assert.Equal("Invalid code.", Enter("app of the week"));
+		Assert.Equal(100, Globals.sp.options.pengs);
+		Assert.StartsWith("Thanks!", Enter("App Of The Day"));
+		Assert.Equal("10,100", coins.LabelPengs.text);
+		Assert.Equal("Already used code.", Enter("appoftheday"));
+		Assert.Equal(10100, Globals.sp.options.pengs);
+		Assert.Equal(3, EtceteraAndroid.ShownAlerts.Count);
+		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	static readonly string[] Prizes = { "SA", "C1", "ZB", "MR", "CA", "C2", "FT", "W2", "SP", "C3" };

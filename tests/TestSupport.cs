@@ -26,10 +26,13 @@ public static class TestSupport
 			field.SetValue(null, value);
 	}
 
-	// A new install: no objects, no save, a fresh Globals, saves going to a file of this test.
+	// A new install: no objects, no save, a fresh Globals, saves going to a file of this test; signed out of
+	// Facebook and owning nothing in the app store.
 	public static string NewInstall()
 	{
 		NewRun();
+		FacebookAndroid.TestSignOut();
+		GoogleIABManager.TestClearPurchases();
 		string prefs = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N") + ".json");
 		Directory.CreateDirectory(Path.GetDirectoryName(prefs));
 		EngineHost.PrefsPath = prefs;
@@ -64,7 +67,9 @@ public static class TestSupport
 				return go;
 			}
 			new GameObject("Norvitia Exception Handler").AddComponent<NorvitiaExceptionHandler>();
-			new GameObject("Norvitia Network").AddComponent<NorvitiaNetwork>();
+			GameObject network = new GameObject("Norvitia Network");
+			network.AddComponent<NorvitiaNetwork>();
+			network.AddComponent<NorvitiaEtceteraEventListener>();
 			logo = new GameObject("Scene Logo").AddComponent<SceneLogo>();
 			logo.googlePlayPrefab = Prefab("Platform Google Play", typeof(PlatformGooglePlayBehavior));
 			logo.amazonPrefab = Prefab("Platform Amazon", typeof(PlatformAmazonBehavior));

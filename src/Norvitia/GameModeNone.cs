@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Norvitia
 {
 	// The menu state: no round is played. Init only sets up what CleanupForMenu uses, so the
-	// base Init's equipment and upgrades (which it applies for every mode but Normal, Crossing and
+	// base Init's equipment and upgrades (which it applies for every mode but Crossing and
 	// Slaughter) are neither applied nor used up while the menu shows.
 	public class GameModeNone : GameModeBase
 	{

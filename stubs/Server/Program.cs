@@ -15,9 +15,6 @@ using Microsoft.Extensions.Logging;
 var settings = new Settings(Environment.GetEnvironmentVariable("SERVER_SETTINGS") ?? Path.Combine(AppContext.BaseDirectory, "server.settings"));
 var social = new Social(settings, Environment.GetEnvironmentVariable("SERVER_PLAYERS") ?? settings.PathOf("players.file", "players.json"));
 
-if (args.Length == 2 && args[0] == "--encode") { Console.WriteLine(social.EncodeRequest(args[1])); return; }
-if (args.Length == 2 && args[0] == "--decode") { Console.WriteLine(social.DecodeResponse(args[1])); return; }
-
 var builder = WebApplication.CreateBuilder(args);
 builder.WebHost.UseUrls(builder.Configuration["urls"] ?? settings.Get("urls") ?? "http://127.0.0.1:5080");
 builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);

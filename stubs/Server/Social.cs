@@ -56,9 +56,6 @@ public class Social
 	string RequestKey => settings.Get("social.request_key") ?? "CleanedObject";
 	string ResponseKey => (settings.Get("social.response_key") ?? "RESPONSE_KEY_PLACEHOLDER") + (settings.Get("social.response_salt") ?? "SALT_PLACEHOLDER");
 
-	public string EncodeRequest(string json) => Crypt(json, RequestKey, true);
-	public string DecodeResponse(string text) => Crypt(text, ResponseKey, false);
-
 	static string Crypt(string text, string pass, bool encrypt)
 	{
 		byte[] p = Encoding.ASCII.GetBytes(pass);
