@@ -246,7 +246,6 @@ public class ServerTests : IDisposable
 		EngineHost.RunFor(3f);
 		Assert.Single(EtceteraAndroid.ShownAlerts);
 		server.Set("promo.id", "Summer26");
-		PlayerPrefs.SetString(NorvitiaNetwork.LASTSHOWN_PROMOUSAGE_KEY, DateTime.Now.AddHours(-2).Ticks.ToString());
 		network.CheckForNewMessage();
 		Assert.True(EngineHost.RunUntil(() => EtceteraAndroid.ShownAlerts.Count == 2));
 		EtceteraAndroidManager.TestAnswerAlert("No");
