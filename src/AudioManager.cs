@@ -197,14 +197,14 @@ public class AudioManager : MonoBehaviour {
 	IEnumerator FadeOutMusic(AudioSource music) {
 
 		float originalVolume = music.volume;
-		// The step is fixed from the starting volume and the first frame's deltaTime. For example,
+		// The step is the starting volume times each frame's deltaTime, doubled. For example,
 		// volume 0.8 at 60 fps gives 0.8 * 0.0167 * 2 = 0.0267 per frame, about 30 frames or half
-		// a second. At a time scale of zero deltaTime is 0, the step is 0 and the loop keeps
-		// yielding without lowering the volume.
-		float amount = music.volume * Time.deltaTime * 2;
+		// a second. At a time scale of zero deltaTime is 0, so the volume holds until time runs
+		// again.
+		float amount = music.volume * 2;
 
 		while(music.volume > 0f) {
-			music.volume -= amount;
+			music.volume -= amount * Time.deltaTime;
 			if(music.volume <= 0f) {
 				// Helps setting to exact zero
 				music.volume = 0f;

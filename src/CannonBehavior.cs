@@ -134,6 +134,8 @@ public class CannonBehavior : MonoBehaviour
 		timerBulletRestart.Stop();
 		timerBulletCrash.Stop();
 		
+		if (tweenBullet != null)
+			tweenBullet.destroy();
 		tweenBullet = null;
 	}
 	

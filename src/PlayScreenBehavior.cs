@@ -958,7 +958,7 @@ public class PlayScreenBehavior : MonoBehaviour
         {
             float num = (float)Globals.sp.savegame.currentGameStats.numZombiesKilled;
             float num2 = (num > 600f) ? 2 : 1;
-            num2 = (num < 300f) ? 2 : 1;
+            num2 = (num < 300f) ? 2 : num2;
 
             
             

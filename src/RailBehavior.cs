@@ -304,6 +304,11 @@ public class RailBehavior : MonoBehaviour
             signalIsGreen = true;
             timerSignalDelay.Stop();
             spriteSignal.spriteId = spriteIdSignalOn;
+            if (queueTrainRide)
+            {
+                queueTrainRide = false;
+                MouseClickedRail(trans.position);
+            }
         }
 
         //The more zombies killed, the faster the warning light bar goes down
@@ -324,7 +329,8 @@ public class RailBehavior : MonoBehaviour
         //Burning fire effect at rail
         if (isFireOn)
         {
-            //Update fire timers and visibility
+            //Update fire timers and visibility; isFireOn is set again by each fire still burning
+            isFireOn = false;
             for (int i = 0; i < fireTimers.Length; i++)
             {
                 fireTimers[i].Update();
@@ -348,9 +354,6 @@ public class RailBehavior : MonoBehaviour
                             animSpriteFires[i].Play(animIdBurnOutVertical);
                         }
                         colliderFires[i].enabled = false;
-                        // isFireOn ends up describing the last running timer in the loop, so a
-                        // finished late segment can clear it while earlier ones still burn.
-                        isFireOn = false;
                     }
                     else
                     {
@@ -493,8 +496,8 @@ public class RailBehavior : MonoBehaviour
             if (queueTrainRide)
             {
                 queueTrainRide = false;
-                // A queued request is replayed only when the signal turns green here, not when it
-                // turns green later through the delay timer.
+                // A queued request is replayed when the signal turns green, here or later through
+                // the delay timer in Update.
                 MouseClickedRail(trans.position);
             }
         }

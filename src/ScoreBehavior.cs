@@ -179,6 +179,12 @@ public class ScoreBehavior : MonoBehaviour
             Globals.sp.savegame.allGameStats.arcadeModeScoreInTotal += scoreAdder;
 
         scoreAdder = 0;
+        Globals.sp.savegame.currentGameStats.score = score;
+        if (score > Globals.sp.savegame.allGameStats.scoreInCurrentMode && Globals.sp.gameMode != Globals.GameMode.Crossing)
+        {
+            Globals.sp.savegame.allGameStats.scoreInCurrentMode = score;
+            Globals.sp.adminBehavior.newRecordScore = true;
+        }
 
         if (Globals.sp.gameMode == Globals.GameMode.Normal)
         {

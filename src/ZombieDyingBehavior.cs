@@ -645,12 +645,11 @@ public class ZombieDyingBehavior : Norvitia.NorvitiaMonoBehaviour
             spriteArm2Transform.position = UnityEngine.Vector3.zero;
             animRemainsTransform.position = UnityEngine.Vector3.zero;
 
-            // An all-zero quaternion is not a valid rotation.
-            spriteHeadTransform.rotation = new UnityEngine.Quaternion(0f, 0f, 0f, 0f);
-            spriteLeg1Transform.rotation = new UnityEngine.Quaternion(0f, 0f, 0f, 0f);
-            spriteLeg2Transform.rotation = new UnityEngine.Quaternion(0f, 0f, 0f, 0f);
-            spriteArm1Transform.rotation = new UnityEngine.Quaternion(0f, 0f, 0f, 0f);
-            spriteArm2Transform.rotation = new UnityEngine.Quaternion(0f, 0f, 0f, 0f);
+            spriteHeadTransform.rotation = UnityEngine.Quaternion.identity;
+            spriteLeg1Transform.rotation = UnityEngine.Quaternion.identity;
+            spriteLeg2Transform.rotation = UnityEngine.Quaternion.identity;
+            spriteArm1Transform.rotation = UnityEngine.Quaternion.identity;
+            spriteArm2Transform.rotation = UnityEngine.Quaternion.identity;
 
             headSpeed.x = 0f;
             headSpeed.y = 0f;

@@ -263,14 +263,15 @@ public class ZombieEmitterBehavior : MonoBehaviour {
     /// </summary>
     /// <returns>The free zombie dying.</returns>
     ZombieDyingBehavior GetFreeZombieDying() {
-        // maxTime is never raised above -1, so the fallback ends up as the last busy entry in the
-        // array rather than the oldest.
-        float maxTime = -1;
+        // timeActive is when an effect started, so the fallback is the busy entry with the lowest
+        // one: the oldest.
+        float maxTime = float.MaxValue;
         ZombieDyingBehavior zombieDyingExpire = null;
         foreach (ZombieDyingBehavior zombieDying in zombiesDying) {
             if (zombieDying.state == ZombieDyingBehavior.ZombieDyingState.idle)
                 return zombieDying;
-            else if (zombieDying.timeActive > maxTime) {
+            else if (zombieDying.timeActive < maxTime) {
+                maxTime = zombieDying.timeActive;
                 zombieDyingExpire = zombieDying;
             }
         }

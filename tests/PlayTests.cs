@@ -61,6 +61,10 @@ public class PlayTests
 		Assert.Equal(kills.ToString(), Globals.sp.scoreBehaviorKills.spriteText.text);
 		Assert.True(s.All.longestComboInCurrentMode >= 1);
 		Assert.True(EngineHost.RunUntil(SplatShown, 120));
+		// Each death effect that has ended is parked with its limbs unturned, ready to spin again.
+		var dyings = GameObject.Find("Zombie Dyings").GetComponentsInChildren<ZombieDyingBehavior>();
+		Assert.True(EngineHost.RunUntil(() => dyings.All(d => d.state == ZombieDyingBehavior.ZombieDyingState.idle), 120));
+		Assert.All(dyings, d => Assert.Equal(Quaternion.identity, d.spriteHeadTransform.rotation));
 
 		Assert.True(EngineHost.RunUntil(() => s.Mode.isFinished, 3000));
 		Assert.NotNull(s.Mode.GetZombieWinner());
@@ -274,6 +278,24 @@ public class PlayTests
 		int score = s.Game.score;
 		Assert.True(EngineHost.RunUntil(() => s.Game.score >= score + 25000, 300));
 		Assert.Equal("250 KILLS!", Globals.sp.ingameButtonBehavior.labelKillsMilestone.text);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// The menu button during the score's count-up books the points still pending, in the game's record as well.
+	[Fact]
+	public void LeavingMidCountUpKeepsTheWholeScoreInTheRecord()
+	{
+		TestSupport.NewInstall();
+		var s = MainScene.Load();
+		MainScene.StartGame(Globals.GameMode.Normal);
+		int rail = -1;
+		Assert.True(EngineHost.RunUntil(() => (rail = RailWithZombie(s)) >= 0, 2000));
+		MainScene.TapRail(rail);
+		Assert.True(EngineHost.RunUntil(() => s.Game.score > 0, 200));
+		int counted = s.Game.score;
+		s.ingame.ButtonClickMenu();
+		Assert.True(s.All.score > counted);
+		Assert.Equal(s.All.score, s.All.arcadeModeScoreInOneGame);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

@@ -158,10 +158,13 @@ namespace Norvitia
 
 			if (roundUp == true)
 			{
-				// Any fractional part rounds the seconds up, e.g. 4.2 s shows as 5.
-				if (seconds > 0 || (tempSeconds % 60) > 0.0f)
+				// Any fractional part rounds the time up, e.g. 4.2 s shows as 5 and 59.5 s as 1:00.
+				if ((tempSeconds % 60) > seconds)
 				{
-					seconds++;
+					tempSeconds = (int)tempSeconds + 1;
+					hours = (int)(tempSeconds / 3600);
+					minutes = (int)(tempSeconds / 60);
+					seconds = (int)(tempSeconds % 60);
 				}
 			}
 

@@ -315,7 +315,7 @@ namespace Norvitia
 		{
 			// A result of 1 from the base update is passed on unchanged and nothing else in this
 			// mode runs that frame.
-			if(base.Update() == 1)
+			if(base.Update(skipLevelTimer) == 1)
 				return 1;
 			
 			if(isShowingMainTutorial)
