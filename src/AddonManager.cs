@@ -281,7 +281,7 @@ public class SelectionManager
 	public void Load(bool checkIcloud)
 	{
 		for(int i=0; i<selected.Length; ++i)
-			selected[i] = (Equipment.Type)save.GetInt("s.csme.e."+i, 0, false, true, false);//DEFAULT 0
+			selected[i] = (Equipment.Type)save.GetInt("s.csme.e."+i, 0, checkIcloud, true, false);//DEFAULT 0
 	}
 }
 

@@ -83,6 +83,7 @@ public class DragonConnection {
 				input[i].riq = i;
 				input[i].gid = Globals.sp.menuAdminBehavior.sceneCode.name;
 			}
+			if (input[0] == null) input[0] = new DragonDBIDDataUp();
 			input[0].ur = Globals.sp.options.userrr;
 			input[0].cdid = Globals.sp.options.currentPlayerDID;
 			string jsonString = JsonWriter.Serialize(input);
@@ -183,7 +184,7 @@ public class DragonConnection {
 		form.AddField("ReqData", jsonString);
 		www = new WWW(RequestURL, form);
 		timeLastRequestSent = DateTime.Now;
-		Globals.sp.adminBehavior.StartCoroutine(WaitForResponse());
+		Globals.sp.adminBehavior.StartCoroutine(WaitForResponse(www));
 	}
 
 	/// <summary>
@@ -210,7 +211,7 @@ public class DragonConnection {
 	/// <summary>
 	/// responder function that checks for a responses from the servers
 	/// </summary>
-	private IEnumerator WaitForResponse() {
+	private IEnumerator WaitForResponse(WWW www) {
 		TimeSpan timeout = new TimeSpan(0, 0, 10);
 		while (true) {
 			// if the www connection comes back

@@ -118,6 +118,7 @@ public class DragonFacebookBehavior : MonoBehaviour
         
         tweenLoadingStarColor = Go.to(transLoadingStar.GetComponent<UISprite>(), 3f, new TweenConfig().colorProp("color", new Color(1f, 1f, 1f, 1f), false).setDelay(0.5f));
         transLoadingStar.localRotation = new Quaternion(0f, 0f, 0f, 1f);
+        if (tweenLoadingStar != null) tweenLoadingStar.destroy();
         tweenLoadingStar = Go.to(transLoadingStar, 0.9f, new TweenConfig().localRotation(new Vector3(0f, 0f, 360f),false).setIterations(-1, LoopType.RestartFromBeginning));        
 
 
@@ -491,7 +492,10 @@ public class DragonFacebookBehavior : MonoBehaviour
 
         //We moved this from in the if-statement to outside it because we can't guarantee that we're getting the correct friends list here
         //The getCurrentPlayer method might finish exectution sometime between the if check and here => crash (if no score friend datadown was properly copied)
-        if (!hasMergedLists && currentPlayerLoaded)
+        // A failed player fetch that ended first leaves no player to merge; its retry runs here.
+        if (!hasMergedLists && currentPlayerLoaded && currentPlayer == null)
+            JointPlayerFriendsErrorChecking(error);
+        else if (!hasMergedLists && currentPlayerLoaded)
             MergePlayerAndFriendsList();
     }
     #endregion

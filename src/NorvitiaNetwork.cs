@@ -92,7 +92,7 @@ public class NorvitiaNetwork : MonoBehaviour
                 string alreadyOpened = PlayerPrefs.GetString(ALREADYSHOWN_KEY);
 
                 string id = split[0].ToLower();
-                if (alreadyOpened.Contains(id) == false)
+                if (Array.IndexOf(alreadyOpened.Split('|'), id) == -1)
                 {
                     // show if not seen before
                     openUrl = split[3];

@@ -71,7 +71,7 @@ public class OnlineOptions {
 	/// <summary>
 	/// Expects "key=value" pairs split by ';', each side trimmed, e.g. "showad1 =
 	/// 0;rewardUser=3000;" sets showad1 to 0 and rewardUser to 3000. Pairs with an empty key or
-	/// value are skipped.
+	/// value, or without '=', are skipped.
 	/// </summary>
 	static void ParseText(string text) {
 		int index = 0;
@@ -79,13 +79,13 @@ public class OnlineOptions {
 		while (!done) {
 			int newindex = text.IndexOf(";", index);
 			if (newindex == -1) {
-				newindex = index;
+				newindex = text.Length;
 			}
 
 			string part = text.Substring(index, newindex - index);
 			string part2 = part;
 
-			part = part.Substring(0, part.IndexOf("=")).Trim();
+			part = part.Substring(0, Math.Max(part.IndexOf("="), 0)).Trim();
 			part2 = part2.Substring(part2.IndexOf("=")+1).Trim();
 			
 			if(part != null && part.Length > 0 && 
@@ -93,13 +93,13 @@ public class OnlineOptions {
 				RetrieveValue(part, part2);
 			}
 			
-			// Moves past the ';' that ended this pair. The loop stops once no later ';' follows.
+			// Moves past the ';' that ended this pair. The loop stops once no text follows.
 			index = text.IndexOf(";", index);
 			if (index == -1) {
 				done = true;
 			} else {
 				index += 1;
-				if (text.IndexOf(";", index) == -1) {
+				if (index >= text.Length) {
 					done = true;
 				}
 			}

@@ -704,6 +704,7 @@ public class PlayScreenBehavior : MonoBehaviour
 					
 				}
 			}
+			else if (www != null) www.Dispose();
 			
 			Dictionary<string,string> event_params = new Dictionary<string,string>();
 			event_params.Add("Result", theResult);

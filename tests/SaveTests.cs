@@ -45,4 +45,25 @@ public class SaveTests
 		Assert.Null(save.GetKTimer("missing"));
 		Assert.Equal(new DateTime(0), save.GetDateTime("missing"));
 	}
+
+	[Fact]
+	public void ACloudCheckMergesTheValueStoredUnderTheCloudKey()
+	{
+		TestSupport.NewInstall();
+		NorvitiaSave save = new NorvitiaSave();
+		string ic = NorvitiaSave.ICLOUD_PREFIX;
+		save.SetInt("i", 3);
+		save.SetInt(ic + "i", 9);
+		save.SetFloat("f", 1.5f);
+		save.SetFloat(ic + "f", 2.5f);
+		save.SetBool("b", false);
+		save.SetBool(ic + "b", true);
+		save.SetString("s", "");
+		save.SetString(ic + "s", "zombies");
+		Assert.Equal(9, save.GetInt("i", 0, true));
+		Assert.Equal(9, save.GetInt("i", 0, true, false, true));
+		Assert.Equal(2.5f, save.GetFloat("f", 0f, true));
+		Assert.True(save.GetBool("b", false, true));
+		Assert.Equal("zombies", save.GetString("s", "none", true));
+	}
 }

@@ -162,6 +162,33 @@ public class ServerTests : IDisposable
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	[Fact]
+	public void AnOptionsReplyWithNoPairsKeepsTheValuesAndSavesThem()
+	{
+		TestSupport.NewInstall();
+		foreach (string line in File.ReadAllLines(server.SettingsPath).Where(l => l.StartsWith("option.")))
+			server.Set(line.Split('=')[0], "");
+		MainScene.Load();
+		Assert.True(EngineHost.RunUntil(() => PlayerPrefs.HasKey("s.ooptions.inv_value")));
+		Assert.Equal(5000, PlayerPrefs.GetInt("s.ooptions.inv_value"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// Two requests on one connection are each answered; a friends list whose first slot is empty is still sent.
+	[Fact]
+	public void EachRequestOfAConnectionIsAnswered()
+	{
+		TestSupport.NewInstall();
+		MainScene.Load();
+		var failed = new System.Collections.Generic.List<bool>();
+		var connection = new DragonConnection((text, error) => failed.Add(error));
+		connection.RequestFriendsIdAndScores(new[] { null, new FacebookFriend { uid = Ann, did = -1 } });
+		connection.RequestUpdateAllScores();
+		Assert.True(EngineHost.RunUntil(() => failed.Count == 2));
+		Assert.Equal(new[] { false, false }, failed);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	class Faulty : MonoBehaviour
 	{
 		public string message;

@@ -107,7 +107,7 @@ namespace Norvitia
 		
 		/// <summary>
 		/// With checkIcloud, reads the local value first; if "ic." plus key exists, it is compared
-		/// against defaultValue and the higher or lower is returned.
+		/// against the value stored there and the higher or lower is returned.
 		/// </summary>
 		public int GetInt( string key, int defaultValue = (int)0, bool checkIcloud = false, bool onCheckUseHighest = true, bool alwaysReturniCloud=false)
 		{
@@ -119,7 +119,7 @@ namespace Norvitia
 				// check to see if icloud storeage has the data, if so, grab the high or low.
 				if( HasKeyiCloud( ICLOUD_PREFIX + key ) )
 				{
-					int localInt = defaultValue;
+					int localInt = PlayerPrefs.GetInt( ICLOUD_PREFIX + key );
 
 					if( alwaysReturniCloud )
 					{
@@ -156,7 +156,7 @@ namespace Norvitia
 				// check to see if icloud storeage has the data, if so, grab the high or low.
 				if( HasKeyiCloud( ICLOUD_PREFIX + key ) )
 				{
-					float localfloat = defaultValue;
+					float localfloat = PlayerPrefs.GetFloat( ICLOUD_PREFIX + key );
 					
 					// check to see if we should return higher, or lower.
 					if( onCheckUseHighest )
@@ -189,10 +189,10 @@ namespace Norvitia
 				// check to see if icloud storeage has the data, if so, grab the high or low.
 				if( HasKeyiCloud( ICLOUD_PREFIX + key ) )
 				{
-					// An empty stored string gives back defaultValue instead.
-					string localString = defaultValue;
+					// An empty local string gives back the one stored under "ic." plus key instead.
+					string localString = PlayerPrefs.GetString( ICLOUD_PREFIX + key );
 
-					// if the stored string is empty, fall back to the local value.
+					// if the local string is empty, fall back to the stored one.
 					if( iCloudString == String.Empty )
 					{
 						return localString;
@@ -227,7 +227,7 @@ namespace Norvitia
 				// check to see if icloud storeage has the data, if so, grab the high or low.
 				if( HasKeyiCloud( ICLOUD_PREFIX + key ) )
 				{
-					bool localBool = defaultValue;
+					bool localBool = PlayerPrefs.GetInt( ICLOUD_PREFIX + key ) == 1;
 
 					// check to see if we should return higher, or lower.
 					if( onCheckUseHighest )
