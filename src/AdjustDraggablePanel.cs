@@ -50,6 +50,11 @@ public class AdjustDraggablePanel : MonoBehaviour
 			if( TheDraggablePanel != null && TheGameObjectTransform != null && ! Input.GetMouseButton( 0 ) )
 			{
 				
+				if( TheSpringPanel == null )
+				{
+					TheSpringPanel = GetComponent<SpringPanel>();
+				}
+
 				// Skipped while a spring animation is running, so the rounding does not fight it.
 				if( TheSpringPanel == null || (TheSpringPanel != null && ! TheSpringPanel.enabled ) )
 				{
@@ -65,11 +70,6 @@ public class AdjustDraggablePanel : MonoBehaviour
 
 							TheGameObjectTransform.localPosition = newPos;
 							ThePanel.clipRange = Norvitia.kTools.sp.RoundToIntVector4( ThePanel.clipRange );
-
-							if( TheSpringPanel == null )
-							{
-								TheSpringPanel = GetComponent<SpringPanel>();
-							}
 
 						}
 						

@@ -36,7 +36,8 @@ public class LevelUpBehavior : MonoBehaviour
         isBeingShown = true;
 
         Dictionary<string, string> flurryReports = new Dictionary<string, string>();
-        flurryReports.Add("Level", Globals.sp.savegame.playerLevel.GetCurrentLevel().ToString());
+        // The level is raised later, in ProcessLevelUp.
+        flurryReports.Add("Level", (Globals.sp.savegame.playerLevel.GetCurrentLevel() + 1).ToString());
         if (NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.GooglePlay)
         {
             FlurryAndroid.logEvent("Reached Level", flurryReports);

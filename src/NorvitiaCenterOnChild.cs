@@ -64,13 +64,19 @@ public class NorvitiaCenterOnChild : MonoBehaviour
 
         pickingPoint = dpt.parent.TransformPoint(pickingPoint);
 
-        // Only the sign of cp.x is used. Past ±0.1 the snap moves one entry; inside that range
-        // center stays null and the panel is not moved.
-        Vector3 cp = pickingPoint - mDrag.currentMomentum * (mDrag.momentumAmount * DragAmount);
+        // cp is the drag's offset from the view centre; only the sign of cp.x is used. Past ±0.1
+        // the snap moves one entry; inside that range center stays null and the panel is not moved.
+        Vector3 cp = -mDrag.currentMomentum * (mDrag.momentumAmount * DragAmount);
         mDrag.currentMomentum = Vector3.zero;
         Transform center = null;
 
         SortChildrenList();
+
+        // Nothing to snap to until the panel has children.
+        if (SortedChildren.Count == 0)
+        {
+            return;
+        }
 
         // first time
         if (centeredObjectIndex == -1)

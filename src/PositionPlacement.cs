@@ -129,9 +129,9 @@ public class PositionPlacement : MonoBehaviour
 		}
 		else
 		{
-			// Without world conversion, the world point is multiplied by the camera's pixel size,
-			// e.g. x 0.5 on a 1024-wide camera gives 512.
-			newScreenPos = new Vector3( newScreenPos.x*renderCamera.pixelWidth, newScreenPos.y*renderCamera.pixelHeight, 0f);
+			// Without world conversion, the aligned screen position in pixels is used, e.g. the
+			// centre of a 1024-wide camera gives x 512.
+			newScreenPos = new Vector3( newPos.x, newPos.y, 0f);
 		}
 
 		//Apply offset
@@ -149,11 +149,10 @@ public class PositionPlacement : MonoBehaviour
 		//NGUI abstract way, very clean
 		if(!convertToWorldPoint && useLocalPosition)
 		{
-			// This overwrites the localPosition set above only when world conversion is off, so
-			// the two branches never both apply.
+			// Only one of the three placements applies: scaled local, plain local, or world.
 			TheTransform.localPosition = newScreenPos;
 		}
-		else
+		else if(!useLocalPosition)
 		{
 			//Regular way that results in weird behavior when local scale is changed in parent, like minigames
 			TheTransform.position = newScreenPos;
@@ -163,17 +162,17 @@ public class PositionPlacement : MonoBehaviour
 			if(roundPositionToInt)
 			{
 				// This rounding happens only on the world-position path; the localPosition
-				// rounding below runs afterwards in every case.
+				// rounding below runs on the local paths.
 				TheTransform.position = Norvitia.kTools.sp.RoundToIntVector3(TheTransform.position);
 				
 			}
 		}
 
 
-		if(roundPositionToInt)
+		if(roundPositionToInt && useLocalPosition)
 		{
-			// This rounds localPosition even after the world-position branch, which can shift the
-			// world result again under a scaled parent.
+			// The world-position branch was rounded above; rounding its localPosition again would
+			// shift it under a scaled parent.
 			TheTransform.localPosition = Norvitia.kTools.sp.RoundToIntVector3(TheTransform.localPosition);
 		}
 	}

@@ -336,6 +336,10 @@ public class TutorialBehaviour : MonoBehaviour {
 		DisableTutorialPowerup(false);
 		DisableTutorialRailroad();
 
+		if(tweenChainDied != null) {
+			tweenChainDied.destroy();
+			tweenChainDied = null;
+		}
 		showingTutorialDied = false;
 	}
 }

@@ -96,6 +96,10 @@ public class ZombieMainMenuBehaviour : MonoBehaviour
 
 	public void FadeOutComplete(AbstractTween at)
 	{
+		// Shown again before the fade ended: it keeps walking.
+		if (isHidden == false)
+			return;
+
 		isMoving = false;	
 		AnimatedSprite.Stop();
 

@@ -90,7 +90,7 @@ public class kScrollListBehavior : MonoBehaviour
 				knobSpotsSprites = new UISprite[numItems];				
 				
 				//Calculate the space between each knob				
-				float knobSpacing = sliderWidth / (numItems + 1);
+				float knobSpacing = (float)sliderWidth / (numItems + 1);
 				
 				//Now position the sprites
 				for(int i = 0; i < numItems; i++)
@@ -113,6 +113,7 @@ public class kScrollListBehavior : MonoBehaviour
 		}
 
         //setting this to snap to the x position with an offset in the y to make sure the knob hides behind both sides
+        if (knobSpotsSprites != null)
         knob.localPosition = new Vector3(knobSpotsSprites[0].transform.localPosition.x,
                                          knobSpotsSprites[0].transform.localPosition.y + 1,
                                          knob.localPosition.z);

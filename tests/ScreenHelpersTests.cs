@@ -15,7 +15,7 @@ public class ScreenHelpersTests
 	public void PlacementAnchorsObjectsToTheScreenEdges()
 	{
 		TestSupport.NewInstall();
-		PositionPlacement scaled = null, world = null;
+		PositionPlacement scaled = null, world = null, plain = null;
 		PositionPlacementNgui ngui = null;
 		AdjustPosition adjusted = null;
 		EngineHost.LoadScene("Scene Main", () =>
@@ -25,6 +25,7 @@ public class ScreenHelpersTests
 			uiCam.orthographicSize = 1f;
 			var root = new GameObject("UI Root").transform;
 			root.localScale = new Vector3(2f, 2f, 1f);
+			root.position = new Vector3(50f, 0f, 0f);
 			scaled = Add<PositionPlacement>("Score", root);
 			scaled.renderCamera = cam;
 			scaled.horizontalAlignent = PositionPlacement.HORIZONTAL_ALIGN.SCREEN_RIGHT;
@@ -39,6 +40,10 @@ public class ScreenHelpersTests
 			world.offsetVertical = 15.3f;
 			world.convertToWorldPoint = true;
 			world.useLocalPosition = false;
+			plain = Add<PositionPlacement>("Coins");
+			plain.renderCamera = cam;
+			plain.offsetHorizontal = 5f;
+			plain.offsetVertical = -10f;
 			ngui = Add<PositionPlacementNgui>("Back");
 			ngui.transform.localPosition = new Vector3(0f, 0f, -3f);
 			ngui.renderCamera = uiCam;
@@ -50,9 +55,12 @@ public class ScreenHelpersTests
 		});
 		EngineHost.Step();
 
-		// 960x640 screen: top right is (480, 320); under a parent scaled 2 the local position is halved.
+		// 960x640 screen: top right is (480, 320); under a parent scaled 2 the local position is halved,
+		// wherever the parent stands.
 		Assert.Equal(new Vector3(235f, 150f, 0f), scaled.transform.localPosition);
 		Assert.Equal(new Vector3(100f, -305f, 0f), world.transform.position);
+		// Without world conversion the position is in screen pixels: top left is (0, 640).
+		Assert.Equal(new Vector3(5f, 630f, 0f), plain.transform.localPosition);
 		// NGUI units: offsets in world units before the 320 px-per-unit scale, z kept.
 		Assert.Equal(new Vector3(-440f, -240f, -3f), ngui.transform.localPosition);
 		// The half-pixel shift is for Windows only; the stand-in runs as Android.
@@ -152,6 +160,8 @@ public class ScreenHelpersTests
 		EngineHost.LoadScene("Scene Main", () =>
 		{
 			var root = new GameObject("UI Root").transform;
+			// Away from the world origin: the snap follows the flick, not where the panel stands.
+			root.position = new Vector3(300f, 0f, 0f);
 			drag = Add<UIDraggablePanel>("Panel Modes", root);
 			drag.scale = new Vector3(1f, 0f, 0f);
 			drag.gameObject.AddComponent<UIPanel>().clipRange = new Vector4(0f, 0f, 300f, 200f);
@@ -186,6 +196,18 @@ public class ScreenHelpersTests
 		Assert.Equal(-400f, Flick(1f), 2);
 		Assert.Equal("Mode 2", center.centeredObject.name);
 		Assert.Equal(-200f, Flick(-1f), 2);
+		// A release with no momentum stays put.
+		Assert.Equal(-200f, Flick(0f), 2);
+
+		// Enabled before its entries are added, it snaps to the first once they are.
+		var items = Add<UIDraggablePanel>("Panel Items", new GameObject("UI Root 2").transform);
+		items.gameObject.AddComponent<UIPanel>();
+		var empty = Add<NorvitiaCenterOnChild>("Items Grid", items.transform);
+		EngineHost.Step();
+		Assert.Null(empty.centeredObject);
+		new GameObject("Item 0").transform.parent = empty.transform;
+		empty.Recenter();
+		Assert.Equal("Item 0", empty.centeredObject.name);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

@@ -99,7 +99,7 @@ namespace Norvitia
 
         public void Init2()
         {
-            ScreenEdgeX = (Globals.sp.cameraMain.pixelWidth / Globals.sp.cameraMain.pixelHeight * OriginalScreenHeight) / 2;
+            ScreenEdgeX = ((float)Globals.sp.cameraMain.pixelWidth / Globals.sp.cameraMain.pixelHeight * OriginalScreenHeight) / 2;
         }
 
         //
