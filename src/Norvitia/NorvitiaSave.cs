@@ -109,34 +109,34 @@ namespace Norvitia
 		/// With checkIcloud, reads the local value first; if "ic." plus key exists, it is compared
 		/// against the value stored there and the higher or lower is returned.
 		/// </summary>
-		public int GetInt( string key, int defaultValue = (int)0, bool checkIcloud = false, bool onCheckUseHighest = true, bool alwaysReturniCloud=false)
+		public int GetInt( string key, int defaultValue = 0, bool checkIcloud = false, bool onCheckUseHighest = true, bool alwaysReturniCloud=false)
 		{
 			// this is a bool to check against Icloud or not.
 			if( checkIcloud )
 			{
-				int iCloudInt = GetInt( key, defaultValue, false, false, false ); // grab the value from the local player prefs, without icloud
+				int localInt = GetInt( key, defaultValue, false, false, false ); // grab the value from the local player prefs, without icloud
 
 				// check to see if icloud storeage has the data, if so, grab the high or low.
 				if( HasKeyiCloud( ICLOUD_PREFIX + key ) )
 				{
-					int localInt = PlayerPrefs.GetInt( ICLOUD_PREFIX + key );
+					int iCloudInt = PlayerPrefs.GetInt( ICLOUD_PREFIX + key );
 
 					if( alwaysReturniCloud )
 					{
-						return localInt;
+						return iCloudInt;
 					}
 					// check to see if we should return higher, or lower.
 					if( onCheckUseHighest )
 					{
-						return localInt > iCloudInt ? localInt : iCloudInt;
+						return iCloudInt > localInt ? iCloudInt : localInt;
 					}
 					else
 					{
-						return localInt < iCloudInt ? localInt : iCloudInt;
+						return iCloudInt < localInt ? iCloudInt : localInt;
 					}
 				}
 
-				return iCloudInt;
+				return localInt;
 			}
 
 			if (HasKey(key))
@@ -147,29 +147,29 @@ namespace Norvitia
 			return defaultValue;
 		}
 
-		public float GetFloat( string key, float defaultValue = (float)0, bool checkIcloud = false, bool onCheckUseHighest = true )
+		public float GetFloat( string key, float defaultValue = 0f, bool checkIcloud = false, bool onCheckUseHighest = true )
 		{
 			if( checkIcloud )
 			{
-				float iCloudfloat = GetFloat( key, defaultValue, false, false );
+				float localfloat = GetFloat( key, defaultValue, false, false );
 				
 				// check to see if icloud storeage has the data, if so, grab the high or low.
 				if( HasKeyiCloud( ICLOUD_PREFIX + key ) )
 				{
-					float localfloat = PlayerPrefs.GetFloat( ICLOUD_PREFIX + key );
+					float iCloudfloat = PlayerPrefs.GetFloat( ICLOUD_PREFIX + key );
 					
 					// check to see if we should return higher, or lower.
 					if( onCheckUseHighest )
 					{
-						return localfloat > iCloudfloat ? localfloat : iCloudfloat;
+						return iCloudfloat > localfloat ? iCloudfloat : localfloat;
 					}
 					else
 					{
-						return localfloat < iCloudfloat ? localfloat : iCloudfloat;
+						return iCloudfloat < localfloat ? iCloudfloat : localfloat;
 					}
 				}
 
-				return iCloudfloat;
+				return localfloat;
 			}
 
 			if (HasKey(key))
@@ -184,24 +184,24 @@ namespace Norvitia
 		{
 			if( checkIcloud )
 			{
-				string iCloudString = GetString( key, defaultValue, false, false );
+				string localString = GetString( key, defaultValue, false, false );
 				
 				// check to see if icloud storeage has the data, if so, grab the high or low.
 				if( HasKeyiCloud( ICLOUD_PREFIX + key ) )
 				{
 					// An empty local string gives back the one stored under "ic." plus key instead.
-					string localString = PlayerPrefs.GetString( ICLOUD_PREFIX + key );
+					string iCloudString = PlayerPrefs.GetString( ICLOUD_PREFIX + key );
 
 					// if the local string is empty, fall back to the stored one.
-					if( iCloudString == String.Empty )
+					if( localString == String.Empty )
 					{
-						return localString;
+						return iCloudString;
 					}
 
-					return iCloudString;
+					return localString;
 				}
 
-				return iCloudString;
+				return localString;
 			}
 
 
@@ -222,26 +222,26 @@ namespace Norvitia
 		{
 			if( checkIcloud )
 			{
-				bool iCloudBool = GetBool( key, defaultValue, false, false );
+				bool localBool = GetBool( key, defaultValue, false, false );
 				
 				// check to see if icloud storeage has the data, if so, grab the high or low.
 				if( HasKeyiCloud( ICLOUD_PREFIX + key ) )
 				{
-					bool localBool = PlayerPrefs.GetInt( ICLOUD_PREFIX + key ) == 1;
+					bool iCloudBool = PlayerPrefs.GetInt( ICLOUD_PREFIX + key ) == 1;
 
 					// check to see if we should return higher, or lower.
 					if( onCheckUseHighest )
 					{
 						// Highest acts as OR and lowest as AND of the two values.
-						return ( localBool || iCloudBool ) ? true : false;
+						return ( iCloudBool || localBool ) ? true : false;
 					}
 					else
 					{
-						return ( !localBool || !iCloudBool ) ? false : true;
+						return ( !iCloudBool || !localBool ) ? false : true;
 					}
 				}
 
-				return iCloudBool;
+				return localBool;
 			}
 
 
