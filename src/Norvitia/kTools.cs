@@ -28,8 +28,7 @@ namespace Norvitia
 			{
 				if( _sp == null )
 				{
-					kTools newSetControl = new kTools();
-					_sp = newSetControl; 
+					_sp = new kTools();
 				}
 				else
 				{
@@ -55,17 +54,17 @@ namespace Norvitia
 		}
 
 		//check to see if the passed in received string is an integer
-		public bool IsNumericInt( string num )
+		public bool IsNumericInt( string text )
 		{
 			int result;
-			return int.TryParse( num, out result );
+			return int.TryParse( text, out result );
 		}
 
 		//check to see if the passed in received string is a float
-		public bool IsNumericFloat( string num )
+		public bool IsNumericFloat( string text )
 		{
 			float result;
-			return float.TryParse( num, out result );
+			return float.TryParse( text, out result );
 		}
 
 		//Remove all non character and digit characters from a string
@@ -93,12 +92,12 @@ namespace Norvitia
 
 		public Vector3 RoundToIntVector3( Vector3 org )
 		{
-			return new Vector3( (float)Mathf.RoundToInt(org.x ), (float)Mathf.RoundToInt(org.y ), (float)Mathf.RoundToInt(org.z ) );
+			return new Vector3( Mathf.RoundToInt(org.x ), Mathf.RoundToInt(org.y ), Mathf.RoundToInt(org.z ) );
 		}
 
 		public Vector4 RoundToIntVector4( Vector4 org )
 		{
-			return new Vector4( (float)Mathf.RoundToInt(org.x ), (float)Mathf.RoundToInt(org.y ), (float)Mathf.RoundToInt(org.z ), (float)Mathf.RoundToInt(org.w ) );
+			return new Vector4( Mathf.RoundToInt(org.x ), Mathf.RoundToInt(org.y ), Mathf.RoundToInt(org.z ), Mathf.RoundToInt(org.w ) );
 		}
 
 		public bool UsePixelPerfectOnNgui()
