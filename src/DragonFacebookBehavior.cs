@@ -355,9 +355,9 @@ public class DragonFacebookBehavior : MonoBehaviour
             return;
         }
 
-        FacebookFriend[] fff = this.ParseFacebookUserInfo(result, true);
+        FacebookFriend[] parsedPlayer = this.ParseFacebookUserInfo(result, true);
 
-        if (fff != null && fff.Length > 0 && fff[0] != null)
+        if (parsedPlayer != null && parsedPlayer.Length > 0 && parsedPlayer[0] != null)
         {
             #region "Update current player listObject"
             // Keep the existing UI row of the player, so a refetch reuses it instead of creating a
@@ -370,11 +370,11 @@ public class DragonFacebookBehavior : MonoBehaviour
             }
 
             currentPlayer = null;
-            currentPlayer = fff[0];
+            currentPlayer = parsedPlayer[0];
             // This clears the reference in the parsed array, so only currentPlayer refers to this
             // object.
-            fff[0] = null; //Remove this object from the fftable
-            fff = null;
+            parsedPlayer[0] = null;
+            parsedPlayer = null;
 
             if (tempOldListObject != null)
                 currentPlayer.listObject = tempOldListObject;
@@ -898,38 +898,38 @@ public class DragonFacebookBehavior : MonoBehaviour
         // The flag is set first, so whichever fetch callback finishes second cannot merge again.
         hasMergedLists = true;
 
-        #region "Get Resize Index"
-        bool hasResized = false;
-        for (int set = 0; set < friends.Length; set++)
+        #region "Place Current Player"
+        bool hasPlacedPlayer = false;
+        for (int slot = 0; slot < friends.Length; slot++)
         {
-            if (!hasResized)
+            if (!hasPlacedPlayer)
             {
                 // The first null slot is normally the spare slot reserved by
                 // ParseFacebookUserInfo. The player lands there only if no earlier entry already
                 // had the player's uid.
-                if (friends[set] == null)
+                if (friends[slot] == null)
                 {
                     if (currentPlayer != null)
                     {
-                        friends[set] = currentPlayer;
-                        hasResized = true;
+                        friends[slot] = currentPlayer;
+                        hasPlacedPlayer = true;
                     }
                 }
-                else if (friends[set].uid == currentPlayer.uid)
+                else if (friends[slot].uid == currentPlayer.uid)
                 {
-                    if (friends[set].listObject != null)
+                    if (friends[slot].listObject != null)
                     {
-                        currentPlayer.listObject = friends[set].listObject;
+                        currentPlayer.listObject = friends[slot].listObject;
                     }
 
-                    friends[set] = currentPlayer;
-                    hasResized = true;
+                    friends[slot] = currentPlayer;
+                    hasPlacedPlayer = true;
                 }
             }
 
             // Runs for every slot, including entries after the player was placed. It needs every
             // slot to be non-null.
-            friends[set].name = FixPersonName(friends[set].name);
+            friends[slot].name = FixPersonName(friends[slot].name);
         }
         #endregion
 
@@ -956,9 +956,9 @@ public class DragonFacebookBehavior : MonoBehaviour
     /// This drops one character at a time and adds "...". It stops once the printed width times the
     /// label's x scale fits under lineWidth. A name that fits at once is returned whole.
     /// </summary>
-    string GetProcessedFriendName(FacebookFriend f, UILabel n)
+    string GetProcessedFriendName(FacebookFriend f, UILabel label)
     {
-        int ii = f.name.Length;
+        int nameLength = f.name.Length;
         string newFriendName = string.Empty;
         Vector2 textSize;
         Vector3 localScale;
@@ -968,27 +968,27 @@ public class DragonFacebookBehavior : MonoBehaviour
 
         do
         {
-            if (ii < f.name.Length)
-                newFriendName = f.name.Substring(0, ii) + "...";
+            if (nameLength < f.name.Length)
+                newFriendName = f.name.Substring(0, nameLength) + "...";
             else
-                newFriendName = f.name.Substring(0, ii);
+                newFriendName = f.name.Substring(0, nameLength);
 
-            textSize = n.font.CalculatePrintedSize(newFriendName, false, UIFont.SymbolStyle.Colored);
+            textSize = label.font.CalculatePrintedSize(newFriendName, false, UIFont.SymbolStyle.Colored);
 
             float width = textSize.x;
-            localScale = n.cachedTransform.localScale;
+            localScale = label.cachedTransform.localScale;
 
-            if (width * localScale.x >= n.lineWidth)
+            if (width * localScale.x >= label.lineWidth)
             {
-                ii--;
-                newFriendName = f.name.Substring(0, ii) + "...";
+                nameLength--;
+                newFriendName = f.name.Substring(0, nameLength) + "...";
             }
 
-            textSize2 = n.font.CalculatePrintedSize(newFriendName, false, UIFont.SymbolStyle.Colored);
+            textSize2 = label.font.CalculatePrintedSize(newFriendName, false, UIFont.SymbolStyle.Colored);
 
             width2 = textSize2.x;
-            localScale2 = n.cachedTransform.localScale;
-        } while (width2 * localScale2.x >= n.lineWidth);
+            localScale2 = label.cachedTransform.localScale;
+        } while (width2 * localScale2.x >= label.lineWidth);
 
         return newFriendName;
     }
@@ -1065,8 +1065,7 @@ public class DragonFacebookBehavior : MonoBehaviour
         // Pixel-perfect mode uses the real screen height instead. The result is at least 2, so the
         // scale is at most 1. For example, 2/640 = 0.003125.
         activeHeight = Mathf.Max(2f, pixelPerfectEnabled == true ? Screen.height : activeHeight);
-        float num = 2f / (float)activeHeight;
-        return num;
+        return 2f / activeHeight;
     }
     #endregion
 
@@ -1081,8 +1080,8 @@ public class DragonFacebookBehavior : MonoBehaviour
         {
             // The world x of the screen's left edge, converted back to UI units and doubled, gives
             // the full width in UI units.
-            float num = 1f / this.CalculateScale();
-            return -(Norvitia.Globals.sp.adminBehavior.GuiCamera.ScreenToWorldPoint(Vector3.zero).x * (float)num * 2f);
+            float uiUnitsPerWorldUnit = 1f / this.CalculateScale();
+            return -(Norvitia.Globals.sp.adminBehavior.GuiCamera.ScreenToWorldPoint(Vector3.zero).x * uiUnitsPerWorldUnit * 2f);
         }        
     }
     #endregion
@@ -1457,13 +1456,13 @@ public class DragonFacebookBehavior : MonoBehaviour
             // Both inputs are read as ASCII, so non-ASCII characters are replaced before hashing
             // and encryption.
             byte[] data = Encoding.ASCII.GetBytes(text);
-            byte[] data2 = Encoding.ASCII.GetBytes(objectName);
+            byte[] objectNameData = Encoding.ASCII.GetBytes(objectName);
 
             var sha256 = new SHA256Managed();
-            byte[] key = sha256.ComputeHash(data2);
+            byte[] key = sha256.ComputeHash(objectNameData);
 
             var md5 = new MD5CryptoServiceProvider();
-            byte[] vector = md5.ComputeHash(data2);
+            byte[] vector = md5.ComputeHash(objectNameData);
 
             var algorithm = Rijndael.Create();
             cleaned = Convert.ToBase64String(algorithm.CreateEncryptor(key, vector).TransformFinalBlock(data, 0, data.Length));
@@ -1843,9 +1842,9 @@ public class DragonFacebookBehavior : MonoBehaviour
         else
         {
             NGUITools.SetActive(panelSocialConnectToFacebook.gameObject, true);
-            UILabel g = panelSocialConnectToFacebookInner.FindChild("2. LabelGetCoins").GetComponent<UILabel>();
-            g.text = Norvitia.Globals.sp.GameTextCore.GetText("facebook login tease 2").Replace("#", OnlineOptions.rewardConnectFB.ToString("#,##0"));
-            g.MarkAsChanged();
+            UILabel labelGetCoins = panelSocialConnectToFacebookInner.FindChild("2. LabelGetCoins").GetComponent<UILabel>();
+            labelGetCoins.text = Norvitia.Globals.sp.GameTextCore.GetText("facebook login tease 2").Replace("#", OnlineOptions.rewardConnectFB.ToString("#,##0"));
+            labelGetCoins.MarkAsChanged();
             Go.to(panelSocialConnectToFacebookInner, 0.4f, new TweenConfig().localPosition(new Vector3(0f, 0f, panelSocialConnectToFacebookInner.localPosition.z), false).setEaseType(EaseType.SineOut));
         }
     }
