@@ -149,7 +149,7 @@ public class DragonConnection {
 
 	public void RequestEnterInvite(string inviteID) {
 		reqType = RequestType.EnterInvite;
-		if (Globals.sp.options.currentPlayerDID == -1 || inviteID.Length < 6) return;
+		if (Globals.sp.options.currentPlayerDID == -1 || inviteID.Length < InviteIdLength) return;
 		DragonInviteUp input = new DragonInviteUp();
 		input.did = Globals.sp.options.currentPlayerDID;
 		input.inviteID = inviteID;
@@ -180,8 +180,8 @@ public class DragonConnection {
 		jsonString = Globals.sp.facebookBehavior.CleanString(jsonString);
 		if (jsonString == string.Empty)
 			return;
-		form.AddField("ReqType", (int)reqType);
-		form.AddField("ReqData", jsonString);
+		form.AddField(KeyNameReqType, (int)reqType);
+		form.AddField(KeyNameReqData, jsonString);
 		www = new WWW(RequestURL, form);
 		timeLastRequestSent = DateTime.Now;
 		Globals.sp.adminBehavior.StartCoroutine(WaitForResponse(www));
