@@ -61,15 +61,15 @@ public class AddonManager
 		index++;
 		equipment[index] = new Equipment(Equipment.Type.FasterTrains,"FT",	"item faster trains",		this,	"item faster trains description",		1500,"equipment-fastertrains", true);
 		index++;
-		equipment[index] = new Equipment(Equipment.Type.StartupPowerup,"SP","item startup powerup",		this,	"item startup powerup description",		KillBoost2Count,"equipment-startuppowerup");
+		equipment[index] = new Equipment(Equipment.Type.StartupPowerup,"SP","item startup powerup",		this,	"item startup powerup description",		500,"equipment-startuppowerup");
 		index++;
-		equipment[index] = new Equipment(Equipment.Type.KillsBonus250,"KB",	"item kills bonus",			this,	"item kills bonus description",			DoubleCoinsLevel1,"equipment-killbonus");
+		equipment[index] = new Equipment(Equipment.Type.KillsBonus250,"KB",	"item kills bonus",			this,	"item kills bonus description",			1000,"equipment-killbonus");
 		index++;
 		equipment[index] = new Equipment(Equipment.Type.KillBoost1,	"K1",	"item kill boost 100",		this,	"item kill boost 100 description",		250,"equipment-killboost1");
 		index++;
 		equipment[index] = new Equipment(Equipment.Type.KillBoost2,	"K2",	"item kill boost 500",		this,	"item kill boost 500 description",		1800,"equipment-killboost2");
 		index++;
-		equipment[index] = new Equipment(Equipment.Type.WaveBoost1,	"W1",	"item wave boost 2",		this,	"item wave boost 2 description",		KillBoost2Count,"equipment-waveboost1", false);
+		equipment[index] = new Equipment(Equipment.Type.WaveBoost1,	"W1",	"item wave boost 2",		this,	"item wave boost 2 description",		500,"equipment-waveboost1", false);
 		index++;
 		equipment[index] = new Equipment(Equipment.Type.WaveBoost2,	"W2",	"item wave boost 4",		this,	"item wave boost 4 description",		1500,"equipment-waveboost2");
 		index++;
