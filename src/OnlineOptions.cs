@@ -82,15 +82,15 @@ public class OnlineOptions {
 				newindex = text.Length;
 			}
 
-			string part = text.Substring(index, newindex - index);
-			string part2 = part;
+			string key = text.Substring(index, newindex - index);
+			string value = key;
 
-			part = part.Substring(0, Math.Max(part.IndexOf("="), 0)).Trim();
-			part2 = part2.Substring(part2.IndexOf("=")+1).Trim();
+			key = key.Substring(0, Math.Max(key.IndexOf("="), 0)).Trim();
+			value = value.Substring(value.IndexOf("=")+1).Trim();
 			
-			if(part != null && part.Length > 0 && 
-			   part2 != null && part2.Length > 0) {
-				RetrieveValue(part, part2);
+			if(key != null && key.Length > 0 && 
+			   value != null && value.Length > 0) {
+				RetrieveValue(key, value);
 			}
 			
 			// Moves past the ';' that ended this pair. The loop stops once no text follows.
