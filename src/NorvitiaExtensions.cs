@@ -1,7 +1,7 @@
 public static class NorvitiaExtensions
 {
-    public static void SetText(this UILabel st, string txt)
+    public static void SetText(this UILabel label, string text)
     {
-        st.text = txt;
+        label.text = text;
     }
 }

@@ -123,11 +123,11 @@ namespace AlsaLix
 			
 			if( categories != null )
 			{
-				foreach( AchievementCategory a in categories )
+				foreach( AchievementCategory c in categories )
 				{
-					if( name == a.name )
+					if( name == c.name )
 					{
-						return a;
+						return c;
 					}
 				}
 			}
@@ -158,18 +158,18 @@ namespace AlsaLix
 				if( count > 0 )
 				{
 					
-					Achievement[] a = new Achievement[ count ];
+					Achievement[] inCategory = new Achievement[ count ];
 					int i = 0;
-					foreach( Achievement x in achievements )
+					foreach( Achievement a in achievements )
 					{
-						if( x.category.name == categoryName )
+						if( a.category.name == categoryName )
 						{
-							a[i] = x;
+							inCategory[i] = a;
 							i++;
 						}
 					}
 					
-					return a;
+					return inCategory;
 					
 				}
 				
