@@ -101,7 +101,7 @@ public class AdminBehavior : MonoBehaviour
         SetGameState(GameState.StartMenu);
         // Runs after the Globals references above are assigned.
         Globals.sp.achievementManager.db.notifier.Setup();
-        Globals.sp.currentPlatform.Init3();
+        Globals.sp.currentPlatform.InitMainScene();
         SceneLogo.SetHardwareMouse();
         SetupArenaBackground();
         equipCannonBehaviorLeft.Init(true);
@@ -132,7 +132,7 @@ public class AdminBehavior : MonoBehaviour
 
     private void Start()
     {
-        Globals.sp.currentPlatform.Init2();
+        Globals.sp.currentPlatform.InitScreenEdge();
         Globals.sp.audioManager.PlayAudienceAmbient();
         OnlineOptions.Update();
         NorvitiaNetwork.Instance.CheckForNewMessage();

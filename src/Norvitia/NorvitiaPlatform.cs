@@ -81,7 +81,7 @@ namespace Norvitia
             EnablePaymentEvents();
         }
 
-        public void Init3()
+        public void InitMainScene()
         {
             Globals.sp.cameraMain.orthographicSize = OriginalScreenHeight2;
 
@@ -97,7 +97,7 @@ namespace Norvitia
             }
         }
 
-        public void Init2()
+        public void InitScreenEdge()
         {
             ScreenEdgeX = ((float)Globals.sp.cameraMain.pixelWidth / Globals.sp.cameraMain.pixelHeight * OriginalScreenHeight) / 2;
         }
