@@ -242,14 +242,13 @@ public class DragonConnection {
 	/// method to decrypt the server response and format it for input into jsonString
 	/// </summary>
 	/// <param name="text"></param>
-	/// <param name="modif"></param>
+	/// <param name="passPhrase"></param>
 	/// <returns></returns>
-	public string OpenResponse(string text, string modif) {
+	public string OpenResponse(string text, string passPhrase) {
 		string returned = string.Empty;
 		if (text.Length == 0) return string.Empty;
 		try {
 			byte[] encrypted = Convert.FromBase64String(text);
-			string passPhrase = modif;
 			byte[] input = Encoding.ASCII.GetBytes(passPhrase + "SALT_PLACEHOLDER");
 			SHA256Managed sha = new SHA256Managed();
 			byte[] pass = sha.ComputeHash(input);

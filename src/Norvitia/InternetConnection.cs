@@ -34,7 +34,7 @@ namespace Norvitia
 		/// <summary>
 		/// Returns the error text, or empty when there is no request or no error.
 		/// </summary>
-		public string GetResult()
+		public string GetError()
 		{
 			if( www != null)
 			{
