@@ -66,11 +66,11 @@ public class IngameButtonsBehavior : NorvitiaMonoBehaviour
         // that game.
         if (Globals.sp.savegame.addonManager.selectionManager.IsSelected(Equipment.Type.KillBoost2))
         {
-            lastKillMilestone = 500;
+            lastKillMilestone = AddonManager.KillBoost2Count;
         }
         else if (Globals.sp.savegame.addonManager.selectionManager.IsSelected(Equipment.Type.KillBoost1))
         {
-            lastKillMilestone = 100;
+            lastKillMilestone = AddonManager.KillBoost1Count;
         }
     }
 
@@ -121,7 +121,7 @@ public class IngameButtonsBehavior : NorvitiaMonoBehaviour
                 // There is no bonus in Slaughter or Crossing mode.
                 if (AddonManager.KillsBonus25Active && Globals.sp.gameMode != Globals.GameMode.Slaughter && Globals.sp.gameMode != Globals.GameMode.Crossing)
                 {
-                    int amount = 25000;
+                    int amount = AddonManager.KillsBonus250Sum;
 
                     if (killsBonusScoreAdder != null)
                     {

@@ -78,7 +78,7 @@ public class RailBehavior : MonoBehaviour
         }
 
         //Set it off screen at first but not too far since the collider is also moved
-        fireTransform.localPosition = new Vector3(-1000, -1000, -7);
+        fireTransform.localPosition = new Vector3(-1000, -1000, firePositionZ);
         isFireOn = false;
         deInitFlames = false;
 
@@ -128,7 +128,7 @@ public class RailBehavior : MonoBehaviour
 
     public void InitFireTrain()
     {
-        fireTransform.localPosition = new Vector3(0, 20, -7);
+        fireTransform.localPosition = new Vector3(0, 20, firePositionZ);
         deInitFlames = false;
     }
 
@@ -149,7 +149,7 @@ public class RailBehavior : MonoBehaviour
 
     private void TurnOffFlames()
     {
-        fireTransform.localPosition = new Vector3(-1000, -1000, -7);
+        fireTransform.localPosition = new Vector3(-1000, -1000, firePositionZ);
     }
 
     //Called when a actual burning flame is to be spawned, without game science involved
@@ -182,7 +182,7 @@ public class RailBehavior : MonoBehaviour
                     animSpriteFires[(int)firePosition].Play(animIdBurnHorizontal);
 
                     //Start timer
-                    fireTimers[(int)firePosition].Start(2f);
+                    fireTimers[(int)firePosition].Start(BonusItemBehavior.FireTime);
 
                     //Setup fire
                     colliderFires[(int)firePosition].enabled = true;
@@ -197,7 +197,7 @@ public class RailBehavior : MonoBehaviour
                         animSpriteFires[((int)firePosition) - 1].Play(animIdBurnHorizontal);
 
                         //Start timer
-                        fireTimers[((int)firePosition) - 1].Start(2f);
+                        fireTimers[((int)firePosition) - 1].Start(BonusItemBehavior.FireTime);
 
                         //Setup fire
                         colliderFires[((int)firePosition) - 1].enabled = true;
@@ -232,7 +232,7 @@ public class RailBehavior : MonoBehaviour
                     animSpriteFires[(int)firePosition].Play(animIdBurnVertical);
 
                     //Start timer
-                    fireTimers[(int)firePosition].Start(2f);
+                    fireTimers[(int)firePosition].Start(BonusItemBehavior.FireTime);
 
                     //Setup fire
                     colliderFires[(int)firePosition].enabled = true;
@@ -248,7 +248,7 @@ public class RailBehavior : MonoBehaviour
                         animSpriteFires[((int)firePosition) - 1].Play(animIdBurnVertical);
 
                         //Start timer
-                        fireTimers[((int)firePosition) - 1].Start(2f);
+                        fireTimers[((int)firePosition) - 1].Start(BonusItemBehavior.FireTime);
 
                         //Setup fire
                         colliderFires[((int)firePosition) - 1].enabled = true;

@@ -31,7 +31,7 @@ public class ScoreAdderBehavior : MonoBehaviour
     public tk2dSprite ScoreLevel;
     public Transform ScoreLevelTransform;
 
-    private int ComboLimit = 8;
+    private int ComboLimit = CurrentGameStats.ComboMinimum;
     public int[] SpriteIds;
 
     private int score;
@@ -139,7 +139,7 @@ public class ScoreAdderBehavior : MonoBehaviour
 
 
         // Setting the score label
-        if (isComboMessage && kills >= 8)
+        if (isComboMessage && kills >= CurrentGameStats.ComboMinimum)
         {
         }
         else
@@ -160,11 +160,11 @@ public class ScoreAdderBehavior : MonoBehaviour
         if (Globals.sp.gameMode == Globals.GameMode.Slaughter)
         {
             // Slaughter mode needs twice as many kills before combo badges show.
-            ComboLimit = 16;
+            ComboLimit = CurrentGameStats.ComboMinimumSlaughter;
         }
         else
         {
-            ComboLimit = 8;
+            ComboLimit = CurrentGameStats.ComboMinimum;
         }
 
         Vector3 source2;
@@ -236,7 +236,7 @@ public class ScoreAdderBehavior : MonoBehaviour
     {
         // Combo score grows with the square, e.g. a combo of 5 gives 5*10*5 = 250, tripled to 750
         // with a multiplier of 3.
-        int d = ((comboCount) * (10 * comboCount));
+        int d = ((comboCount) * (ScoreBehavior.STANDARD_KILL_SCORE * comboCount));
 
         // The multiplier is truncated to an int, and the factor is applied only when it is clearly
         // above 1.
@@ -284,8 +284,8 @@ public class ScoreAdderBehavior : MonoBehaviour
 
             if (level < 0)
                 level = 0;
-            else if (level > 7)
-                level = 7;
+            else if (level > maxScoreLevel)
+                level = maxScoreLevel;
 
             ScoreLevel.spriteId = GetScoreLevelImage(level);
             ScoreLevel.MakePixelPerfect();

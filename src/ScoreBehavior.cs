@@ -224,6 +224,6 @@ public class ScoreBehavior : MonoBehaviour
 
     private int GetScore(int comboCount)
     {
-        return comboCount * 100;
+        return comboCount * CurrentGameStats.ComboBonusPerKill;
     }
 }

@@ -60,12 +60,12 @@ namespace Norvitia
 			
 			if(Globals.sp.savegame.addonManager.selectionManager.IsSelected(Equipment.Type.KillBoost2))
 			{
-				AddonManager.KillBoostAmount = 500;
+				AddonManager.KillBoostAmount = AddonManager.KillBoost2Count;
 				Globals.sp.savegame.addonManager.ConsumeEquipment(Equipment.Type.KillBoost2);
 			}
 			else if(Globals.sp.savegame.addonManager.selectionManager.IsSelected(Equipment.Type.KillBoost1))
 			{
-				AddonManager.KillBoostAmount = 100;
+				AddonManager.KillBoostAmount = AddonManager.KillBoost1Count;
 				Globals.sp.savegame.addonManager.ConsumeEquipment(Equipment.Type.KillBoost1);
 			}
 			else
@@ -77,7 +77,7 @@ namespace Norvitia
 			{
 				// Multiplying by zero makes the boost award no points, so the score-bonus scaling
 				// and rounding below always yield 0.
-				AddonManager.KillBoostPoints = AddonManager.KillBoostAmount * 0;
+				AddonManager.KillBoostPoints = AddonManager.KillBoostAmount * AddonManager.KillBoostPointsPerKill;
 
 				int scorebonusLevel = Globals.sp.savegame.addonManager.GetUpgradeLevel(Upgrade.Type.ScoreBonus);
 				if(scorebonusLevel == 3)			AddonManager.KillBoostPoints = (int)(AddonManager.KillBoostPoints * 1.8f);

@@ -347,13 +347,13 @@ namespace Norvitia
 				switch (this.roundNo)
 				{
 				case 1:
-					this.numZombiesInWave = 30;
+					this.numZombiesInWave = ZombieCountRound1;
 					killReqFactor = 1;
 					this.newZombieFrequency = 0.35f;
 					this.maxNumActiveZombies = 10;
 					break;
 				case 2:
-					this.numZombiesInWave = 60;
+					this.numZombiesInWave = ZombieCountRound2;
 					killReqFactor = 1;
 					this.newZombieFrequency = 0.45f;
 					break;
@@ -453,17 +453,17 @@ namespace Norvitia
 								this.timerState.Start(15f);
 								return 0;
 							}
-							// The gap is (1 + cos) * 1.7, clamped to 0.1..1.8 to match the
-							// MinTime/MaxTime constants. Example: cos = 0 gives 1.7 seconds, and
+							// The gap is (1 + cos) * 1.7, clamped between the MinTime and
+							// MaxTime constants, 0.1 and 1.8. Example: cos = 0 gives 1.7 seconds, and
 							// cos = -1 gives 0, which is raised to 0.1.
 							float waitLength = (1f + Mathf.Cos(this.frequencyCounter)) * 1.7f;
-							if (waitLength < 0.1f)
+							if (waitLength < MinTimeToWaitBetweenZombies)
 							{
-								waitLength = 0.1f;
+								waitLength = MinTimeToWaitBetweenZombies;
 							}
-							if (waitLength > 1.8f)
+							if (waitLength > MaxTimeToWaitBetweenZombies)
 							{
-								waitLength = 1.8f;
+								waitLength = MaxTimeToWaitBetweenZombies;
 							}
 							this.timerState.Start(waitLength);
 							this.lastTimerLength = waitLength;
