@@ -64,8 +64,7 @@ public class ZombieDyingBehavior : Norvitia.NorvitiaMonoBehaviour
     UnityEngine.Vector3 zombiePosition;
 
     /// <summary>
-    /// Init and Deactivate also use this value as the x of the parking position, so changing the
-    /// fall rate also moves where idle effects are parked.
+    /// Added to each limb's y speed every second.
     /// </summary>
     public const float Gravity = -700f;
 
@@ -136,7 +135,7 @@ public class ZombieDyingBehavior : Norvitia.NorvitiaMonoBehaviour
 
         TheTransform = this.transform;
         // Parks the effect away from the play area until it is activated.
-        TheTransform.position = new UnityEngine.Vector3(Gravity, -800f, -3f);
+        TheTransform.position = new UnityEngine.Vector3(-700f, -800f, -3f);
     }
 
     public override void OnGamePaused()
@@ -681,7 +680,7 @@ public class ZombieDyingBehavior : Norvitia.NorvitiaMonoBehaviour
 
         // Parks the effect back at the position Init uses; the move to zero above is replaced
         // here.
-        TheTransform.position = new UnityEngine.Vector3(Gravity, -800f, -3f);
+        TheTransform.position = new UnityEngine.Vector3(-700f, -800f, -3f);
 
         timeActive = 0f;
 
