@@ -168,7 +168,7 @@ public class RailBehavior : MonoBehaviour
                 //Normalize position and make positive numbers by adding
                 float firePosition = (trainBehavior.trans.position.x+1045.0f) / positionInterval;
                 //Spread values from 0 to size of fire array
-                firePosition *= (float)animSpriteFires.Length;
+                firePosition *= animSpriteFires.Length;
 
 
                 // Positions past -155 give an index at or beyond the array length and are skipped,
@@ -219,7 +219,7 @@ public class RailBehavior : MonoBehaviour
                 //Want bypass length of rail (90), so adding -90 to compare it correctly to our min position
                 float firePosition = Mathf.Abs(trainBehavior.trans.position.y - 90f) / Mathf.Abs(positionInterval);
                 //Spread values from 0 to size of fire array
-                firePosition *= (float)animSpriteFires.Length;
+                firePosition *= animSpriteFires.Length;
 
 
                 //Check bounds of array

@@ -800,23 +800,21 @@ public class ZombieBehavior : NorvitiaMonoBehaviour {
     public void CollisionWithTrain(TrainBehavior train = null) {
         if (state != ZombieState.killed) {
             bool deathIsLegal = true;
-            TrainBehavior trainBehavior = null;
 
-            trainBehavior = train;
-            if (trainBehavior.state == TrainBehavior.TrainState.driving) {
+            if (train.state == TrainBehavior.TrainState.driving) {
                 deathIsLegal = true;
             } else {
                 deathIsLegal = false;
             }
 
             if (type == ZombieType.fatso) {
-                FatsoExploded(trainBehavior);
+                FatsoExploded(train);
             }
 
             Globals.sp.audioManager.PlayZombieSplat(this);
             if (deathIsLegal) {
                 Globals.sp.zombieEmitterBehavior.ActivateZombieDying(this, false);
-                Globals.sp.adminBehavior.RegisterZombieKill(trainBehavior, AdminBehavior.ZombieKillType.Train, type);
+                Globals.sp.adminBehavior.RegisterZombieKill(train, AdminBehavior.ZombieKillType.Train, type);
                 trans.position = new Vector3 (-700f, -700f, 2.0f);
                 state = ZombieState.killed;
             }

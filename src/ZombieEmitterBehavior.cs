@@ -355,9 +355,7 @@ public class ZombieEmitterBehavior : MonoBehaviour {
     /// <returns>The random bonus location.</returns>
     public Vector3 GetRandomBonusLocation() {
         // The location is fixed at (360, 215) in spite of the method name.
-        float randomX = 360;
-        float randomY = 215;
-        return new Vector3(randomX, randomY, -5);
+        return new Vector3(360, 215, -5);
     }
 
     /// <summary>

@@ -232,7 +232,7 @@ namespace Norvitia
 				{
 					// The boosted kill count climbs over the 2 second boost timer. Once the timer
 					// is done, the exact amount is written.
-					Globals.sp.savegame.currentGameStats.numZombiesKilled = (int)((float)AddonManager.KillBoostAmount * this.timerStartBoost.GetProgress());
+					Globals.sp.savegame.currentGameStats.numZombiesKilled = (int)(AddonManager.KillBoostAmount * this.timerStartBoost.GetProgress());
 					Globals.sp.scoreBehaviorKills.UpdateKillCount();
 					return 0;
 				}
@@ -390,7 +390,7 @@ namespace Norvitia
 				{
 					// The opening burst spawns one zombie per frame. It stops at the active cap or
 					// at 10% of the wave, e.g. 3 zombies for a wave of 30.
-					if (this.zeb.numActiveZombies < this.maxNumActiveZombies && (float)this.zeb.numActiveZombies < (float)this.numZombiesInWave * 0.1f)
+					if (this.zeb.numActiveZombies < this.maxNumActiveZombies && this.zeb.numActiveZombies < this.numZombiesInWave * 0.1f)
 					{
 						ZombieBehavior freeZombie = this.zeb.GetFreeZombie();
 						if (freeZombie != null)
@@ -442,7 +442,7 @@ namespace Norvitia
 									isFinalWave = true;
 								}
 							}
-							else if ((float)zombiesLeft <= (float)this.maxNumActiveZombies * 1.2f && zombiesLeft <= this.zeb.numZombies)
+							else if (zombiesLeft <= this.maxNumActiveZombies * 1.2f && zombiesLeft <= this.zeb.numZombies)
 							{
 								isFinalWave = true;
 							}
@@ -651,7 +651,7 @@ namespace Norvitia
 							// The counter text rises with timer progress. Once the counted value
 							// would exceed the real kills it stops updating, until the exact text
 							// is written when the timer ends.
-							float countedProgress = (float)this.numZombiesInWave * this.timerState.GetProgress();
+							float countedProgress = this.numZombiesInWave * this.timerState.GetProgress();
 							int countedKills = (int)countedProgress;
 							if (countedKills <= this.roundKillCount)
 							{
