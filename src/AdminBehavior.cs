@@ -800,9 +800,9 @@ public class AdminBehavior : MonoBehaviour
         {
             this.railBehaviors = new RailBehavior[rails.Length];
             int index = 0;
-            foreach (GameObject gameObject in rails)
+            foreach (GameObject rail in rails)
             {
-                this.railBehaviors[index] = gameObject.GetComponent<RailBehavior>();
+                this.railBehaviors[index] = rail.GetComponent<RailBehavior>();
                 index++;
             }
         }
@@ -816,9 +816,9 @@ public class AdminBehavior : MonoBehaviour
     {
         trains = new GameObject[this.rails.Length];
         int index = 0;
-        foreach (GameObject gameObject in rails)
+        foreach (GameObject rail in rails)
         {            
-            trains[index] = gameObject.GetComponent<RailBehavior>().train;
+            trains[index] = rail.GetComponent<RailBehavior>().train;
             index++;
         }
     }
@@ -835,12 +835,12 @@ public class AdminBehavior : MonoBehaviour
         {
             trainBehavior.HitZombie();
         }
-        bool isModeFinished = false;
+        bool skipStats = false;
         if (Globals.sp.currentGameMode.isFinished)
         {
-            isModeFinished = true;
+            skipStats = true;
         }
-        if (!isModeFinished)
+        if (!skipStats)
         {
             switch (killType)
             {
@@ -853,8 +853,8 @@ public class AdminBehavior : MonoBehaviour
                     Globals.sp.savegame.allGameStats.numZombiesKilledByBurning++;
                     break;
                 case ZombieKillType.Prize:
-                    // Reuses the finished flag so Prize kills skip StatsZombieKilled below.
-                    isModeFinished = true;
+                    // Prize kills skip StatsZombieKilled below.
+                    skipStats = true;
                     break;
                 case ZombieKillType.Bullet:
                     CannonBehavior.killCount++;
@@ -864,7 +864,7 @@ public class AdminBehavior : MonoBehaviour
             }
         }
 
-        if (!isModeFinished)
+        if (!skipStats)
         {
             StatsZombieKilled(type);
         }

@@ -345,12 +345,12 @@ public class BonusItemBehavior : MonoBehaviour
 				// Doubles the remaining seconds so each integer step is half a second; the
 				// indicator blinks for the last 6 seconds, e.g. 5.3 s left gives 10.6, case 10,
 				// shown.
-				float timerLength = bonusTimer.GetLength() - bonusTimer.GetSeconds();
-				timerLength *= 2;
+				float halfSecondsLeft = bonusTimer.GetLength() - bonusTimer.GetSeconds();
+				halfSecondsLeft *= 2;
 				
-				if (timerLength < 12)
+				if (halfSecondsLeft < 12)
 				{
-					switch ((int)timerLength)
+					switch ((int)halfSecondsLeft)
 					{
 					case 11:
 						currentlyActiveRef.trans.position = currentlyActivePositionHide;

@@ -222,9 +222,9 @@ public class ZombieBehavior : NorvitiaMonoBehaviour {
         NGUITools.SetActive(animationToHide.gameObject, false);
     }
 
-    private void Show(tk2dAnimatedSprite animationToHide) {
-        animationToHide.transform.localPosition = new Vector3 (0.0f, 0.0f, 0.0f);
-        NGUITools.SetActive(animationToHide.gameObject, true);
+    private void Show(tk2dAnimatedSprite animationToShow) {
+        animationToShow.transform.localPosition = new Vector3 (0.0f, 0.0f, 0.0f);
+        NGUITools.SetActive(animationToShow.gameObject, true);
     }
 
     public void Init(bool firstTime = false) {

@@ -457,14 +457,14 @@ namespace Norvitia
 			
 			if (showClock)
 			{
-				bool removeMilis = false;
+				bool countDown = false;
 				if (Globals.sp.gameMode == Globals.GameMode.Slaughter)
-					removeMilis = true;
+					countDown = true;
 				if (Globals.sp.gameMode == Globals.GameMode.Crossing)
-					removeMilis = true;
+					countDown = true;
 				
-				// Crossing and Slaughter show the clock without milliseconds.
-				Globals.sp.gameClock.text = levelTimer.GetClockString(removeMilis, false, false, false, Globals.sp.gameMode == Globals.GameMode.Crossing);
+				// Crossing and Slaughter show the clock counting down, Crossing rounded up.
+				Globals.sp.gameClock.text = levelTimer.GetClockString(countDown, false, false, false, Globals.sp.gameMode == Globals.GameMode.Crossing);
 				Globals.sp.gameClock.Commit();
 			}
 			
