@@ -167,26 +167,26 @@ public class ScoreAdderBehavior : MonoBehaviour
             ComboLimit = CurrentGameStats.ComboMinimum;
         }
 
-        Vector3 source2;
+        Vector3 flyFrom;
 
         if (source != Vector3.zero)
         {
-            source2 = source;
+            flyFrom = source;
         }
         else if (isComboMessage)
         {
-            source2 = new Vector3(0, 0, 0);
+            flyFrom = new Vector3(0, 0, 0);
         }
         else if (train.type == TrainBehavior.TrainType.horizontal)
         {
-            source2 = new Vector3(-Globals.sp.currentPlatform.OriginalScreenWidth2 + 75 + ScoreLabel.GetMeshDimensionsForString(ScoreLabel.text).x / 2, train.GetColliderObject().transform.position.y, 0);       // Source is where the zombie hits the RECT on the left of the screen
+            flyFrom = new Vector3(-Globals.sp.currentPlatform.OriginalScreenWidth2 + 75 + ScoreLabel.GetMeshDimensionsForString(ScoreLabel.text).x / 2, train.GetColliderObject().transform.position.y, 0);       // Source is where the zombie hits the RECT on the left of the screen
         }
         else
         {
-            source2 = new Vector3(train.GetColliderObject().transform.position.x, Globals.sp.currentPlatform.OriginalScreenHeight2 - 50, 0);     // Source is where the zombie hits the RECT at the top of the screen
+            flyFrom = new Vector3(train.GetColliderObject().transform.position.x, Globals.sp.currentPlatform.OriginalScreenHeight2 - 50, 0);     // Source is where the zombie hits the RECT at the top of the screen
         }
 
-        source2.z = 0;
+        flyFrom.z = 0;
 
         if (isComboMessage)
         {
@@ -199,7 +199,7 @@ public class ScoreAdderBehavior : MonoBehaviour
             // up to 0.7 s; 1200 or more gives 1.2 s.
             if (time == 0)
             {
-                float distance = Vector3.Distance(source2, scoreDestination);
+                float distance = Vector3.Distance(flyFrom, scoreDestination);
                 timeModifier = distance / MaxDistance;
                 timeModifier *= maxFlyTime;
                 if (timeModifier < minFlyTime)
@@ -215,7 +215,7 @@ public class ScoreAdderBehavior : MonoBehaviour
 
 
 
-        startPosition = source2;
+        startPosition = flyFrom;
 
         StartPointsFlying();
         state = ScoreAdderState.flying;
@@ -236,15 +236,15 @@ public class ScoreAdderBehavior : MonoBehaviour
     {
         // Combo score grows with the square, e.g. a combo of 5 gives 5*10*5 = 250, tripled to 750
         // with a multiplier of 3.
-        int d = ((comboCount) * (ScoreBehavior.STANDARD_KILL_SCORE * comboCount));
+        int comboScore = ((comboCount) * (ScoreBehavior.STANDARD_KILL_SCORE * comboCount));
 
         // The multiplier is truncated to an int, and the factor is applied only when it is clearly
         // above 1.
         if (multiplier > 1.1f)
-            d = d * (int)multiplier;
+            comboScore = comboScore * (int)multiplier;
 
 
-        score = d;
+        score = comboScore;
         kills = comboCount;
 
         if (state == ScoreAdderState.flying)

@@ -503,7 +503,7 @@ public class TrainBehavior : MonoBehaviour {
 		}
 	}
 	
-	public void FsmCallTrainCrashed(GameObject go) {
+	public void FsmCallTrainCrashed(GameObject otherTrain) {
 		// The smoke fades in only on the first crash; a repeated call just keeps the crashed
 		// state.
 		if (state != TrainState.chrashed) {
@@ -517,8 +517,8 @@ public class TrainBehavior : MonoBehaviour {
 		comboCount = 0;
 		ktween.Stop();
 		
-		if (go != null)
-			go.GetComponent<TrainBehavior>().NotifyCrash();
+		if (otherTrain != null)
+			otherTrain.GetComponent<TrainBehavior>().NotifyCrash();
 	}
 	
 	public void SetAllowTrainTrainCollision(bool enable)

@@ -841,10 +841,10 @@ public class ZombieBehavior : NorvitiaMonoBehaviour {
     /// </summary>
     private void FatsoExploded(TrainBehavior trainBehavior) {
         for (int i = 0; i < NumZombiesSpawnedByFatso; i++) {
-            ZombieBehavior z = Globals.sp.zombieEmitterBehavior.GetFreeZombie();
-            if (z != null) {
-                bool res = z.SetupFatsoSpawned(this, trainBehavior);
-                if (!res) {
+            ZombieBehavior spawn = Globals.sp.zombieEmitterBehavior.GetFreeZombie();
+            if (spawn != null) {
+                bool placed = spawn.SetupFatsoSpawned(this, trainBehavior);
+                if (!placed) {
                     i--;
                 }
             }
@@ -860,7 +860,7 @@ public class ZombieBehavior : NorvitiaMonoBehaviour {
         type = ZombieType.spawn;
         direction = fatso.direction;
         trans.position = fatso.trans.position;
-        Vector3 copy = Vector3.zero;
+        Vector3 landingPosition = Vector3.zero;
         switch (direction) {
         case 0:
             StartAnimRight ();
@@ -904,15 +904,15 @@ public class ZombieBehavior : NorvitiaMonoBehaviour {
             break;
         }
 
-        copy = new Vector3(trans.position.x + kTools.sp.Random (70, 120) * modifierX, trans.position.y + kTools.sp.Random (70, 120) * modifierY, 2.0f);
+        landingPosition = new Vector3(trans.position.x + kTools.sp.Random (70, 120) * modifierX, trans.position.y + kTools.sp.Random (70, 120) * modifierY, 2.0f);
         // The landing height is capped at y = 210.
-        if (copy.y > 210f) {
-            copy.y = 210f;
+        if (landingPosition.y > 210f) {
+            landingPosition.y = 210f;
         }
 
         // A spawn that would land inside the goal area is refused and left idle. The caller then
         // tries another free zombie.
-        if (Globals.sp.currentGameMode.IsPositionWithinGoalArea(copy)) {
+        if (Globals.sp.currentGameMode.IsPositionWithinGoalArea(landingPosition)) {
             state = ZombieState.idle;
             Debug.Log("Aborted zombie: " + name);
             return false;
@@ -928,7 +928,7 @@ public class ZombieBehavior : NorvitiaMonoBehaviour {
         }
 
         state = ZombieState.spawnedByFatso;
-        spawnedByFatsoObject.Start (copy);
+        spawnedByFatsoObject.Start (landingPosition);
         return true;
     }
 

@@ -568,31 +568,31 @@ public class ZombieDyingBehavior : Norvitia.NorvitiaMonoBehaviour
 
         // Scaled only when the timer is longer than 2 seconds, which means slowMotion was below 1
         // when the effect was activated.
-        float deltaLel = UnityEngine.Time.deltaTime;
+        float scaledDelta = UnityEngine.Time.deltaTime;
 
         if (timer.GetLength() > 2f)
         {
-            deltaLel *= ZombieBehavior.slowMotion;
+            scaledDelta *= ZombieBehavior.slowMotion;
         }
 
         if (Norvitia.Globals.sp.options.showBloodSplats)
         {
             // Each part moves by its speed before gravity changes that speed.
-            float gravity = ZombieDyingBehavior.Gravity * deltaLel;
+            float gravity = ZombieDyingBehavior.Gravity * scaledDelta;
 
-            spriteHeadTransform.position += headSpeed * deltaLel;
+            spriteHeadTransform.position += headSpeed * scaledDelta;
             headSpeed.y += gravity;
 
-            spriteLeg1Transform.position += leg1Speed * deltaLel;
+            spriteLeg1Transform.position += leg1Speed * scaledDelta;
             leg1Speed.y += gravity;
 
-            spriteLeg2Transform.position += leg2Speed * deltaLel;
+            spriteLeg2Transform.position += leg2Speed * scaledDelta;
             leg2Speed.y += gravity;
 
-            spriteArm1Transform.position += arm1Speed * deltaLel;
+            spriteArm1Transform.position += arm1Speed * scaledDelta;
             arm1Speed.y += gravity;
 
-            spriteArm2Transform.position += arm2Speed * deltaLel;
+            spriteArm2Transform.position += arm2Speed * scaledDelta;
             arm2Speed.y += gravity;
 
             // Rotation is split by frame parity, so each part spins on every other frame and spins

@@ -588,14 +588,14 @@ namespace Norvitia
 		}
 		
 		
-		public void KillAllZombies(bool isMassFOrcefieldDeath = false)
+		public void KillAllZombies(bool isMassForcefieldDeath = false)
 		{
 			// Inactive zombies in the pool are skipped.
 			foreach (ZombieBehavior zombie in Globals.sp.zombieEmitterBehavior.zombies)
 			{
 				if (zombie.state != ZombieBehavior.ZombieState.idle)
 				{
-					if (isMassFOrcefieldDeath)
+					if (isMassForcefieldDeath)
 						zombie.DeathByForcefield();
 					else
 						zombie.DeathByPrize();

@@ -422,10 +422,10 @@ namespace Norvitia
 						{
 							if (this.zeb.numActiveZombies < this.maxNumActiveZombies)
 							{
-								ZombieBehavior freeZombie2 = this.zeb.GetFreeZombie();
-								if (freeZombie2 != null)
+								ZombieBehavior freeZombie = this.zeb.GetFreeZombie();
+								if (freeZombie != null)
 								{
-									freeZombie2.SetZombieReady(this.GetZombieType(1));
+									freeZombie.SetZombieReady(this.GetZombieType(1));
 									this.counterZombies++;
 								}
 							}
@@ -511,10 +511,10 @@ namespace Norvitia
 							// pool has no free zombie, the same step retries on the next frame.
 							if (this.counterZombies < this.numZombiesInWave)
 							{
-								ZombieBehavior freeZombie3 = this.zeb.GetFreeZombie();
-								if (freeZombie3 != null)
+								ZombieBehavior freeZombie = this.zeb.GetFreeZombie();
+								if (freeZombie != null)
 								{
-									freeZombie3.SetZombieReady(this.GetZombieType(2));
+									freeZombie.SetZombieReady(this.GetZombieType(2));
 									this.counterZombies++;
 									return 0;
 								}
