@@ -969,7 +969,7 @@ public class AdminBehavior : MonoBehaviour
     /// </summary>
     public int UpdatePendInvs()
     {
-        int returned = 0;
+        int invitesConverted = 0;
         if (Globals.sp.options.pendInvs > 0)
         {
             // Invite reward is pending invites times the online per-invite value, clamped to
@@ -986,11 +986,11 @@ public class AdminBehavior : MonoBehaviour
             }
             // Returns how many invites were consumed. The pending count is zeroed here, so a later
             // call grants nothing until new invites arrive.
-            returned = Globals.sp.options.pendInvs;
+            invitesConverted = Globals.sp.options.pendInvs;
             Globals.sp.options.pendInvs = 0;
             Globals.sp.options.pengs += pengs;
         }
-        return returned;
+        return invitesConverted;
     }
 
     public void CheckBuyerBonus()

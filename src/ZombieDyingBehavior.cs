@@ -30,13 +30,13 @@ public class ZombieDyingBehavior : Norvitia.NorvitiaMonoBehaviour
     /// Clip ids are looked up by name once in Init; the burning clips come from the burning sprite
     /// and the splat clips from the remains sprite.
     /// </summary>
-    int animIdBloosSplat;
+    int animIdBloodSplat;
     int animIdBurnedNormal;
     int animIdBurnedFast;
     int animIdBurnedFatso;
     int animIdBurnedShield;
     int animIdBurnedSpawn;
-    int animIdGreenBloosSplat;
+    int animIdGreenBloodSplat;
 
     /// <summary>
     /// The speeds are in units per second, and Gravity lowers each y speed by 700 units per second
@@ -128,8 +128,8 @@ public class ZombieDyingBehavior : Norvitia.NorvitiaMonoBehaviour
         animIdBurnedFatso = animBurningCurrent.GetClipIdByName("Burning Fatso");
         animIdBurnedShield = animBurningCurrent.GetClipIdByName("Burning Shield");
         animIdBurnedSpawn = animBurningCurrent.GetClipIdByName("Burning Spawn");
-        animIdBloosSplat = animRemains.GetClipIdByName("Splat");
-        animIdGreenBloosSplat = animRemains.GetClipIdByName("Splat Green");
+        animIdBloodSplat = animRemains.GetClipIdByName("Splat");
+        animIdGreenBloodSplat = animRemains.GetClipIdByName("Splat Green");
 
         GetTransforms();
 
@@ -426,7 +426,7 @@ public class ZombieDyingBehavior : Norvitia.NorvitiaMonoBehaviour
             if (Norvitia.Globals.sp.options.bloodType != 2)
             {
                 animRemainsCurrent = GetCurrentRemains();
-                animRemainsCurrent.Play(Norvitia.Globals.sp.options.bloodType == 1 ? animIdGreenBloosSplat : animIdBloosSplat);
+                animRemainsCurrent.Play(Norvitia.Globals.sp.options.bloodType == 1 ? animIdGreenBloodSplat : animIdBloodSplat);
             }
 
             int minSpeedX = -400;

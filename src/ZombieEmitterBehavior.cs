@@ -265,13 +265,13 @@ public class ZombieEmitterBehavior : MonoBehaviour {
     ZombieDyingBehavior GetFreeZombieDying() {
         // timeActive is when an effect started, so the fallback is the busy entry with the lowest
         // one: the oldest.
-        float maxTime = float.MaxValue;
+        float minTime = float.MaxValue;
         ZombieDyingBehavior zombieDyingExpire = null;
         foreach (ZombieDyingBehavior zombieDying in zombiesDying) {
             if (zombieDying.state == ZombieDyingBehavior.ZombieDyingState.idle)
                 return zombieDying;
-            else if (zombieDying.timeActive < maxTime) {
-                maxTime = zombieDying.timeActive;
+            else if (zombieDying.timeActive < minTime) {
+                minTime = zombieDying.timeActive;
                 zombieDyingExpire = zombieDying;
             }
         }
