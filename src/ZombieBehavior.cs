@@ -222,9 +222,9 @@ public class ZombieBehavior : NorvitiaMonoBehaviour {
         NGUITools.SetActive(animationToHide.gameObject, false);
     }
 
-    private void Show(tk2dAnimatedSprite animationToHide) {
-        animationToHide.transform.localPosition = new Vector3 (0.0f, 0.0f, 0.0f);
-        NGUITools.SetActive(animationToHide.gameObject, true);
+    private void Show(tk2dAnimatedSprite animationToShow) {
+        animationToShow.transform.localPosition = new Vector3 (0.0f, 0.0f, 0.0f);
+        NGUITools.SetActive(animationToShow.gameObject, true);
     }
 
     public void Init(bool firstTime = false) {
@@ -800,23 +800,21 @@ public class ZombieBehavior : NorvitiaMonoBehaviour {
     public void CollisionWithTrain(TrainBehavior train = null) {
         if (state != ZombieState.killed) {
             bool deathIsLegal = true;
-            TrainBehavior trainBehavior = null;
 
-            trainBehavior = train;
-            if (trainBehavior.state == TrainBehavior.TrainState.driving) {
+            if (train.state == TrainBehavior.TrainState.driving) {
                 deathIsLegal = true;
             } else {
                 deathIsLegal = false;
             }
 
             if (type == ZombieType.fatso) {
-                FatsoExploded(trainBehavior);
+                FatsoExploded(train);
             }
 
             Globals.sp.audioManager.PlayZombieSplat(this);
             if (deathIsLegal) {
                 Globals.sp.zombieEmitterBehavior.ActivateZombieDying(this, false);
-                Globals.sp.adminBehavior.RegisterZombieKill(trainBehavior, AdminBehavior.ZombieKillType.Train, type);
+                Globals.sp.adminBehavior.RegisterZombieKill(train, AdminBehavior.ZombieKillType.Train, type);
                 trans.position = new Vector3 (-700f, -700f, 2.0f);
                 state = ZombieState.killed;
             }
@@ -843,10 +841,10 @@ public class ZombieBehavior : NorvitiaMonoBehaviour {
     /// </summary>
     private void FatsoExploded(TrainBehavior trainBehavior) {
         for (int i = 0; i < NumZombiesSpawnedByFatso; i++) {
-            ZombieBehavior z = Globals.sp.zombieEmitterBehavior.GetFreeZombie();
-            if (z != null) {
-                bool res = z.SetupFatsoSpawned(this, trainBehavior);
-                if (!res) {
+            ZombieBehavior spawn = Globals.sp.zombieEmitterBehavior.GetFreeZombie();
+            if (spawn != null) {
+                bool placed = spawn.SetupFatsoSpawned(this, trainBehavior);
+                if (!placed) {
                     i--;
                 }
             }
@@ -862,7 +860,7 @@ public class ZombieBehavior : NorvitiaMonoBehaviour {
         type = ZombieType.spawn;
         direction = fatso.direction;
         trans.position = fatso.trans.position;
-        Vector3 copy = Vector3.zero;
+        Vector3 landingPosition = Vector3.zero;
         switch (direction) {
         case 0:
             StartAnimRight ();
@@ -906,15 +904,15 @@ public class ZombieBehavior : NorvitiaMonoBehaviour {
             break;
         }
 
-        copy = new Vector3(trans.position.x + kTools.sp.Random (70, 120) * modifierX, trans.position.y + kTools.sp.Random (70, 120) * modifierY, 2.0f);
+        landingPosition = new Vector3(trans.position.x + kTools.sp.Random (70, 120) * modifierX, trans.position.y + kTools.sp.Random (70, 120) * modifierY, 2.0f);
         // The landing height is capped at y = 210.
-        if (copy.y > 210f) {
-            copy.y = 210f;
+        if (landingPosition.y > 210f) {
+            landingPosition.y = 210f;
         }
 
         // A spawn that would land inside the goal area is refused and left idle. The caller then
         // tries another free zombie.
-        if (Globals.sp.currentGameMode.IsPositionWithinGoalArea(copy)) {
+        if (Globals.sp.currentGameMode.IsPositionWithinGoalArea(landingPosition)) {
             state = ZombieState.idle;
             Debug.Log("Aborted zombie: " + name);
             return false;
@@ -930,7 +928,7 @@ public class ZombieBehavior : NorvitiaMonoBehaviour {
         }
 
         state = ZombieState.spawnedByFatso;
-        spawnedByFatsoObject.Start (copy);
+        spawnedByFatsoObject.Start (landingPosition);
         return true;
     }
 

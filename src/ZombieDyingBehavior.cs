@@ -30,13 +30,13 @@ public class ZombieDyingBehavior : Norvitia.NorvitiaMonoBehaviour
     /// Clip ids are looked up by name once in Init; the burning clips come from the burning sprite
     /// and the splat clips from the remains sprite.
     /// </summary>
-    int animIdBloosSplat;
+    int animIdBloodSplat;
     int animIdBurnedNormal;
     int animIdBurnedFast;
     int animIdBurnedFatso;
     int animIdBurnedShield;
     int animIdBurnedSpawn;
-    int animIdGreenBloosSplat;
+    int animIdGreenBloodSplat;
 
     /// <summary>
     /// The speeds are in units per second, and Gravity lowers each y speed by 700 units per second
@@ -64,8 +64,7 @@ public class ZombieDyingBehavior : Norvitia.NorvitiaMonoBehaviour
     UnityEngine.Vector3 zombiePosition;
 
     /// <summary>
-    /// Init and Deactivate also use this value as the x of the parking position, so changing the
-    /// fall rate also moves where idle effects are parked.
+    /// Added to each limb's y speed every second.
     /// </summary>
     public const float Gravity = -700f;
 
@@ -129,14 +128,14 @@ public class ZombieDyingBehavior : Norvitia.NorvitiaMonoBehaviour
         animIdBurnedFatso = animBurningCurrent.GetClipIdByName("Burning Fatso");
         animIdBurnedShield = animBurningCurrent.GetClipIdByName("Burning Shield");
         animIdBurnedSpawn = animBurningCurrent.GetClipIdByName("Burning Spawn");
-        animIdBloosSplat = animRemains.GetClipIdByName("Splat");
-        animIdGreenBloosSplat = animRemains.GetClipIdByName("Splat Green");
+        animIdBloodSplat = animRemains.GetClipIdByName("Splat");
+        animIdGreenBloodSplat = animRemains.GetClipIdByName("Splat Green");
 
         GetTransforms();
 
         TheTransform = this.transform;
         // Parks the effect away from the play area until it is activated.
-        TheTransform.position = new UnityEngine.Vector3(Gravity, -800f, -3f);
+        TheTransform.position = new UnityEngine.Vector3(-700f, -800f, -3f);
     }
 
     public override void OnGamePaused()
@@ -427,7 +426,7 @@ public class ZombieDyingBehavior : Norvitia.NorvitiaMonoBehaviour
             if (Norvitia.Globals.sp.options.bloodType != 2)
             {
                 animRemainsCurrent = GetCurrentRemains();
-                animRemainsCurrent.Play(Norvitia.Globals.sp.options.bloodType == 1 ? animIdGreenBloosSplat : animIdBloosSplat);
+                animRemainsCurrent.Play(Norvitia.Globals.sp.options.bloodType == 1 ? animIdGreenBloodSplat : animIdBloodSplat);
             }
 
             int minSpeedX = -400;
@@ -569,31 +568,31 @@ public class ZombieDyingBehavior : Norvitia.NorvitiaMonoBehaviour
 
         // Scaled only when the timer is longer than 2 seconds, which means slowMotion was below 1
         // when the effect was activated.
-        float deltaLel = UnityEngine.Time.deltaTime;
+        float scaledDelta = UnityEngine.Time.deltaTime;
 
         if (timer.GetLength() > 2f)
         {
-            deltaLel *= ZombieBehavior.slowMotion;
+            scaledDelta *= ZombieBehavior.slowMotion;
         }
 
         if (Norvitia.Globals.sp.options.showBloodSplats)
         {
             // Each part moves by its speed before gravity changes that speed.
-            float gravity = ZombieDyingBehavior.Gravity * deltaLel;
+            float gravity = ZombieDyingBehavior.Gravity * scaledDelta;
 
-            spriteHeadTransform.position += headSpeed * deltaLel;
+            spriteHeadTransform.position += headSpeed * scaledDelta;
             headSpeed.y += gravity;
 
-            spriteLeg1Transform.position += leg1Speed * deltaLel;
+            spriteLeg1Transform.position += leg1Speed * scaledDelta;
             leg1Speed.y += gravity;
 
-            spriteLeg2Transform.position += leg2Speed * deltaLel;
+            spriteLeg2Transform.position += leg2Speed * scaledDelta;
             leg2Speed.y += gravity;
 
-            spriteArm1Transform.position += arm1Speed * deltaLel;
+            spriteArm1Transform.position += arm1Speed * scaledDelta;
             arm1Speed.y += gravity;
 
-            spriteArm2Transform.position += arm2Speed * deltaLel;
+            spriteArm2Transform.position += arm2Speed * scaledDelta;
             arm2Speed.y += gravity;
 
             // Rotation is split by frame parity, so each part spins on every other frame and spins
@@ -681,7 +680,7 @@ public class ZombieDyingBehavior : Norvitia.NorvitiaMonoBehaviour
 
         // Parks the effect back at the position Init uses; the move to zero above is replaced
         // here.
-        TheTransform.position = new UnityEngine.Vector3(Gravity, -800f, -3f);
+        TheTransform.position = new UnityEngine.Vector3(-700f, -800f, -3f);
 
         timeActive = 0f;
 

@@ -265,13 +265,13 @@ public class ZombieEmitterBehavior : MonoBehaviour {
     ZombieDyingBehavior GetFreeZombieDying() {
         // timeActive is when an effect started, so the fallback is the busy entry with the lowest
         // one: the oldest.
-        float maxTime = float.MaxValue;
+        float minTime = float.MaxValue;
         ZombieDyingBehavior zombieDyingExpire = null;
         foreach (ZombieDyingBehavior zombieDying in zombiesDying) {
             if (zombieDying.state == ZombieDyingBehavior.ZombieDyingState.idle)
                 return zombieDying;
-            else if (zombieDying.timeActive < maxTime) {
-                maxTime = zombieDying.timeActive;
+            else if (zombieDying.timeActive < minTime) {
+                minTime = zombieDying.timeActive;
                 zombieDyingExpire = zombieDying;
             }
         }
@@ -355,9 +355,7 @@ public class ZombieEmitterBehavior : MonoBehaviour {
     /// <returns>The random bonus location.</returns>
     public Vector3 GetRandomBonusLocation() {
         // The location is fixed at (360, 215) in spite of the method name.
-        float randomX = 360;
-        float randomY = 215;
-        return new Vector3(randomX, randomY, -5);
+        return new Vector3(360, 215, -5);
     }
 
     /// <summary>

@@ -457,14 +457,14 @@ namespace Norvitia
 			
 			if (showClock)
 			{
-				bool removeMilis = false;
+				bool countDown = false;
 				if (Globals.sp.gameMode == Globals.GameMode.Slaughter)
-					removeMilis = true;
+					countDown = true;
 				if (Globals.sp.gameMode == Globals.GameMode.Crossing)
-					removeMilis = true;
+					countDown = true;
 				
-				// Crossing and Slaughter show the clock without milliseconds.
-				Globals.sp.gameClock.text = levelTimer.GetClockString(removeMilis, false, false, false, Globals.sp.gameMode == Globals.GameMode.Crossing);
+				// Crossing and Slaughter show the clock counting down, Crossing rounded up.
+				Globals.sp.gameClock.text = levelTimer.GetClockString(countDown, false, false, false, Globals.sp.gameMode == Globals.GameMode.Crossing);
 				Globals.sp.gameClock.Commit();
 			}
 			
@@ -588,14 +588,14 @@ namespace Norvitia
 		}
 		
 		
-		public void KillAllZombies(bool isMassFOrcefieldDeath = false)
+		public void KillAllZombies(bool isMassForcefieldDeath = false)
 		{
 			// Inactive zombies in the pool are skipped.
 			foreach (ZombieBehavior zombie in Globals.sp.zombieEmitterBehavior.zombies)
 			{
 				if (zombie.state != ZombieBehavior.ZombieState.idle)
 				{
-					if (isMassFOrcefieldDeath)
+					if (isMassForcefieldDeath)
 						zombie.DeathByForcefield();
 					else
 						zombie.DeathByPrize();

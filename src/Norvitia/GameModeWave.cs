@@ -232,7 +232,7 @@ namespace Norvitia
 				{
 					// The boosted kill count climbs over the 2 second boost timer. Once the timer
 					// is done, the exact amount is written.
-					Globals.sp.savegame.currentGameStats.numZombiesKilled = (int)((float)AddonManager.KillBoostAmount * this.timerStartBoost.GetProgress());
+					Globals.sp.savegame.currentGameStats.numZombiesKilled = (int)(AddonManager.KillBoostAmount * this.timerStartBoost.GetProgress());
 					Globals.sp.scoreBehaviorKills.UpdateKillCount();
 					return 0;
 				}
@@ -347,13 +347,13 @@ namespace Norvitia
 				switch (this.roundNo)
 				{
 				case 1:
-					this.numZombiesInWave = 30;
+					this.numZombiesInWave = ZombieCountRound1;
 					killReqFactor = 1;
 					this.newZombieFrequency = 0.35f;
 					this.maxNumActiveZombies = 10;
 					break;
 				case 2:
-					this.numZombiesInWave = 60;
+					this.numZombiesInWave = ZombieCountRound2;
 					killReqFactor = 1;
 					this.newZombieFrequency = 0.45f;
 					break;
@@ -390,7 +390,7 @@ namespace Norvitia
 				{
 					// The opening burst spawns one zombie per frame. It stops at the active cap or
 					// at 10% of the wave, e.g. 3 zombies for a wave of 30.
-					if (this.zeb.numActiveZombies < this.maxNumActiveZombies && (float)this.zeb.numActiveZombies < (float)this.numZombiesInWave * 0.1f)
+					if (this.zeb.numActiveZombies < this.maxNumActiveZombies && this.zeb.numActiveZombies < this.numZombiesInWave * 0.1f)
 					{
 						ZombieBehavior freeZombie = this.zeb.GetFreeZombie();
 						if (freeZombie != null)
@@ -422,10 +422,10 @@ namespace Norvitia
 						{
 							if (this.zeb.numActiveZombies < this.maxNumActiveZombies)
 							{
-								ZombieBehavior freeZombie2 = this.zeb.GetFreeZombie();
-								if (freeZombie2 != null)
+								ZombieBehavior freeZombie = this.zeb.GetFreeZombie();
+								if (freeZombie != null)
 								{
-									freeZombie2.SetZombieReady(this.GetZombieType(1));
+									freeZombie.SetZombieReady(this.GetZombieType(1));
 									this.counterZombies++;
 								}
 							}
@@ -442,7 +442,7 @@ namespace Norvitia
 									isFinalWave = true;
 								}
 							}
-							else if ((float)zombiesLeft <= (float)this.maxNumActiveZombies * 1.2f && zombiesLeft <= this.zeb.numZombies)
+							else if (zombiesLeft <= this.maxNumActiveZombies * 1.2f && zombiesLeft <= this.zeb.numZombies)
 							{
 								isFinalWave = true;
 							}
@@ -453,17 +453,17 @@ namespace Norvitia
 								this.timerState.Start(15f);
 								return 0;
 							}
-							// The gap is (1 + cos) * 1.7, clamped to 0.1..1.8 to match the
-							// MinTime/MaxTime constants. Example: cos = 0 gives 1.7 seconds, and
+							// The gap is (1 + cos) * 1.7, clamped between the MinTime and
+							// MaxTime constants, 0.1 and 1.8. Example: cos = 0 gives 1.7 seconds, and
 							// cos = -1 gives 0, which is raised to 0.1.
 							float waitLength = (1f + Mathf.Cos(this.frequencyCounter)) * 1.7f;
-							if (waitLength < 0.1f)
+							if (waitLength < MinTimeToWaitBetweenZombies)
 							{
-								waitLength = 0.1f;
+								waitLength = MinTimeToWaitBetweenZombies;
 							}
-							if (waitLength > 1.8f)
+							if (waitLength > MaxTimeToWaitBetweenZombies)
 							{
-								waitLength = 1.8f;
+								waitLength = MaxTimeToWaitBetweenZombies;
 							}
 							this.timerState.Start(waitLength);
 							this.lastTimerLength = waitLength;
@@ -511,10 +511,10 @@ namespace Norvitia
 							// pool has no free zombie, the same step retries on the next frame.
 							if (this.counterZombies < this.numZombiesInWave)
 							{
-								ZombieBehavior freeZombie3 = this.zeb.GetFreeZombie();
-								if (freeZombie3 != null)
+								ZombieBehavior freeZombie = this.zeb.GetFreeZombie();
+								if (freeZombie != null)
 								{
-									freeZombie3.SetZombieReady(this.GetZombieType(2));
+									freeZombie.SetZombieReady(this.GetZombieType(2));
 									this.counterZombies++;
 									return 0;
 								}
@@ -651,7 +651,7 @@ namespace Norvitia
 							// The counter text rises with timer progress. Once the counted value
 							// would exceed the real kills it stops updating, until the exact text
 							// is written when the timer ends.
-							float countedProgress = (float)this.numZombiesInWave * this.timerState.GetProgress();
+							float countedProgress = this.numZombiesInWave * this.timerState.GetProgress();
 							int countedKills = (int)countedProgress;
 							if (countedKills <= this.roundKillCount)
 							{
