@@ -392,8 +392,8 @@ public class PlayScreenBehavior : MonoBehaviour
 				
 				PanelShareDaily.transform.FindChild("LabelHeading").GetComponent<UILabel>().text = Globals.sp.GameTextCore.GetText("daily share heading facebook");
 				PanelShareDaily.transform.FindChild("LabelHeading").GetComponent<UILabel>().MarkAsChanged();
-				Transform closeTransform = PanelShareDaily.transform.FindChild("ButtonShare").transform;
-				closeTransform.localPosition = new Vector3(0f, 0f, closeTransform.localPosition.z);
+				Transform shareButton = PanelShareDaily.transform.FindChild("ButtonShare").transform;
+				shareButton.localPosition = new Vector3(0f, 0f, shareButton.localPosition.z);
 				PanelShareDaily.transform.FindChild("ButtonFacebook").transform.localScale = new Vector3(0.001f, 0.001f, 0.001f);
 				PanelShareDaily.transform.FindChild("ButtonTwitter").transform.localScale = new Vector3(0.001f, 0.001f, 0.001f);
 
@@ -875,10 +875,10 @@ public class PlayScreenBehavior : MonoBehaviour
 					}
             return;
         }
-        bool flag = false;
+        bool crossingFailed = false;
         if (Globals.sp.gameMode == Globals.GameMode.Crossing && Globals.sp.currentGameMode.GetZombieWinner() != null)
         {
-            flag = true;
+            crossingFailed = true;
         }
         this.timerGameOver.Update();
         if (this.countTotals == 1)
@@ -900,44 +900,44 @@ public class PlayScreenBehavior : MonoBehaviour
         }
         else if (this.countTotals == 4)
         {
-            int num = Globals.sp.savegame.addonManager.GetUpgradeLevel(Upgrade.Type.FinalScoreBoost);
-            if (num == 0)
+            int scoreBoostLevel = Globals.sp.savegame.addonManager.GetUpgradeLevel(Upgrade.Type.FinalScoreBoost);
+            if (scoreBoostLevel == 0)
             {
                 this.countTotals = 5;
             }
             else
             {
-                float num2 = (float)((float)(this.comboBonus + this.gameScore) * ((float)num * 10f / 100f));
-                int num3 = 10;
-                if (num2 > 0.0f)
+                float bonus = (float)(this.comboBonus + this.gameScore) * ((float)scoreBoostLevel * 10f / 100f);
+                int roundingStep = 10;
+                if (bonus > 0.0f)
                 {	
-                    num2 = (float)((int)num2 / num3);
-                    num2 = (float)Mathf.RoundToInt(num2);
-                    num2 *= (float)num3;
+                    bonus = (float)((int)bonus / roundingStep);
+                    bonus = (float)Mathf.RoundToInt(bonus);
+                    bonus *= (float)roundingStep;
                 }
-                this.rankBonus = (int)num2;
+                this.rankBonus = (int)bonus;
                 this.countTotals = 5;
             }
         }
         else if (this.countTotals == 5)
         {
-            if (flag)
+            if (crossingFailed)
             {
                 this.spriteTextTotalScore.text = "[888888]" + Globals.sp.GameTextCore.GetText("FAILED");
                 this.countTotals = 6;
             }
             else
             {
-                float num2 = (float)(this.gameScore + this.rankBonus);
-                float num4 = (float)((int)(num2 * (Time.deltaTime * 2f)));
-                if (num4 < 1.0f)
+                float targetScore = (float)(this.gameScore + this.rankBonus);
+                float step = (float)((int)(targetScore * (Time.deltaTime * 2f)));
+                if (step < 1.0f)
                 {
-                    num4 = 1.0f;
+                    step = 1.0f;
                 }
-                this.totalScore = (int)num2;
-                if ((float)this.totalScore >= num2)
+                this.totalScore = (int)targetScore;
+                if ((float)this.totalScore >= targetScore)
                 {
-                    this.totalScore = (int)num2;
+                    this.totalScore = (int)targetScore;
                     Globals.sp.savegame.currentGameStats.scoreInCurrentMode = this.totalScore;
                     if (Globals.sp.savegame.allGameStats.scoreInCurrentMode < this.totalScore)
                     {
@@ -957,26 +957,26 @@ public class PlayScreenBehavior : MonoBehaviour
         }
         else if (this.countTotals == 6)
         {
-            float num = (float)Globals.sp.savegame.currentGameStats.numZombiesKilled;
-            float num2 = (num > 600f) ? 2 : 1;
-            num2 = (num < 300f) ? 2 : num2;
+            float targetKills = (float)Globals.sp.savegame.currentGameStats.numZombiesKilled;
+            float countSpeed = (targetKills > 600f) ? 2 : 1;
+            countSpeed = (targetKills < 300f) ? 2 : countSpeed;
 
             
             
             if(playerClickedPlayBeforeCountingWasDone)
             {
-                num2 = 6;
+                countSpeed = 6;
             }
 
-            float num4 = (float)((int)(num * (Time.deltaTime * num2)));
-            if (num4 < 1.0f)
+            float step = (float)((int)(targetKills * (Time.deltaTime * countSpeed)));
+            if (step < 1.0f)
             {
-                num4 = 1.0f;
+                step = 1.0f;
             }
-            this.totalsZombiesKilled += (int)num4;
-            if ((float)totalsZombiesKilled >= num)
+            this.totalsZombiesKilled += (int)step;
+            if ((float)totalsZombiesKilled >= targetKills)
             {
-                this.totalsZombiesKilled = (int)num;
+                this.totalsZombiesKilled = (int)targetKills;
                 this.countTotals = 7;
             }
 
@@ -997,23 +997,23 @@ public class PlayScreenBehavior : MonoBehaviour
             }
             else
             {
-                int num = Globals.sp.savegame.addonManager.GetUpgradeLevel(Upgrade.Type.DoubleCoins);
+                int doubleCoinsLevel = Globals.sp.savegame.addonManager.GetUpgradeLevel(Upgrade.Type.DoubleCoins);
 
-                if (num == 1)
+                if (doubleCoinsLevel == 1)
                 {
                     if (this.totalsZombiesKilled > 1000)
                     {
                         this.newPengs += this.totalsZombiesKilled - 1000;
                     }
                 }
-                else if (num == 2)
+                else if (doubleCoinsLevel == 2)
                 {
                     if (this.totalsZombiesKilled > 800)
                     {
                         this.newPengs += this.totalsZombiesKilled - 800;
                     }
                 }
-                else if (num == 3)
+                else if (doubleCoinsLevel == 3)
                 {
                     if (this.totalsZombiesKilled > 600)
                     {
@@ -1060,11 +1060,11 @@ public class PlayScreenBehavior : MonoBehaviour
             this.isGameOverFinished = true;
             
             this.countTotals = 0;
-            bool flag2 = true;
+            bool checkRecords = true;
 
-            if (Globals.sp.gameMode == Globals.GameMode.Crossing && flag)
+            if (Globals.sp.gameMode == Globals.GameMode.Crossing && crossingFailed)
             {
-                flag2 = false;
+                checkRecords = false;
             }
 
             if (Globals.sp.gameMode == Globals.GameMode.Normal &&
@@ -1073,7 +1073,7 @@ public class PlayScreenBehavior : MonoBehaviour
             {
                 Globals.sp.savegame.allGameStats.arcadeModeZombiesKilledInOneRoundNoPowerups = totalsZombiesKilled;
             }
-        	if (flag2)
+        	if (checkRecords)
             {
                 if (Globals.sp.savegame.allGameStats.zombieKillsInCurrentMode <= totalsZombiesKilled)
                 {
@@ -1159,7 +1159,7 @@ public class PlayScreenBehavior : MonoBehaviour
 
             if (GetGameMode() == Globals.GameMode.Crossing)
             {
-                event_params.Add("Completed Crossing", (flag) ? false.ToString () : true.ToString ());
+                event_params.Add("Completed Crossing", (crossingFailed) ? false.ToString () : true.ToString ());
             }
 
             if (NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.GooglePlay)
@@ -1285,7 +1285,7 @@ public class PlayScreenBehavior : MonoBehaviour
             break;
         }
 
-        bool flag = false;
+        bool crossingWon = false;
         if (this.itsGameOver)
         {
             this.isGameOverFinished = false;
@@ -1301,7 +1301,7 @@ public class PlayScreenBehavior : MonoBehaviour
                 }
                 else
                 {
-                    flag = true;
+                    crossingWon = true;
                 }
             }
         }
@@ -1344,7 +1344,7 @@ public class PlayScreenBehavior : MonoBehaviour
             transformStoreButton.localScale = Globals.ZeroVector3;
         }
 
-        if (flag)
+        if (crossingWon)
         {
             this.labelCrossingYouWon.transform.localScale = new Vector3(50.0f, 50.0f, 1f);
         }
