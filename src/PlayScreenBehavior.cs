@@ -321,7 +321,7 @@ public class PlayScreenBehavior : MonoBehaviour
         this.Hide();
 
         NGUITools.SetActive(Globals.sp.menuAdminBehavior.TransformPanelSelectMode.gameObject, true);
-        Globals.sp.menuAdminBehavior.ShowPanel(Globals.sp.menuAdminBehavior.TransformPanelSelectMode, Globals.sp.menuAdminBehavior.positionShown, 0f, 1f, EaseType.easeOutSine);
+        Globals.sp.menuAdminBehavior.ShowPanel(Globals.sp.menuAdminBehavior.TransformPanelSelectMode, Globals.sp.menuAdminBehavior.positionShown, 0f, 1f, EaseType.SineOut);
         Globals.sp.modeSelectScreen.SetShowHideTween(Globals.sp.menuAdminBehavior.PanelCurrentShowTween);
         Globals.sp.modeSelectScreen.Activate();
         Globals.sp.audioManager.PlayWindowIn();
@@ -335,12 +335,12 @@ public class PlayScreenBehavior : MonoBehaviour
 			{
 				if (tweenClosingShareMessagebox.state != TweenState.Running)
 				{
-					tweenClosingShareMessagebox = Go.to(PanelShareDaily.transform, 0.3f, new TweenConfig().scale(0.001f, false).setEaseType(EaseType.easeInSine));
+					tweenClosingShareMessagebox = Go.to(PanelShareDaily.transform, 0.3f, new TweenConfig().scale(0.001f, false).setEaseType(EaseType.SineIn));
 				}
 			}
 			else
 			{
-				tweenClosingShareMessagebox = Go.to(PanelShareDaily.transform, 0.3f, new TweenConfig().scale(0.001f, false).setEaseType(EaseType.easeInSine));
+				tweenClosingShareMessagebox = Go.to(PanelShareDaily.transform, 0.3f, new TweenConfig().scale(0.001f, false).setEaseType(EaseType.SineIn));
 			}
 			
 			transformTwitterButton.localScale = Vector3.one;
@@ -364,7 +364,7 @@ public class PlayScreenBehavior : MonoBehaviour
             return;
         }
 
-        Go.to(PanelShareDaily.transform, 0.3f, new TweenConfig().scale(1.0f).setEaseType(EaseType.easeOutSine).setDelay(0.2f));
+        Go.to(PanelShareDaily.transform, 0.3f, new TweenConfig().scale(1.0f).setEaseType(EaseType.SineOut).setDelay(0.2f));
     }
 
     private bool ButtonDailyShareAndroid(bool isUnityEditor)
@@ -493,7 +493,7 @@ public class PlayScreenBehavior : MonoBehaviour
 
         NGUITools.SetActive(Globals.sp.menuAdminBehavior.TransformPanelStoreItems.gameObject, true);
         Globals.sp.menuAdminBehavior.TransformPanelStoreItems.localPosition = kTools.sp.GetVector3WithCustomZ(Globals.sp.menuAdminBehavior.positionHidden, Globals.sp.menuAdminBehavior.TransformPanelStoreItems.localPosition.z);
-        Globals.sp.menuAdminBehavior.ShowPanel(Globals.sp.menuAdminBehavior.TransformPanelStoreItems, Globals.sp.menuAdminBehavior.positionShown, 0f, 1f, EaseType.easeOutSine);
+        Globals.sp.menuAdminBehavior.ShowPanel(Globals.sp.menuAdminBehavior.TransformPanelStoreItems, Globals.sp.menuAdminBehavior.positionShown, 0f, 1f, EaseType.SineOut);
         TheStoreItemsBehaviour.Show();
         NGUITools.SetActive(ButtonBack, false);
 				Globals.sp.audioManager.PlayWindowIn();
@@ -543,7 +543,7 @@ public class PlayScreenBehavior : MonoBehaviour
 
         NGUITools.SetActive(Globals.sp.menuAdminBehavior.TransformPanelAchievementList.gameObject, true);
         Globals.sp.menuAdminBehavior.TransformPanelAchievementList.localPosition = kTools.sp.GetVector3WithCustomZ(Globals.sp.menuAdminBehavior.positionHidden, Globals.sp.menuAdminBehavior.TransformPanelAchievementList.localPosition.z);
-        Globals.sp.menuAdminBehavior.ShowPanel(Globals.sp.menuAdminBehavior.TransformPanelAchievementList, Globals.sp.menuAdminBehavior.positionShown, 0f, 1f, EaseType.easeOutSine);
+        Globals.sp.menuAdminBehavior.ShowPanel(Globals.sp.menuAdminBehavior.TransformPanelAchievementList, Globals.sp.menuAdminBehavior.positionShown, 0f, 1f, EaseType.SineOut);
         TheAchievementListBehaviour.Show();
 
         NGUITools.SetActive(ButtonBack, false);
@@ -597,7 +597,7 @@ public class PlayScreenBehavior : MonoBehaviour
         TheGoalsBehaviour.GoContents.transform.localPosition = kTools.sp.GetVector3WithCustomZ(Vector3.zero, TheGoalsBehaviour.GoContents.transform.localPosition.z);
 
         NGUITools.SetActive(Globals.sp.menuAdminBehavior.TransformPanelGoals.gameObject, true);
-        Globals.sp.menuAdminBehavior.ShowPanel(TheGoalsBehaviour.GoContents.transform, -Globals.sp.menuAdminBehavior.positionHidden, 0f, 1f, EaseType.easeOutSine);
+        Globals.sp.menuAdminBehavior.ShowPanel(TheGoalsBehaviour.GoContents.transform, -Globals.sp.menuAdminBehavior.positionHidden, 0f, 1f, EaseType.SineOut);
         TheGoalsBehaviour.Show();
 
         NGUITools.SetActive(ButtonBack, false);
@@ -738,7 +738,7 @@ public class PlayScreenBehavior : MonoBehaviour
 
 			yield return null;
 
-			Go.to(PanelShareDaily.transform, 0.3f, new TweenConfig().scale(1.0f).setEaseType(EaseType.easeOutSine).setDelay(0.2f));
+			Go.to(PanelShareDaily.transform, 0.3f, new TweenConfig().scale(1.0f).setEaseType(EaseType.SineOut).setDelay(0.2f));
 		}
 		
 		private IEnumerator TakeScreenshotAndroid(string filename)
@@ -790,7 +790,7 @@ public class PlayScreenBehavior : MonoBehaviour
 				
         NGUITools.SetActive(Globals.sp.menuAdminBehavior.TransformPanelItemsSelect.gameObject, true);
         Globals.sp.menuAdminBehavior.TransformPanelItemsSelect.localPosition = kTools.sp.GetVector3WithCustomZ(Globals.sp.menuAdminBehavior.positionHidden, Globals.sp.menuAdminBehavior.TransformPanelItemsSelect.localPosition.z);
-        Globals.sp.menuAdminBehavior.ShowPanel(Globals.sp.menuAdminBehavior.TransformPanelItemsSelect, Globals.sp.menuAdminBehavior.positionShown, 0f, 1f, EaseType.easeOutSine);
+        Globals.sp.menuAdminBehavior.ShowPanel(Globals.sp.menuAdminBehavior.TransformPanelItemsSelect, Globals.sp.menuAdminBehavior.positionShown, 0f, 1f, EaseType.SineOut);
         TheItemsSelectBehaviour.Show(theItem);
 
         NGUITools.SetActive(ButtonBack, false);
@@ -1088,7 +1088,7 @@ public class PlayScreenBehavior : MonoBehaviour
                     NewBestKills.localScale = new Vector3(NewBestKills.localScale.x * 1.5f, NewBestKills.localScale.y * 1.5f, NewBestKills.localScale.z);
                     Go.to(NewBestKills, 0.25F, new TweenConfig()
                      .scale(originalKillsScale, false)
-                     .setEaseType(EaseType.easeInBack));
+                     .setEaseType(EaseType.BackIn));
 
                     if (NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.Amazon)
                     {
@@ -1105,7 +1105,7 @@ public class PlayScreenBehavior : MonoBehaviour
                     NewBestScore.localScale = new Vector3(NewBestScore.localScale.x * 1.5f, NewBestScore.localScale.y * 1.5f, NewBestScore.localScale.z);
                     Go.to(NewBestScore, 0.25F, new TweenConfig()
                      .scale(originalScoreScale, false)
-                     .setEaseType(EaseType.easeInBack));
+                     .setEaseType(EaseType.BackIn));
 
                     if (NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.Amazon)
                     {
@@ -1273,7 +1273,7 @@ public class PlayScreenBehavior : MonoBehaviour
         this.itsGameOver = isGameOver;
         this.gameMode = selectedGameMode;
         NGUITools.SetActive(Globals.sp.menuAdminBehavior.TransformPanelPlayScreen.gameObject, true);
-        Globals.sp.menuAdminBehavior.ShowPanel(Globals.sp.menuAdminBehavior.TransformPanelPlayScreen, Globals.sp.menuAdminBehavior.positionShownPlayScreen, 0f, 1f, EaseType.easeOutSine);
+        Globals.sp.menuAdminBehavior.ShowPanel(Globals.sp.menuAdminBehavior.TransformPanelPlayScreen, Globals.sp.menuAdminBehavior.positionShownPlayScreen, 0f, 1f, EaseType.SineOut);
         
         switch (Globals.sp.adminBehavior.gameState)
         {
@@ -1547,7 +1547,7 @@ public class PlayScreenBehavior : MonoBehaviour
     
     public void Hide()
     {
-        Globals.sp.menuAdminBehavior.ClosePanel(Globals.sp.menuAdminBehavior.TransformPanelPlayScreen, Globals.sp.menuAdminBehavior.positionHidden, 0f, 0.5f, EaseType.easeInSine);
+        Globals.sp.menuAdminBehavior.ClosePanel(Globals.sp.menuAdminBehavior.TransformPanelPlayScreen, Globals.sp.menuAdminBehavior.positionHidden, 0f, 0.5f, EaseType.SineIn);
         
         Globals.sp.facebookBehavior.HideFacebookWindows();
     }

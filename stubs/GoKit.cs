@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum EaseType { Linear, SineIn, SineOut, SineInOut, BackIn, BackOut, BounceOut, EaseIn, EaseOut, EaseInOut, easeInSine, easeOutSine, easeInBack }
+public enum EaseType { Linear, SineIn, SineOut, SineInOut, BackIn, BackOut, BounceOut, EaseIn, EaseOut, EaseInOut }
 public enum LoopType { RestartFromBeginning, PingPong }
 public enum TweenState { Running, Paused, Complete, Destroyed }
 public enum LookAtType { None }
@@ -43,10 +43,10 @@ public static class Go
         const float s = 1.70158f;
         switch (type)
         {
-            case EaseType.SineIn: case EaseType.easeInSine: return 1f - MathF.Cos(t * MathF.PI / 2f);
-            case EaseType.SineOut: case EaseType.easeOutSine: return MathF.Sin(t * MathF.PI / 2f);
+            case EaseType.SineIn: return 1f - MathF.Cos(t * MathF.PI / 2f);
+            case EaseType.SineOut: return MathF.Sin(t * MathF.PI / 2f);
             case EaseType.SineInOut: return 0.5f * (1f - MathF.Cos(t * MathF.PI));
-            case EaseType.BackIn: case EaseType.easeInBack: return t * t * ((s + 1f) * t - s);
+            case EaseType.BackIn: return t * t * ((s + 1f) * t - s);
             case EaseType.BackOut: t -= 1f; return t * t * ((s + 1f) * t + s) + 1f;
             case EaseType.EaseIn: return t * t;
             case EaseType.EaseOut: return t * (2f - t);
