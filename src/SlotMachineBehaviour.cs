@@ -137,11 +137,11 @@ public class SlotMachineBehaviour : MonoBehaviour
 
         Globals.sp.audioManager.PlaySlotSpin();
 
-        float kills = Globals.sp.savegame.allGameStats.numArcadeGamesPlayed;
+        float gamesPlayed = Globals.sp.savegame.allGameStats.numArcadeGamesPlayed;
 
         // Average kills per arcade game, with the divisor kept at 1 or more so nothing is divided
         // by zero.
-        float killsAvg = Globals.sp.savegame.allGameStats.arcadeModeZombiesKilledInTotal / ( kills == 0 ? 1 : kills );
+        float killsAvg = Globals.sp.savegame.allGameStats.arcadeModeZombiesKilledInTotal / ( gamesPlayed == 0 ? 1 : gamesPlayed );
 
         float odds = 0.5f;
 
@@ -260,9 +260,9 @@ public class SlotMachineBehaviour : MonoBehaviour
     public void StartSpinsOnSlot(Transform transformBottom, Transform transformTop, Transform transformCenter, System.Action<AbstractTween> onCenterComplete )
     {
         // Each step moves one cell in 0.1 s; only the center copy's callback drives the next step.
-        Go.to(transformBottom, 0.1f, new TweenConfig().localPosition(transformBottom.localPosition + new Vector3(0, -140, 0)));
-        Go.to(transformTop, 0.1f, new TweenConfig().localPosition(transformTop.localPosition + new Vector3(0, -140, 0)));
-        Go.to(transformCenter, 0.1f, new TweenConfig().localPosition(transformCenter.localPosition + new Vector3(0, -140, 0)).onComplete(onCenterComplete));
+        Go.to(transformBottom, 0.1f, new TweenConfig().localPosition(transformBottom.localPosition + new Vector3(0, -CELL_HEIGHT, 0)));
+        Go.to(transformTop, 0.1f, new TweenConfig().localPosition(transformTop.localPosition + new Vector3(0, -CELL_HEIGHT, 0)));
+        Go.to(transformCenter, 0.1f, new TweenConfig().localPosition(transformCenter.localPosition + new Vector3(0, -CELL_HEIGHT, 0)).onComplete(onCenterComplete));
     }
 
     public void OnSpinFinishedCenter1(AbstractTween at)
@@ -440,12 +440,12 @@ public class SlotMachineBehaviour : MonoBehaviour
                 Invoke("ButtonBack", 2.5f);
             }
 
-            Dictionary<string, string> articleParams = new Dictionary<string, string>();
-            articleParams.Add("Result", res);        
+            Dictionary<string, string> eventParams = new Dictionary<string, string>();
+            eventParams.Add("Result", res);        
             
             // The result is only logged to Flurry on Google Play.
             if ( NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.GooglePlay )
-                FlurryAndroid.logEvent("Slot Machine", articleParams);
+                FlurryAndroid.logEvent("Slot Machine", eventParams);
 
             slotStopped1 = false;
             slotStopped2 = false;
