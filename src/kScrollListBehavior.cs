@@ -127,7 +127,7 @@ public class kScrollListBehavior : MonoBehaviour
 
 	public int CheckLastSelection(bool reset = false)
 	{
-		int dd = lastSelected;
+		int selection = lastSelected;
 		
 		if (reset)
 		{
@@ -142,19 +142,19 @@ public class kScrollListBehavior : MonoBehaviour
 			return -1;
 		}
 		
-		return dd;
+		return selection;
 	}
 
 	public bool CheckFinishedSelected(bool reset = false)
 	{
-		bool dd = finishedSelected;
+		bool finished = finishedSelected;
 		
 		if (reset)
 		{
 			finishedSelected = false;
 		}
 		
-		return dd;
+		return finished;
 	}
 
 	//Easy access to Reset settings
@@ -262,13 +262,13 @@ public class kScrollListBehavior : MonoBehaviour
 			
 			// The tap must land inside a 450x520 box, shifted 40 units down, around this list in
 			// its parent's space.
-			Bounds kk = new Bounds(this.transform.localPosition,new Vector3(450,520,0));
-			kk.center += new Vector3(0,-40);
+			Bounds tapArea = new Bounds(this.transform.localPosition,new Vector3(450,520,0));
+			tapArea.center += new Vector3(0,-40);
 			
 			Vector3 fingerPosInWorld = Globals.sp.adminBehavior.GuiCamera.ScreenToWorldPoint(new Vector3(fingerPos.x, fingerPos.y, 0f));
 			Vector3 localFingerPos = this.transform.parent.InverseTransformPoint(fingerPosInWorld);
 			
-			if (!kk.Contains(localFingerPos))
+			if (!tapArea.Contains(localFingerPos))
 				return;
 			
 			//Otherwise we clicked
