@@ -567,7 +567,7 @@ public class GoalsBehaviour : MonoBehaviour
 	/// </summary>
 	public void GoalLabelFadeOutComplete(AbstractTween at)
 	{
-		Tween tween = (Tween)at as Tween;
+		Tween tween = at as Tween;
 		
 		UILabel label = tween.target as UILabel;
 		

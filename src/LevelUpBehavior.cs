@@ -95,7 +95,7 @@ public class LevelUpBehavior : MonoBehaviour
         while (bonus < gold)
         {
             delta = (Time.realtimeSinceStartup - starttime) / 1.1f;
-            bonus = (float)delta * gold;
+            bonus = delta * gold;
 
             labelExtra.text = "+" + (int)bonus;
             if (bonus < gold)

@@ -85,9 +85,7 @@ public class PositionPlacementNgui : MonoBehaviour
         // zero-height screen.
         preferredHeight = Mathf.Max(2f, isPixelPerfect ? (float)Screen.height : preferredHeight);
         // This is world units per pixel for a 2-unit-tall view, e.g. 2/640 = 0.003125.
-        float scale = 2f/preferredHeight;
-
-        return scale;
+        return 2f/preferredHeight;
     }
 
 	void Awake()

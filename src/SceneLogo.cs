@@ -217,9 +217,9 @@ public class SceneLogo : MonoBehaviour
 
         // The phases run 0 s fade-in, 1.5 s hold and 0 s fade-out, so each logo shows for about
         // 1.5 seconds with no visible fade.
-        fadeTimer = new Timer(0.0f);
+        fadeTimer = new Timer(FADE_PHASE_1);
         fadeTimer.AddPhase(FADE_PHASE_2);
-        fadeTimer.AddPhase(0.0f);
+        fadeTimer.AddPhase(FADE_PHASE_3);
         fadeTimer.Start();
 
         logoIndex++;
