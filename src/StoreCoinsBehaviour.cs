@@ -81,10 +81,10 @@ public class StoreCoinsBehaviour : MonoBehaviour
 		NGUITools.SetActive(PanelMessageBox, false);
 		
 		//Destroy spring panels
-		SpringPanel[] components = this.DraggablePanelStoreCoins.GetComponents<SpringPanel>();
-		if(components != null)
+		SpringPanel[] springPanels = this.DraggablePanelStoreCoins.GetComponents<SpringPanel>();
+		if(springPanels != null)
 		{
-			foreach(SpringPanel panel in components)
+			foreach(SpringPanel panel in springPanels)
 			{
 				Destroy(panel);
 			}
@@ -97,9 +97,9 @@ public class StoreCoinsBehaviour : MonoBehaviour
 		
 		UpdateCoins();
 		
-		SpringPanel panel2 = this.DraggablePanelStoreCoins.gameObject.AddComponent(typeof(SpringPanel)) as SpringPanel;
-		panel2.target = new Vector3(0, 149.0f, this.DraggablePanelStoreCoins.gameObject.transform.localPosition.z);
-		panel2.enabled = true;
+		SpringPanel springPanel = this.DraggablePanelStoreCoins.gameObject.AddComponent(typeof(SpringPanel)) as SpringPanel;
+		springPanel.target = new Vector3(0, 149.0f, this.DraggablePanelStoreCoins.gameObject.transform.localPosition.z);
+		springPanel.enabled = true;
 	}
 	
 	public void UpdateCoins()
@@ -157,17 +157,17 @@ public class StoreCoinsBehaviour : MonoBehaviour
 	
 	public void AddCategory(string title)
 	{
-		GameObject obj = NGUITools.AddChild(TheGrid.gameObject, PrefabStoreCoinCategory);
+		GameObject categoryObject = NGUITools.AddChild(TheGrid.gameObject, PrefabStoreCoinCategory);
 		// Zero-padded names ("Item-007") keep the grid's name-based order the same as insertion
 		// order up to 999 entries.
-		obj.name = "Item-" + addedItemsCount.ToString().PadLeft(3, '0');
+		categoryObject.name = "Item-" + addedItemsCount.ToString().PadLeft(3, '0');
 		
 		addedItemsCount++;
 		
-		StoreItemsCategory category = obj.GetComponent<StoreItemsCategory>();
+		StoreItemsCategory category = categoryObject.GetComponent<StoreItemsCategory>();
 		category.LabelHeader.text = title;
 		
-		obj.transform.localPosition = new Vector3(0, 0, -1);
+		categoryObject.transform.localPosition = new Vector3(0, 0, -1);
 	}
 	
 	public void AddItemsCoins()
@@ -189,12 +189,12 @@ public class StoreCoinsBehaviour : MonoBehaviour
 	
 	public void AddItem(string productid, int pengs, string description, string discount, string price, string spriteName)
 	{
-		GameObject obj = NGUITools.AddChild(TheGrid.gameObject, PrefabStoreCoin);
-		obj.name = "Item-" + addedItemsCount.ToString().PadLeft(3, '0');
+		GameObject itemObject = NGUITools.AddChild(TheGrid.gameObject, PrefabStoreCoin);
+		itemObject.name = "Item-" + addedItemsCount.ToString().PadLeft(3, '0');
 		
 		addedItemsCount++;
 		
-		StoreCoinsItem item = obj.GetComponent<StoreCoinsItem>();
+		StoreCoinsItem item = itemObject.GetComponent<StoreCoinsItem>();
 		item.ProductID = productid;
 		item.LabelDescription.text = description.ToUpper();
 		item.LabelPrice.text = price.ToUpper();
@@ -202,7 +202,7 @@ public class StoreCoinsBehaviour : MonoBehaviour
 		item.Pengs = pengs;
 		item.SpriteIcon.spriteName = spriteName;
 		item.SpriteIcon.MakePixelPerfect();
-		obj.transform.localPosition = new Vector3(0, 0, -1);
+		itemObject.transform.localPosition = new Vector3(0, 0, -1);
 		
 		// Note that since we already changed the label text at this point, this will also move the "coins" sprite.
 		Vector3 pos = item.SpriteCoinIcon.cachedTransform.localPosition;
@@ -218,8 +218,8 @@ public class StoreCoinsBehaviour : MonoBehaviour
 		// and every child is visited.
 		for(int n = 0; n < table.GetChildCount(); n++)
 		{
-			Transform obj = table.GetChild(n);
-			Destroy(obj.gameObject);
+			Transform child = table.GetChild(n);
+			Destroy(child.gameObject);
 		}		
 	}
 	

@@ -112,10 +112,10 @@ public class StoreItemsBehaviour : MonoBehaviour
 	public void Show()
 	{
 		//Destroy spring panels
-		SpringPanel[] components = this.DraggablePanelStoreItems.GetComponents<SpringPanel>();
-		if(components != null)
+		SpringPanel[] springPanels = this.DraggablePanelStoreItems.GetComponents<SpringPanel>();
+		if(springPanels != null)
 		{
-			foreach(SpringPanel panel in components)
+			foreach(SpringPanel panel in springPanels)
 			{
 				Destroy(panel);
 			}
@@ -129,9 +129,9 @@ public class StoreItemsBehaviour : MonoBehaviour
 		
 		UpdateCoins();
 		
-		SpringPanel panel2 = this.DraggablePanelStoreItems.gameObject.AddComponent(typeof(SpringPanel)) as SpringPanel;
-		panel2.target = new Vector3(0, 185.0f, this.DraggablePanelStoreItems.gameObject.transform.localPosition.z);
-		panel2.enabled = true;
+		SpringPanel springPanel = this.DraggablePanelStoreItems.gameObject.AddComponent(typeof(SpringPanel)) as SpringPanel;
+		springPanel.target = new Vector3(0, 185.0f, this.DraggablePanelStoreItems.gameObject.transform.localPosition.z);
+		springPanel.enabled = true;
 		
 		// Remember that the store has been visited
 		if(!Globals.sp.options.visitedShop)
@@ -231,15 +231,15 @@ public class StoreItemsBehaviour : MonoBehaviour
 	
 	public void AddCategory(string title)
 	{
-		GameObject obj = NGUITools.AddChild(TheGrid.gameObject, PrefabStoreItemCategory);
-		obj.name = "Item-" + addedItemsCount.ToString().PadLeft(3, '0');
+		GameObject categoryObject = NGUITools.AddChild(TheGrid.gameObject, PrefabStoreItemCategory);
+		categoryObject.name = "Item-" + addedItemsCount.ToString().PadLeft(3, '0');
 		
 		addedItemsCount++;
 		
-		StoreItemsCategory category = obj.GetComponent<StoreItemsCategory>();
+		StoreItemsCategory category = categoryObject.GetComponent<StoreItemsCategory>();
 		category.LabelHeader.text = title;
 		
-		obj.transform.localPosition = new Vector3(0, 0, -1);
+		categoryObject.transform.localPosition = new Vector3(0, 0, -1);
 	}
 	
 	public void AddItemsEquipment()
@@ -249,12 +249,12 @@ public class StoreItemsBehaviour : MonoBehaviour
 			if(!equipment.visibleInStore)
 				continue;
 			
-			GameObject obj = NGUITools.AddChild(TheGrid.gameObject, PrefabStoreItem);
-			obj.name = "Item-" + addedItemsCount.ToString().PadLeft(3, '0');
+			GameObject itemObject = NGUITools.AddChild(TheGrid.gameObject, PrefabStoreItem);
+			itemObject.name = "Item-" + addedItemsCount.ToString().PadLeft(3, '0');
 			
 			addedItemsCount++;
 			
-			StoreItemsItem item = obj.GetComponent<StoreItemsItem>();
+			StoreItemsItem item = itemObject.GetComponent<StoreItemsItem>();
 			item.ItemID = equipment.id;
 			item.LabelUses.text = Globals.sp.GameTextCore.GetText("USES") + "  " + equipment.count.ToString();
 			NGUITools.SetActive(item.LabelUses.gameObject, true);
@@ -272,7 +272,7 @@ public class StoreItemsBehaviour : MonoBehaviour
 			item.ParentUpgrades2 = null;
 			item.ParentUpgrades3 = null;
 			
-			obj.transform.localPosition = new Vector3(0, 0, -1);
+			itemObject.transform.localPosition = new Vector3(0, 0, -1);
 		}
 	}
 
@@ -280,12 +280,12 @@ public class StoreItemsBehaviour : MonoBehaviour
 	{
 		foreach(Upgrade upgrade in Globals.sp.savegame.addonManager.upgrades)
 		{		
-			GameObject obj = NGUITools.AddChild(TheGrid.gameObject, PrefabStoreItem);
-			obj.name = "Item-" + addedItemsCount.ToString().PadLeft(3, '0');
+			GameObject itemObject = NGUITools.AddChild(TheGrid.gameObject, PrefabStoreItem);
+			itemObject.name = "Item-" + addedItemsCount.ToString().PadLeft(3, '0');
 			
 			addedItemsCount++;
 			
-			StoreItemsItem item = obj.GetComponent<StoreItemsItem>();
+			StoreItemsItem item = itemObject.GetComponent<StoreItemsItem>();
 			item.ItemID = upgrade.id;
 			Destroy(item.LabelUses.gameObject);
 			item.LabelUses = null;
@@ -360,7 +360,7 @@ public class StoreItemsBehaviour : MonoBehaviour
 				}
 			}
 			
-			obj.transform.localPosition = new Vector3(0, 0, -1);
+			itemObject.transform.localPosition = new Vector3(0, 0, -1);
 		}	
 	}
 	
@@ -369,8 +369,8 @@ public class StoreItemsBehaviour : MonoBehaviour
 		Transform table = TheGrid.transform;
 		for(int n = 0; n < table.GetChildCount(); n++)
 		{
-			Transform obj = table.GetChild(n);
-			Destroy(obj.gameObject);
+			Transform child = table.GetChild(n);
+			Destroy(child.gameObject);
 		}		
 	}
 
