@@ -327,12 +327,12 @@ public class GoalsBehaviour : MonoBehaviour
 					// Read after the level increment.
 					int gold = Globals.sp.savegame.playerGoalLevel.GetLevelCoinsReward();
 
-					Dictionary<string, string> theDictionary = new Dictionary<string, string>();
-					theDictionary.Add("Level", Globals.sp.savegame.playerGoalLevel.PlayerLevel.ToString());
+					Dictionary<string, string> eventParams = new Dictionary<string, string>();
+					eventParams.Add("Level", Globals.sp.savegame.playerGoalLevel.PlayerLevel.ToString());
 					
 					if(NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.GooglePlay)
 					{
-						FlurryAndroid.logEvent("Reached Goals Level", theDictionary);
+						FlurryAndroid.logEvent("Reached Goals Level", eventParams);
 					}
 
                     Globals.sp.audioManager.PlayFanfareLevelUp();
@@ -595,9 +595,9 @@ public class GoalsBehaviour : MonoBehaviour
 
 		if(nextGoal != null)
 		{
-			GoalProperty gp1 = nextGoal.GetGoalProperty();
+			GoalProperty goalProperty = nextGoal.GetGoalProperty();
 
-			label.text = gp1.Description.Replace("#", gp1.Requirement.ToString("###,###,###0")).Trim().ToUpper();
+			label.text = goalProperty.Description.Replace("#", goalProperty.Requirement.ToString("###,###,###0")).Trim().ToUpper();
 
 			if(nextGoalProgressLabel != null)
 			{
@@ -616,14 +616,14 @@ public class GoalsBehaviour : MonoBehaviour
             }
             else
             {
-                GoalProperty gp1 = theGoal.GetGoalProperty();
+                GoalProperty goalProperty = theGoal.GetGoalProperty();
                
 
-                if (gp1 != null)
+                if (goalProperty != null)
                 {
                     // Truncated and capped: 2 of 3 shows "66%", and 5 of 3 shows "100%". A null
                     // goal leaves the label unchanged.
-                    int percentage = (int)(((float)gp1.CurrentValue / (float)gp1.Requirement)*100f);
+                    int percentage = (int)(((float)goalProperty.CurrentValue / (float)goalProperty.Requirement)*100f);
 
                     if(percentage > 100)
                     {

@@ -41,12 +41,12 @@ public class ItemsSelectBehaviour : MonoBehaviour
     public void Show(int theSlot)
     {
         // remove from earlier manipulation
-        SpringPanel[] sps = DraggablePanelItemsSelect.GetComponents<SpringPanel>();
+        SpringPanel[] springPanels = DraggablePanelItemsSelect.GetComponents<SpringPanel>();
         // Removes spring components left from an earlier Show, so only the one added below moves
         // the panel.
-        if (sps != null)
+        if (springPanels != null)
         {
-            foreach (SpringPanel sp in sps)
+            foreach (SpringPanel sp in springPanels)
             {
                 Object.Destroy(sp);
             }

@@ -499,11 +499,11 @@ public class MenuAdminBehavior : MonoBehaviour
 		// after the selection animation reports it has finished.
 		if(Globals.sp.modeSelectScreen.CheckLastSelection() > -1){
 			if(!hasStartedHidingBackButton){
-				int gameLevel = Globals.sp.modeSelectScreen.CheckLastSelection();
+				int selectedMode = Globals.sp.modeSelectScreen.CheckLastSelection();
 				
 				hasStartedHidingBackButton = true;
 				HideSelectMode();
-				Globals.sp.playScreenBehavior.Show(gameLevel,0.4f);
+				Globals.sp.playScreenBehavior.Show(selectedMode,0.4f);
 				Globals.sp.playScreenBehavior.InitForShowing();
 				Globals.sp.modeSelectScreen.DeActivate();
 			}

@@ -16,8 +16,8 @@ public class ModifyTk2dButton : MonoBehaviour
         yield return new WaitForSeconds(1f);
         if (TheButton.collider != null)
         {
-            BoxCollider component = TheButton.collider as BoxCollider;
-            component.size = new Vector3(NewColliderSize.x, NewColliderSize.y, component.size.z);
+            BoxCollider boxCollider = TheButton.collider as BoxCollider;
+            boxCollider.size = new Vector3(NewColliderSize.x, NewColliderSize.y, boxCollider.size.z);
         }
     }
 }

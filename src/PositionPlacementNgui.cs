@@ -98,7 +98,7 @@ public class PositionPlacementNgui : MonoBehaviour
 		Vector3 newPos = Vector3.zero;
 		
 		//Get screen size information
-		Vector2 Bounds = new Vector2(renderCamera.pixelWidth, renderCamera.pixelHeight);
+		Vector2 screenSize = new Vector2(renderCamera.pixelWidth, renderCamera.pixelHeight);
 		
 		//This code gives us the proper alignment but without offsets applied yet
 		
@@ -108,13 +108,13 @@ public class PositionPlacementNgui : MonoBehaviour
 				newPos.x = originalScreenPosition.x;
 				break;
 			case HORIZONTAL_ALIGN.SCREEN_CENTER:
-				newPos.x = Bounds.x * 0.5f;
+				newPos.x = screenSize.x * 0.5f;
 				break;
 			case HORIZONTAL_ALIGN.SCREEN_LEFT:
 				newPos.x = 0;
 				break;
 			case HORIZONTAL_ALIGN.SCREEN_RIGHT:
-				newPos.x = Bounds.x*1.0f;
+				newPos.x = screenSize.x*1.0f;
 				break;
 		}
 		
@@ -125,13 +125,13 @@ public class PositionPlacementNgui : MonoBehaviour
 				newPos.y = originalScreenPosition.y;
 				break;
 			case VERTICAL_ALIGN.SCREEN_CENTER:
-				newPos.y = Bounds.y * 0.5f;
+				newPos.y = screenSize.y * 0.5f;
 				break;
 			case VERTICAL_ALIGN.SCREEN_BOTTOM:
 				newPos.y = 0;
 				break;
 			case VERTICAL_ALIGN.SCREEN_TOP:
-				newPos.y = Bounds.y*1.0f;
+				newPos.y = screenSize.y*1.0f;
 				break;
 		}
 		

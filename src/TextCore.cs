@@ -29,7 +29,7 @@ public class TextCore {
 
 	public void ReadFile() {
 		string[] lines = null;
-		string thString = string.Empty;
+		string line = string.Empty;
 		TextAsset textAsset = (TextAsset)Resources.Load ("text/" + Globals.sp.GetLanguageString());
 		lines = textAsset.text.Split (new string[]{NEWLINE}, System.StringSplitOptions.None);
 		
@@ -37,25 +37,25 @@ public class TextCore {
 		// never read as an ID.
 		for (int i=0;i<lines.GetUpperBound(0);i++) {
 			TextCoreItem tci = new TextCoreItem();
-			thString = lines[i];
+			line = lines[i];
 			// The first line of each block must be a bracketed ID; the brackets are stripped and
 			// the ID uppercased, so lookups ignore case.
-			tci.ID = thString.Substring(1, thString.Length - 2).ToUpper();
+			tci.ID = line.Substring(1, line.Length - 2).ToUpper();
 			
 			// Text lines are collected until the next line starting with "[" or the end of the
 			// file, and joined with CRLF.
 			i++;
-			thString = lines[i];
-			while (!thString.StartsWith("[")) {
+			line = lines[i];
+			while (!line.StartsWith("[")) {
 				if (tci.text != string.Empty)
 					tci.text += NEWLINE;
-				tci.text += thString;
+				tci.text += line;
 				i++;
 				if (i > lines.GetUpperBound(0)) {
-					thString = string.Empty;
+					line = string.Empty;
 					break;
 				}
-				thString = lines[i];
+				line = lines[i];
 			}
 			// Step back so the next [ID] line is read by the loop rather than skipped.
 			i--;
