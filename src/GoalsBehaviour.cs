@@ -132,13 +132,13 @@ public class GoalsBehaviour : MonoBehaviour
 		Goal goal2 = Globals.sp.savegame.playerGoalLevel.GetGoalFromList(Globals.sp.savegame.playerGoalLevel.GoalList2, index2);
 		Goal goal3 = Globals.sp.savegame.playerGoalLevel.GetGoalFromList(Globals.sp.savegame.playerGoalLevel.GoalList3, index3);
 
-        bool completed = false;
+        bool completed1 = false;
         bool completed2 = false;
         bool completed3 = false;
 		
 		if(goal1.completed && index1 >= Globals.sp.savegame.playerGoalLevel.GoalList1.Count - 1)
 		{
-            completed = true;
+            completed1 = true;
 			LabelGoal1.text = string.Empty;
 			LabelProgress1.text = string.Empty;
 			SpriteGoal1.color = new Color(1,1,1,0);
@@ -175,7 +175,7 @@ public class GoalsBehaviour : MonoBehaviour
 			SpriteGoal3.color = new Color(1,1,1,0);
 		}
 
-        if(completed && completed2 && completed3)
+        if(completed1 && completed2 && completed3)
         {
             NGUITools.SetActive(SliderLevel.gameObject, false);
             NGUITools.SetActive(LabelGoalsHeader.gameObject, false);

@@ -168,8 +168,7 @@ public class StoreItemsBehaviour : MonoBehaviour
 		}
 		else if(upgrade != null)
 		{
-			int level = 0;
-			level = upgrade.count;
+			int level = upgrade.count;
 			
 			// count runs from 0 to numLevels - 1; e.g. numLevels 4 means maxed at count 3, with
 			// prices p[0] to p[2].

@@ -41,10 +41,10 @@ public class ThemesBehaviour : MonoBehaviour {
 
 		// The panel is placed at the hidden position, keeping its own z, before it is activated,
 		// so it slides in from there.
-		var Snap = Globals.sp.menuAdminBehavior.TransformPanelThemes;
-		Snap.localPosition = kTools.sp.GetVector3WithCustomZ(Globals.sp.menuAdminBehavior.positionHidden, Snap.localPosition.z);
-		NGUITools.SetActive(Snap.gameObject, true);
-		Globals.sp.menuAdminBehavior.ShowPanel(Snap, Globals.sp.menuAdminBehavior.positionShown, 0, 1.0f, EaseType.SineOut);
+		var panel = Globals.sp.menuAdminBehavior.TransformPanelThemes;
+		panel.localPosition = kTools.sp.GetVector3WithCustomZ(Globals.sp.menuAdminBehavior.positionHidden, panel.localPosition.z);
+		NGUITools.SetActive(panel.gameObject, true);
+		Globals.sp.menuAdminBehavior.ShowPanel(panel, Globals.sp.menuAdminBehavior.positionShown, 0, 1.0f, EaseType.SineOut);
 		Globals.sp.audioManager.PlayWindowIn();
 		
 		// Always opens on the trains tab.

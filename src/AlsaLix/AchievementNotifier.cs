@@ -21,9 +21,9 @@ namespace AlsaLix
 		// Variables
 		Achievement current;
 		
-		public AchievementNotifier( AchievementDatabase d, float t )
+		public AchievementNotifier( AchievementDatabase database, float timeToShow )
 		{
-			timeToShow = t;
+			this.timeToShow = timeToShow;
 		}
 		
 		/// <summary>
