@@ -138,9 +138,9 @@ public class MenuAdminBehavior : MonoBehaviour
 		{
 			LabelButtonMoreGames.text = "EXIT";
 			
-			LocalizeText text = LabelButtonMoreGames.GetComponent<LocalizeText>();
-			if(text != null){
-				text.TextID = "exit";
+			LocalizeText localizer = LabelButtonMoreGames.GetComponent<LocalizeText>();
+			if(localizer != null){
+				localizer.TextID = "exit";
 			}
 		}
 		
@@ -945,14 +945,14 @@ public class MenuAdminBehavior : MonoBehaviour
 		}else if(NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.Nook){
 			// The Nook path builds a Java helper object with the current Unity activity. The using
 			// blocks release the Java references when done.
-			AndroidJavaObject jo;
-			using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+			AndroidJavaObject activity;
+			using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 			{
-				jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
+				activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 			}
-			using(AndroidJavaObject o = new AndroidJavaObject("com.toystudio.moregames.MoreGames", jo) )
+			using(AndroidJavaObject moreGames = new AndroidJavaObject("com.toystudio.moregames.MoreGames", activity) )
 			{
-				o.Call("showMoreGamesPage");
+				moreGames.Call("showMoreGamesPage");
 			}
 		}
 		

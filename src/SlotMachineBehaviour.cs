@@ -373,13 +373,13 @@ public class SlotMachineBehaviour : MonoBehaviour
         // end so this does not repeat.
         if (isStopping && slotStopped1 && slotStopped2 && slotStopped3)
         {
-            string res = string.Empty;
+            string loggedResult = string.Empty;
             if (stopOnSlot1 != string.Empty && stopOnSlot1 == stopOnSlot2 && stopOnSlot1 == stopOnSlot3)
             {
                 string prizeWon = stopOnSlot1.Substring(stopOnSlot1.Length - 2);
                 string result = string.Empty;
                 int amount = 0;
-                res = prizeWon;
+                loggedResult = prizeWon;
 
                 switch (prizeWon)
                 {
@@ -404,13 +404,13 @@ public class SlotMachineBehaviour : MonoBehaviour
                         result = Globals.sp.GameTextCore.GetText("slot machine won coins").Replace("#", amount.ToString("###,###,###0").Trim());
                         break;
                     default:      // equipment
-                        Equipment.Type etype = Equipment.GetTypeFromString(prizeWon);
+                        Equipment.Type equipmentType = Equipment.GetTypeFromString(prizeWon);
                         Equipment equipment = null;
 
                         // An unknown code gives no equipment and leaves the result text empty.
-                        if (etype != Equipment.Type.None)
+                        if (equipmentType != Equipment.Type.None)
                         {
-                            equipment = Globals.sp.savegame.addonManager.GetEquipment(etype);
+                            equipment = Globals.sp.savegame.addonManager.GetEquipment(equipmentType);
                             equipment.count++;
 
                             string equipmentName = Globals.sp.GameTextCore.GetText(equipment.name);
@@ -430,7 +430,7 @@ public class SlotMachineBehaviour : MonoBehaviour
             }
             else
             {
-                res = "Nothing";
+                loggedResult = "Nothing";
                 LabelResult.text = Globals.sp.GameTextCore.GetText("slot machine game over");
 
                 NGUITools.SetActive(GoButtonSpin, false);
@@ -441,7 +441,7 @@ public class SlotMachineBehaviour : MonoBehaviour
             }
 
             Dictionary<string, string> eventParams = new Dictionary<string, string>();
-            eventParams.Add("Result", res);        
+            eventParams.Add("Result", loggedResult);        
             
             // The result is only logged to Flurry on Google Play.
             if ( NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.GooglePlay )
