@@ -321,7 +321,7 @@ public class PlayScreenBehavior : MonoBehaviour
         this.Hide();
 
         NGUITools.SetActive(Globals.sp.menuAdminBehavior.TransformPanelSelectMode.gameObject, true);
-        Globals.sp.menuAdminBehavior.ShowPanel(Globals.sp.menuAdminBehavior.TransformPanelSelectMode, Globals.sp.menuAdminBehavior.positionShown, 0f, 1f, EaseType.easeOutSine);
+        Globals.sp.menuAdminBehavior.ShowPanel(Globals.sp.menuAdminBehavior.TransformPanelSelectMode, Globals.sp.menuAdminBehavior.positionShown, 0f, 1f, EaseType.SineOut);
         Globals.sp.modeSelectScreen.SetShowHideTween(Globals.sp.menuAdminBehavior.PanelCurrentShowTween);
         Globals.sp.modeSelectScreen.Activate();
         Globals.sp.audioManager.PlayWindowIn();
@@ -335,12 +335,12 @@ public class PlayScreenBehavior : MonoBehaviour
 			{
 				if (tweenClosingShareMessagebox.state != TweenState.Running)
 				{
-					tweenClosingShareMessagebox = Go.to(PanelShareDaily.transform, 0.3f, new TweenConfig().scale(0.001f, false).setEaseType(EaseType.easeInSine));
+					tweenClosingShareMessagebox = Go.to(PanelShareDaily.transform, 0.3f, new TweenConfig().scale(0.001f, false).setEaseType(EaseType.SineIn));
 				}
 			}
 			else
 			{
-				tweenClosingShareMessagebox = Go.to(PanelShareDaily.transform, 0.3f, new TweenConfig().scale(0.001f, false).setEaseType(EaseType.easeInSine));
+				tweenClosingShareMessagebox = Go.to(PanelShareDaily.transform, 0.3f, new TweenConfig().scale(0.001f, false).setEaseType(EaseType.SineIn));
 			}
 			
 			transformTwitterButton.localScale = Vector3.one;
@@ -364,7 +364,7 @@ public class PlayScreenBehavior : MonoBehaviour
             return;
         }
 
-        Go.to(PanelShareDaily.transform, 0.3f, new TweenConfig().scale(1.0f).setEaseType(EaseType.easeOutSine).setDelay(0.2f));
+        Go.to(PanelShareDaily.transform, 0.3f, new TweenConfig().scale(1.0f).setEaseType(EaseType.SineOut).setDelay(0.2f));
     }
 
     private bool ButtonDailyShareAndroid(bool isUnityEditor)
@@ -392,8 +392,8 @@ public class PlayScreenBehavior : MonoBehaviour
 				
 				PanelShareDaily.transform.FindChild("LabelHeading").GetComponent<UILabel>().text = Globals.sp.GameTextCore.GetText("daily share heading facebook");
 				PanelShareDaily.transform.FindChild("LabelHeading").GetComponent<UILabel>().MarkAsChanged();
-				Transform closeTransform = PanelShareDaily.transform.FindChild("ButtonShare").transform;
-				closeTransform.localPosition = new Vector3(0f, 0f, closeTransform.localPosition.z);
+				Transform shareButton = PanelShareDaily.transform.FindChild("ButtonShare").transform;
+				shareButton.localPosition = new Vector3(0f, 0f, shareButton.localPosition.z);
 				PanelShareDaily.transform.FindChild("ButtonFacebook").transform.localScale = new Vector3(0.001f, 0.001f, 0.001f);
 				PanelShareDaily.transform.FindChild("ButtonTwitter").transform.localScale = new Vector3(0.001f, 0.001f, 0.001f);
 
@@ -493,7 +493,7 @@ public class PlayScreenBehavior : MonoBehaviour
 
         NGUITools.SetActive(Globals.sp.menuAdminBehavior.TransformPanelStoreItems.gameObject, true);
         Globals.sp.menuAdminBehavior.TransformPanelStoreItems.localPosition = kTools.sp.GetVector3WithCustomZ(Globals.sp.menuAdminBehavior.positionHidden, Globals.sp.menuAdminBehavior.TransformPanelStoreItems.localPosition.z);
-        Globals.sp.menuAdminBehavior.ShowPanel(Globals.sp.menuAdminBehavior.TransformPanelStoreItems, Globals.sp.menuAdminBehavior.positionShown, 0f, 1f, EaseType.easeOutSine);
+        Globals.sp.menuAdminBehavior.ShowPanel(Globals.sp.menuAdminBehavior.TransformPanelStoreItems, Globals.sp.menuAdminBehavior.positionShown, 0f, 1f, EaseType.SineOut);
         TheStoreItemsBehaviour.Show();
         NGUITools.SetActive(ButtonBack, false);
 				Globals.sp.audioManager.PlayWindowIn();
@@ -543,7 +543,7 @@ public class PlayScreenBehavior : MonoBehaviour
 
         NGUITools.SetActive(Globals.sp.menuAdminBehavior.TransformPanelAchievementList.gameObject, true);
         Globals.sp.menuAdminBehavior.TransformPanelAchievementList.localPosition = kTools.sp.GetVector3WithCustomZ(Globals.sp.menuAdminBehavior.positionHidden, Globals.sp.menuAdminBehavior.TransformPanelAchievementList.localPosition.z);
-        Globals.sp.menuAdminBehavior.ShowPanel(Globals.sp.menuAdminBehavior.TransformPanelAchievementList, Globals.sp.menuAdminBehavior.positionShown, 0f, 1f, EaseType.easeOutSine);
+        Globals.sp.menuAdminBehavior.ShowPanel(Globals.sp.menuAdminBehavior.TransformPanelAchievementList, Globals.sp.menuAdminBehavior.positionShown, 0f, 1f, EaseType.SineOut);
         TheAchievementListBehaviour.Show();
 
         NGUITools.SetActive(ButtonBack, false);
@@ -597,7 +597,7 @@ public class PlayScreenBehavior : MonoBehaviour
         TheGoalsBehaviour.GoContents.transform.localPosition = kTools.sp.GetVector3WithCustomZ(Vector3.zero, TheGoalsBehaviour.GoContents.transform.localPosition.z);
 
         NGUITools.SetActive(Globals.sp.menuAdminBehavior.TransformPanelGoals.gameObject, true);
-        Globals.sp.menuAdminBehavior.ShowPanel(TheGoalsBehaviour.GoContents.transform, -Globals.sp.menuAdminBehavior.positionHidden, 0f, 1f, EaseType.easeOutSine);
+        Globals.sp.menuAdminBehavior.ShowPanel(TheGoalsBehaviour.GoContents.transform, -Globals.sp.menuAdminBehavior.positionHidden, 0f, 1f, EaseType.SineOut);
         TheGoalsBehaviour.Show();
 
         NGUITools.SetActive(ButtonBack, false);
@@ -738,7 +738,7 @@ public class PlayScreenBehavior : MonoBehaviour
 
 			yield return null;
 
-			Go.to(PanelShareDaily.transform, 0.3f, new TweenConfig().scale(1.0f).setEaseType(EaseType.easeOutSine).setDelay(0.2f));
+			Go.to(PanelShareDaily.transform, 0.3f, new TweenConfig().scale(1.0f).setEaseType(EaseType.SineOut).setDelay(0.2f));
 		}
 		
 		private IEnumerator TakeScreenshotAndroid(string filename)
@@ -790,7 +790,7 @@ public class PlayScreenBehavior : MonoBehaviour
 				
         NGUITools.SetActive(Globals.sp.menuAdminBehavior.TransformPanelItemsSelect.gameObject, true);
         Globals.sp.menuAdminBehavior.TransformPanelItemsSelect.localPosition = kTools.sp.GetVector3WithCustomZ(Globals.sp.menuAdminBehavior.positionHidden, Globals.sp.menuAdminBehavior.TransformPanelItemsSelect.localPosition.z);
-        Globals.sp.menuAdminBehavior.ShowPanel(Globals.sp.menuAdminBehavior.TransformPanelItemsSelect, Globals.sp.menuAdminBehavior.positionShown, 0f, 1f, EaseType.easeOutSine);
+        Globals.sp.menuAdminBehavior.ShowPanel(Globals.sp.menuAdminBehavior.TransformPanelItemsSelect, Globals.sp.menuAdminBehavior.positionShown, 0f, 1f, EaseType.SineOut);
         TheItemsSelectBehaviour.Show(theItem);
 
         NGUITools.SetActive(ButtonBack, false);
@@ -875,10 +875,10 @@ public class PlayScreenBehavior : MonoBehaviour
 					}
             return;
         }
-        bool flag = false;
+        bool crossingFailed = false;
         if (Globals.sp.gameMode == Globals.GameMode.Crossing && Globals.sp.currentGameMode.GetZombieWinner() != null)
         {
-            flag = true;
+            crossingFailed = true;
         }
         this.timerGameOver.Update();
         if (this.countTotals == 1)
@@ -900,44 +900,44 @@ public class PlayScreenBehavior : MonoBehaviour
         }
         else if (this.countTotals == 4)
         {
-            int num = Globals.sp.savegame.addonManager.GetUpgradeLevel(Upgrade.Type.FinalScoreBoost);
-            if (num == 0)
+            int scoreBoostLevel = Globals.sp.savegame.addonManager.GetUpgradeLevel(Upgrade.Type.FinalScoreBoost);
+            if (scoreBoostLevel == 0)
             {
                 this.countTotals = 5;
             }
             else
             {
-                float num2 = (float)((float)(this.comboBonus + this.gameScore) * ((float)num * 10f / 100f));
-                int num3 = 10;
-                if (num2 > 0.0f)
+                float bonus = (float)(this.comboBonus + this.gameScore) * ((float)scoreBoostLevel * 10f / 100f);
+                int roundingStep = 10;
+                if (bonus > 0.0f)
                 {	
-                    num2 = (float)((int)num2 / num3);
-                    num2 = (float)Mathf.RoundToInt(num2);
-                    num2 *= (float)num3;
+                    bonus = (float)((int)bonus / roundingStep);
+                    bonus = (float)Mathf.RoundToInt(bonus);
+                    bonus *= (float)roundingStep;
                 }
-                this.rankBonus = (int)num2;
+                this.rankBonus = (int)bonus;
                 this.countTotals = 5;
             }
         }
         else if (this.countTotals == 5)
         {
-            if (flag)
+            if (crossingFailed)
             {
                 this.spriteTextTotalScore.text = "[888888]" + Globals.sp.GameTextCore.GetText("FAILED");
                 this.countTotals = 6;
             }
             else
             {
-                float num2 = (float)(this.gameScore + this.rankBonus);
-                float num4 = (float)((int)(num2 * (Time.deltaTime * 2f)));
-                if (num4 < 1.0f)
+                float targetScore = (float)(this.gameScore + this.rankBonus);
+                float step = (float)((int)(targetScore * (Time.deltaTime * 2f)));
+                if (step < 1.0f)
                 {
-                    num4 = 1.0f;
+                    step = 1.0f;
                 }
-                this.totalScore = (int)num2;
-                if ((float)this.totalScore >= num2)
+                this.totalScore = (int)targetScore;
+                if ((float)this.totalScore >= targetScore)
                 {
-                    this.totalScore = (int)num2;
+                    this.totalScore = (int)targetScore;
                     Globals.sp.savegame.currentGameStats.scoreInCurrentMode = this.totalScore;
                     if (Globals.sp.savegame.allGameStats.scoreInCurrentMode < this.totalScore)
                     {
@@ -957,26 +957,26 @@ public class PlayScreenBehavior : MonoBehaviour
         }
         else if (this.countTotals == 6)
         {
-            float num = (float)Globals.sp.savegame.currentGameStats.numZombiesKilled;
-            float num2 = (num > 600f) ? 2 : 1;
-            num2 = (num < 300f) ? 2 : num2;
+            float targetKills = (float)Globals.sp.savegame.currentGameStats.numZombiesKilled;
+            float countSpeed = (targetKills > 600f) ? 2 : 1;
+            countSpeed = (targetKills < 300f) ? 2 : countSpeed;
 
             
             
             if(playerClickedPlayBeforeCountingWasDone)
             {
-                num2 = 6;
+                countSpeed = 6;
             }
 
-            float num4 = (float)((int)(num * (Time.deltaTime * num2)));
-            if (num4 < 1.0f)
+            float step = (float)((int)(targetKills * (Time.deltaTime * countSpeed)));
+            if (step < 1.0f)
             {
-                num4 = 1.0f;
+                step = 1.0f;
             }
-            this.totalsZombiesKilled += (int)num4;
-            if ((float)totalsZombiesKilled >= num)
+            this.totalsZombiesKilled += (int)step;
+            if ((float)totalsZombiesKilled >= targetKills)
             {
-                this.totalsZombiesKilled = (int)num;
+                this.totalsZombiesKilled = (int)targetKills;
                 this.countTotals = 7;
             }
 
@@ -997,23 +997,23 @@ public class PlayScreenBehavior : MonoBehaviour
             }
             else
             {
-                int num = Globals.sp.savegame.addonManager.GetUpgradeLevel(Upgrade.Type.DoubleCoins);
+                int doubleCoinsLevel = Globals.sp.savegame.addonManager.GetUpgradeLevel(Upgrade.Type.DoubleCoins);
 
-                if (num == 1)
+                if (doubleCoinsLevel == 1)
                 {
                     if (this.totalsZombiesKilled > 1000)
                     {
                         this.newPengs += this.totalsZombiesKilled - 1000;
                     }
                 }
-                else if (num == 2)
+                else if (doubleCoinsLevel == 2)
                 {
                     if (this.totalsZombiesKilled > 800)
                     {
                         this.newPengs += this.totalsZombiesKilled - 800;
                     }
                 }
-                else if (num == 3)
+                else if (doubleCoinsLevel == 3)
                 {
                     if (this.totalsZombiesKilled > 600)
                     {
@@ -1060,11 +1060,11 @@ public class PlayScreenBehavior : MonoBehaviour
             this.isGameOverFinished = true;
             
             this.countTotals = 0;
-            bool flag2 = true;
+            bool checkRecords = true;
 
-            if (Globals.sp.gameMode == Globals.GameMode.Crossing && flag)
+            if (Globals.sp.gameMode == Globals.GameMode.Crossing && crossingFailed)
             {
-                flag2 = false;
+                checkRecords = false;
             }
 
             if (Globals.sp.gameMode == Globals.GameMode.Normal &&
@@ -1073,7 +1073,7 @@ public class PlayScreenBehavior : MonoBehaviour
             {
                 Globals.sp.savegame.allGameStats.arcadeModeZombiesKilledInOneRoundNoPowerups = totalsZombiesKilled;
             }
-        	if (flag2)
+        	if (checkRecords)
             {
                 if (Globals.sp.savegame.allGameStats.zombieKillsInCurrentMode <= totalsZombiesKilled)
                 {
@@ -1088,7 +1088,7 @@ public class PlayScreenBehavior : MonoBehaviour
                     NewBestKills.localScale = new Vector3(NewBestKills.localScale.x * 1.5f, NewBestKills.localScale.y * 1.5f, NewBestKills.localScale.z);
                     Go.to(NewBestKills, 0.25F, new TweenConfig()
                      .scale(originalKillsScale, false)
-                     .setEaseType(EaseType.easeInBack));
+                     .setEaseType(EaseType.BackIn));
 
                     if (NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.Amazon)
                     {
@@ -1105,7 +1105,7 @@ public class PlayScreenBehavior : MonoBehaviour
                     NewBestScore.localScale = new Vector3(NewBestScore.localScale.x * 1.5f, NewBestScore.localScale.y * 1.5f, NewBestScore.localScale.z);
                     Go.to(NewBestScore, 0.25F, new TweenConfig()
                      .scale(originalScoreScale, false)
-                     .setEaseType(EaseType.easeInBack));
+                     .setEaseType(EaseType.BackIn));
 
                     if (NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.Amazon)
                     {
@@ -1159,7 +1159,7 @@ public class PlayScreenBehavior : MonoBehaviour
 
             if (GetGameMode() == Globals.GameMode.Crossing)
             {
-                event_params.Add("Completed Crossing", (flag) ? false.ToString () : true.ToString ());
+                event_params.Add("Completed Crossing", (crossingFailed) ? false.ToString () : true.ToString ());
             }
 
             if (NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.GooglePlay)
@@ -1273,7 +1273,7 @@ public class PlayScreenBehavior : MonoBehaviour
         this.itsGameOver = isGameOver;
         this.gameMode = selectedGameMode;
         NGUITools.SetActive(Globals.sp.menuAdminBehavior.TransformPanelPlayScreen.gameObject, true);
-        Globals.sp.menuAdminBehavior.ShowPanel(Globals.sp.menuAdminBehavior.TransformPanelPlayScreen, Globals.sp.menuAdminBehavior.positionShownPlayScreen, 0f, 1f, EaseType.easeOutSine);
+        Globals.sp.menuAdminBehavior.ShowPanel(Globals.sp.menuAdminBehavior.TransformPanelPlayScreen, Globals.sp.menuAdminBehavior.positionShownPlayScreen, 0f, 1f, EaseType.SineOut);
         
         switch (Globals.sp.adminBehavior.gameState)
         {
@@ -1285,7 +1285,7 @@ public class PlayScreenBehavior : MonoBehaviour
             break;
         }
 
-        bool flag = false;
+        bool crossingWon = false;
         if (this.itsGameOver)
         {
             this.isGameOverFinished = false;
@@ -1301,7 +1301,7 @@ public class PlayScreenBehavior : MonoBehaviour
                 }
                 else
                 {
-                    flag = true;
+                    crossingWon = true;
                 }
             }
         }
@@ -1344,7 +1344,7 @@ public class PlayScreenBehavior : MonoBehaviour
             transformStoreButton.localScale = Globals.ZeroVector3;
         }
 
-        if (flag)
+        if (crossingWon)
         {
             this.labelCrossingYouWon.transform.localScale = new Vector3(50.0f, 50.0f, 1f);
         }
@@ -1547,7 +1547,7 @@ public class PlayScreenBehavior : MonoBehaviour
     
     public void Hide()
     {
-        Globals.sp.menuAdminBehavior.ClosePanel(Globals.sp.menuAdminBehavior.TransformPanelPlayScreen, Globals.sp.menuAdminBehavior.positionHidden, 0f, 0.5f, EaseType.easeInSine);
+        Globals.sp.menuAdminBehavior.ClosePanel(Globals.sp.menuAdminBehavior.TransformPanelPlayScreen, Globals.sp.menuAdminBehavior.positionHidden, 0f, 0.5f, EaseType.SineIn);
         
         Globals.sp.facebookBehavior.HideFacebookWindows();
     }

@@ -137,11 +137,11 @@ public class SlotMachineBehaviour : MonoBehaviour
 
         Globals.sp.audioManager.PlaySlotSpin();
 
-        float kills = Globals.sp.savegame.allGameStats.numArcadeGamesPlayed;
+        float gamesPlayed = Globals.sp.savegame.allGameStats.numArcadeGamesPlayed;
 
         // Average kills per arcade game, with the divisor kept at 1 or more so nothing is divided
         // by zero.
-        float killsAvg = Globals.sp.savegame.allGameStats.arcadeModeZombiesKilledInTotal / ( kills == 0 ? 1 : kills );
+        float killsAvg = Globals.sp.savegame.allGameStats.arcadeModeZombiesKilledInTotal / ( gamesPlayed == 0 ? 1 : gamesPlayed );
 
         float odds = 0.5f;
 
@@ -260,9 +260,9 @@ public class SlotMachineBehaviour : MonoBehaviour
     public void StartSpinsOnSlot(Transform transformBottom, Transform transformTop, Transform transformCenter, System.Action<AbstractTween> onCenterComplete )
     {
         // Each step moves one cell in 0.1 s; only the center copy's callback drives the next step.
-        Go.to(transformBottom, 0.1f, new TweenConfig().localPosition(transformBottom.localPosition + new Vector3(0, -140, 0)));
-        Go.to(transformTop, 0.1f, new TweenConfig().localPosition(transformTop.localPosition + new Vector3(0, -140, 0)));
-        Go.to(transformCenter, 0.1f, new TweenConfig().localPosition(transformCenter.localPosition + new Vector3(0, -140, 0)).onComplete(onCenterComplete));
+        Go.to(transformBottom, 0.1f, new TweenConfig().localPosition(transformBottom.localPosition + new Vector3(0, -CELL_HEIGHT, 0)));
+        Go.to(transformTop, 0.1f, new TweenConfig().localPosition(transformTop.localPosition + new Vector3(0, -CELL_HEIGHT, 0)));
+        Go.to(transformCenter, 0.1f, new TweenConfig().localPosition(transformCenter.localPosition + new Vector3(0, -CELL_HEIGHT, 0)).onComplete(onCenterComplete));
     }
 
     public void OnSpinFinishedCenter1(AbstractTween at)
@@ -373,13 +373,13 @@ public class SlotMachineBehaviour : MonoBehaviour
         // end so this does not repeat.
         if (isStopping && slotStopped1 && slotStopped2 && slotStopped3)
         {
-            string res = string.Empty;
+            string loggedResult = string.Empty;
             if (stopOnSlot1 != string.Empty && stopOnSlot1 == stopOnSlot2 && stopOnSlot1 == stopOnSlot3)
             {
                 string prizeWon = stopOnSlot1.Substring(stopOnSlot1.Length - 2);
                 string result = string.Empty;
                 int amount = 0;
-                res = prizeWon;
+                loggedResult = prizeWon;
 
                 switch (prizeWon)
                 {
@@ -404,13 +404,13 @@ public class SlotMachineBehaviour : MonoBehaviour
                         result = Globals.sp.GameTextCore.GetText("slot machine won coins").Replace("#", amount.ToString("###,###,###0").Trim());
                         break;
                     default:      // equipment
-                        Equipment.Type etype = Equipment.GetTypeFromString(prizeWon);
+                        Equipment.Type equipmentType = Equipment.GetTypeFromString(prizeWon);
                         Equipment equipment = null;
 
                         // An unknown code gives no equipment and leaves the result text empty.
-                        if (etype != Equipment.Type.None)
+                        if (equipmentType != Equipment.Type.None)
                         {
-                            equipment = Globals.sp.savegame.addonManager.GetEquipment(etype);
+                            equipment = Globals.sp.savegame.addonManager.GetEquipment(equipmentType);
                             equipment.count++;
 
                             string equipmentName = Globals.sp.GameTextCore.GetText(equipment.name);
@@ -430,7 +430,7 @@ public class SlotMachineBehaviour : MonoBehaviour
             }
             else
             {
-                res = "Nothing";
+                loggedResult = "Nothing";
                 LabelResult.text = Globals.sp.GameTextCore.GetText("slot machine game over");
 
                 NGUITools.SetActive(GoButtonSpin, false);
@@ -440,12 +440,12 @@ public class SlotMachineBehaviour : MonoBehaviour
                 Invoke("ButtonBack", 2.5f);
             }
 
-            Dictionary<string, string> articleParams = new Dictionary<string, string>();
-            articleParams.Add("Result", res);        
+            Dictionary<string, string> eventParams = new Dictionary<string, string>();
+            eventParams.Add("Result", loggedResult);        
             
             // The result is only logged to Flurry on Google Play.
             if ( NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.GooglePlay )
-                FlurryAndroid.logEvent("Slot Machine", articleParams);
+                FlurryAndroid.logEvent("Slot Machine", eventParams);
 
             slotStopped1 = false;
             slotStopped2 = false;
