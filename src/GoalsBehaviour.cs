@@ -108,7 +108,7 @@ public class GoalsBehaviour : MonoBehaviour
 		
 		// LevelProgress of 3 or more means a level-up is still pending, so the sequence runs even
 		// with no newly completed goal.
-		if(Globals.sp.savegame.playerGoalLevel.HaveCompletedAnyCurrentGoals() || Globals.sp.savegame.playerGoalLevel.LevelProgress >= 3)
+		if(Globals.sp.savegame.playerGoalLevel.HaveCompletedAnyCurrentGoals() || Globals.sp.savegame.playerGoalLevel.LevelProgress >= PlayerGoalLevel.NUM_GOALS_PER_LEVEL)
 		{
 			// While this is set, ButtonBack is ignored, so the panel cannot close before the
 			// progress is saved.
@@ -266,7 +266,7 @@ public class GoalsBehaviour : MonoBehaviour
 		
 		// A pending level-up is replayed by starting one third short, so the slider loop below
 		// runs once and reaches the level-up branch.
-		if(currentLevelProgress >= 3)
+		if(currentLevelProgress >= PlayerGoalLevel.NUM_GOALS_PER_LEVEL)
 		{
 			currentLevelProgress = 2;
 		}
@@ -321,7 +321,7 @@ public class GoalsBehaviour : MonoBehaviour
 					currentLevelProgress = -1;
 					// Subtracting keeps any surplus: LevelProgress 4 becomes 1, and the loop then
 					// fills one more third.
-					Globals.sp.savegame.playerGoalLevel.LevelProgress -= 3;
+					Globals.sp.savegame.playerGoalLevel.LevelProgress -= PlayerGoalLevel.NUM_GOALS_PER_LEVEL;
 					Globals.sp.savegame.playerGoalLevel.PlayerLevel ++;
 					
 					// Read after the level increment.
@@ -482,7 +482,7 @@ public class GoalsBehaviour : MonoBehaviour
 	/// </summary>
 	public void ProcessGoal(List<Goal> theList, ref int theIndex, ref bool didProcessAnyGoal, ref UISprite spriteGoal, ref UISprite spriteBaseGoal, ref UILabel labelGoal, ref UILabel labelProgress)
 	{
-		if(Globals.sp.savegame.playerGoalLevel.LevelProgress < 3)
+		if(Globals.sp.savegame.playerGoalLevel.LevelProgress < PlayerGoalLevel.NUM_GOALS_PER_LEVEL)
 		{
 			if(theIndex >= theList.Count)
 			{

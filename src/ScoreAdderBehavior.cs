@@ -179,11 +179,11 @@ public class ScoreAdderBehavior : MonoBehaviour
         }
         else if (train.type == TrainBehavior.TrainType.horizontal)
         {
-            flyFrom = new Vector3(-Globals.sp.currentPlatform.OriginalScreenWidth2 + 75 + ScoreLabel.GetMeshDimensionsForString(ScoreLabel.text).x / 2, train.GetColliderObject().transform.position.y, 0);       // Source is where the zombie hits the RECT on the left of the screen
+            flyFrom = new Vector3(-Globals.sp.currentPlatform.OriginalScreenHalfWidth + 75 + ScoreLabel.GetMeshDimensionsForString(ScoreLabel.text).x / 2, train.GetColliderObject().transform.position.y, 0);       // Source is where the zombie hits the RECT on the left of the screen
         }
         else
         {
-            flyFrom = new Vector3(train.GetColliderObject().transform.position.x, Globals.sp.currentPlatform.OriginalScreenHeight2 - 50, 0);     // Source is where the zombie hits the RECT at the top of the screen
+            flyFrom = new Vector3(train.GetColliderObject().transform.position.x, Globals.sp.currentPlatform.OriginalScreenHalfHeight - 50, 0);     // Source is where the zombie hits the RECT at the top of the screen
         }
 
         flyFrom.z = 0;
@@ -335,6 +335,6 @@ public class ScoreAdderBehavior : MonoBehaviour
         if (extendTime)
             delay = 0.42f;
 
-        flyTween = Go.to(trans, timeModifier, new TweenConfig().setDelay(delay).setEaseType(EaseType.EaseInOut).position(scoreDestination).onComplete(OnFlyComplete));
+        flyTween = Go.to(trans, timeModifier, new TweenConfig().setDelay(delay).setEaseType(EaseType.QuadInOut).position(scoreDestination).onComplete(OnFlyComplete));
     }
 }

@@ -72,12 +72,12 @@ public class ScoreBehavior : MonoBehaviour
     {
         spriteText.transform.localPosition = new Vector3(spriteText.transform.localPosition.x, NorvitiaPlatform.ScorePositionHiddenY, spriteText.transform.localPosition.z);
 
-        Go.to(spriteText.transform, 0.7f, new TweenConfig().localPosition(new Vector3(spriteText.transform.localPosition.x, NorvitiaPlatform.ScorePositionShowY, spriteText.transform.localPosition.z)).setEaseType(EaseType.EaseOut).setDelay(0.2f));
+        Go.to(spriteText.transform, 0.7f, new TweenConfig().localPosition(new Vector3(spriteText.transform.localPosition.x, NorvitiaPlatform.ScorePositionShowY, spriteText.transform.localPosition.z)).setEaseType(EaseType.QuadOut).setDelay(0.2f));
     }
 
     public void HidePoints()
     {
-        spriteText.transform.localPositionTo(0.7f, new Vector3(spriteText.transform.localPosition.x, NorvitiaPlatform.ScorePositionHiddenY, spriteText.transform.localPosition.z)).easeType = EaseType.EaseIn;
+        spriteText.transform.localPositionTo(0.7f, new Vector3(spriteText.transform.localPosition.x, NorvitiaPlatform.ScorePositionHiddenY, spriteText.transform.localPosition.z)).easeType = EaseType.QuadIn;
     }
 
     public void CountZombie()

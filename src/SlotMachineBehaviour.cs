@@ -73,7 +73,7 @@ public class SlotMachineBehaviour : MonoBehaviour
 
         Globals.sp.menuAdminBehavior.TransformPanelSlotMachine.localPosition = kTools.sp.GetVector3WithCustomZ(Globals.sp.menuAdminBehavior.positionHidden, Globals.sp.menuAdminBehavior.TransformPanelSlotMachine.localPosition.z);
         NGUITools.SetActive(Globals.sp.menuAdminBehavior.TransformPanelSlotMachine.gameObject, true);
-        Globals.sp.menuAdminBehavior.ShowPanel(Globals.sp.menuAdminBehavior.TransformPanelSlotMachine, Globals.sp.menuAdminBehavior.positionShown, 0f, 1f, EaseType.EaseOut);
+        Globals.sp.menuAdminBehavior.ShowPanel(Globals.sp.menuAdminBehavior.TransformPanelSlotMachine, Globals.sp.menuAdminBehavior.positionShown, 0f, 1f, EaseType.QuadOut);
 
 
         Globals.sp.audioManager.PlayWindowIn();
@@ -99,7 +99,7 @@ public class SlotMachineBehaviour : MonoBehaviour
     public void Hide()
     {
         isActive = false;
-        Globals.sp.menuAdminBehavior.ClosePanel(Globals.sp.menuAdminBehavior.TransformPanelSlotMachine, Globals.sp.menuAdminBehavior.positionHidden, 0f, 0.5f, EaseType.EaseIn);
+        Globals.sp.menuAdminBehavior.ClosePanel(Globals.sp.menuAdminBehavior.TransformPanelSlotMachine, Globals.sp.menuAdminBehavior.positionHidden, 0f, 0.5f, EaseType.QuadIn);
         Globals.sp.audioManager.PlayWindowIn();
         Globals.sp.playScreenBehavior.Show(Globals.sp.gameMode, true);
     }

@@ -262,19 +262,19 @@ public class TrainBehavior : MonoBehaviour {
 			trans.position = new Vector3(GetHorizontalTrainStartPositionX(), GetHorizontalTrainStartPositionY(), 0);
 			// Z grows with the engine's height on screen so trains lower down draw in front of
 			// higher ones.
-			trans.position = new Vector3(trans.position.x, trans.position.y, 2 + animHorizontalTrain.gameObject.transform.position.y / Globals.sp.currentPlatform.OriginalScreenHeight2);
+			trans.position = new Vector3(trans.position.x, trans.position.y, 2 + animHorizontalTrain.gameObject.transform.position.y / Globals.sp.currentPlatform.OriginalScreenHalfHeight);
 			break;
 		case "Train Left (2)":
 			rails = GameObject.Find("Rail Left (2)");
 			type = TrainType.horizontal;
 			trans.position = new Vector3(GetHorizontalTrainStartPositionX(), GetHorizontalTrainStartPositionY(), 0);
-			trans.position = new Vector3(trans.position.x, trans.position.y, 2 + animHorizontalTrain.gameObject.transform.position.y / Globals.sp.currentPlatform.OriginalScreenHeight2);
+			trans.position = new Vector3(trans.position.x, trans.position.y, 2 + animHorizontalTrain.gameObject.transform.position.y / Globals.sp.currentPlatform.OriginalScreenHalfHeight);
 			break;
 		case "Train Left (3)":
 			rails = GameObject.Find("Rail Left (3)");
 			type = TrainType.horizontal;
 			trans.position = new Vector3(GetHorizontalTrainStartPositionX(), GetHorizontalTrainStartPositionY(), 0);
-			trans.position = new Vector3(trans.position.x, trans.position.y, 2 + animHorizontalTrain.gameObject.transform.position.y / Globals.sp.currentPlatform.OriginalScreenHeight2);
+			trans.position = new Vector3(trans.position.x, trans.position.y, 2 + animHorizontalTrain.gameObject.transform.position.y / Globals.sp.currentPlatform.OriginalScreenHalfHeight);
 			break;
 		case "Train Up (1)":
 			rails = GameObject.Find("Rail Up (1)");

@@ -677,11 +677,11 @@ public class ZombieBehavior : NorvitiaMonoBehaviour {
         } else {
             ktween.modifyDelta = slowMotion;
         }
-        // Depth follows screen height: z = 2 + y / OriginalScreenHeight2. With a height value of
+        // Depth follows screen height: z = 2 + y / OriginalScreenHalfHeight. With a height value of
         // 320, y = -260 gives z = 1.1875 and y = 200 gives z = 2.625, so lower zombies sit at a
         // smaller z. This is set on every frame while the tween moves, and UpdateZPosition applies
         // the same formula when the zombie is not moving.
-        ktween.zombiePositionZ = 2.0f + trans.position.y / Globals.sp.currentPlatform.OriginalScreenHeight2;
+        ktween.zombiePositionZ = 2.0f + trans.position.y / Globals.sp.currentPlatform.OriginalScreenHalfHeight;
         ktween.Update ();
         ktweenFatsoSpawn.Update ();
         
@@ -717,7 +717,7 @@ public class ZombieBehavior : NorvitiaMonoBehaviour {
 
 
     private void UpdateZPosition() {
-        trans.position = new Vector3 (trans.position.x, trans.position.y, 2.0f + trans.position.y / Globals.sp.currentPlatform.OriginalScreenHeight2);
+        trans.position = new Vector3 (trans.position.x, trans.position.y, 2.0f + trans.position.y / Globals.sp.currentPlatform.OriginalScreenHalfHeight);
     }
 
     /// <summary>

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum EaseType { Linear, SineIn, SineOut, SineInOut, BackIn, BackOut, BounceOut, EaseIn, EaseOut, EaseInOut }
+public enum EaseType { Linear, SineIn, SineOut, SineInOut, BackIn, BackOut, BounceOut, QuadIn, QuadOut, QuadInOut }
 public enum LoopType { RestartFromBeginning, PingPong }
 public enum TweenState { Running, Paused, Complete, Destroyed }
 public enum LookAtType { None }
@@ -48,9 +48,9 @@ public static class Go
             case EaseType.SineInOut: return 0.5f * (1f - MathF.Cos(t * MathF.PI));
             case EaseType.BackIn: return t * t * ((s + 1f) * t - s);
             case EaseType.BackOut: t -= 1f; return t * t * ((s + 1f) * t + s) + 1f;
-            case EaseType.EaseIn: return t * t;
-            case EaseType.EaseOut: return t * (2f - t);
-            case EaseType.EaseInOut: return t < 0.5f ? 2f * t * t : -1f + (4f - 2f * t) * t;
+            case EaseType.QuadIn: return t * t;
+            case EaseType.QuadOut: return t * (2f - t);
+            case EaseType.QuadInOut: return t < 0.5f ? 2f * t * t : -1f + (4f - 2f * t) * t;
             case EaseType.BounceOut:
                 if (t < 1f / 2.75f) return 7.5625f * t * t;
                 if (t < 2f / 2.75f) { t -= 1.5f / 2.75f; return 7.5625f * t * t + 0.75f; }

@@ -279,7 +279,7 @@ namespace Norvitia
 			const float zombiesYBuffer = -42f;
 			// The goal's z depends on its y and the platform screen height, and AdjustPositionOn
 			// then fits the goal to the screen.
-			zombieGoal.position = new Vector3(0, zombiesYBuffer, 2f + (zombiesYBuffer + 24) / Globals.sp.currentPlatform.OriginalScreenHeight2);
+			zombieGoal.position = new Vector3(0, zombiesYBuffer, 2f + (zombiesYBuffer + 24) / Globals.sp.currentPlatform.OriginalScreenHalfHeight);
 			AdjustPosition.AdjustPositionOn(zombieGoal);
 			
 			zeb = ze;

@@ -17,8 +17,8 @@ namespace Norvitia
 
         public float OriginalScreenWidth = 960;
         public float OriginalScreenHeight = 640;
-        public float OriginalScreenWidth2;
-        public float OriginalScreenHeight2;
+        public float OriginalScreenHalfWidth;
+        public float OriginalScreenHalfHeight;
 
         public static float ScreenEdgeX { get; private set; }
 
@@ -71,8 +71,8 @@ namespace Norvitia
 
             OnApplicationStart();
 
-            OriginalScreenWidth2 = OriginalScreenWidth / 2;
-            OriginalScreenHeight2 = OriginalScreenHeight / 2;
+            OriginalScreenHalfWidth = OriginalScreenWidth / 2;
+            OriginalScreenHalfHeight = OriginalScreenHeight / 2;
             ScorePositionShowY = -15;
             ScorePositionHiddenY = -100;
             pauseButtonPositionShown = new Vector3(0, 0, 0);
@@ -83,7 +83,7 @@ namespace Norvitia
 
         public void InitMainScene()
         {
-            Globals.sp.cameraMain.orthographicSize = OriginalScreenHeight2;
+            Globals.sp.cameraMain.orthographicSize = OriginalScreenHalfHeight;
 
             if(platformType == PlatformType.Nook)
             {
