@@ -18,33 +18,33 @@ public class MessageBoxBehaviour : MonoBehaviour
     public void Show()
     {
         waitingForReturn = false;
-        if (global::Norvitia.Globals.sp.menuAdminBehavior.TransformPanelMessageBox.gameObject.activeInHierarchy)
+        if (Norvitia.Globals.sp.menuAdminBehavior.TransformPanelMessageBox.gameObject.activeInHierarchy)
         {
             return;
         }
         GoContents.transform.localPosition = new Vector3(0f, 0f, GoContents.transform.localPosition.z);
-        NGUITools.SetActive(global::Norvitia.Globals.sp.menuAdminBehavior.TransformPanelMessageBox.gameObject, true);
-        global::Norvitia.Globals.sp.menuAdminBehavior.ShowPanel(GoContents.transform, -global::Norvitia.Globals.sp.menuAdminBehavior.positionHidden, 0f, 1, EaseType.SineOut);
-		global::Norvitia.Globals.sp.audioManager.PlayWindowIn();
-        SpriteBlack.cachedTransform.localPosition = new Vector3(-global::Norvitia.Globals.sp.menuAdminBehavior.positionHidden.x, -global::Norvitia.Globals.sp.menuAdminBehavior.positionHidden.y, SpriteBlack.cachedTransform.localPosition.z);
+        NGUITools.SetActive(Norvitia.Globals.sp.menuAdminBehavior.TransformPanelMessageBox.gameObject, true);
+        Norvitia.Globals.sp.menuAdminBehavior.ShowPanel(GoContents.transform, -Norvitia.Globals.sp.menuAdminBehavior.positionHidden, 0f, 1, EaseType.SineOut);
+		Norvitia.Globals.sp.audioManager.PlayWindowIn();
+        SpriteBlack.cachedTransform.localPosition = new Vector3(-Norvitia.Globals.sp.menuAdminBehavior.positionHidden.x, -Norvitia.Globals.sp.menuAdminBehavior.positionHidden.y, SpriteBlack.cachedTransform.localPosition.z);
         SpriteBlack.color = new Color(1f, 1f, 1f, 0f);
         Go.to(SpriteBlack, 0.4f, new TweenConfig().colorProp("color", new Color(1f, 1f, 1f, 0.75f)));
-        LabelMessage.text = global::Norvitia.Globals.sp.GameTextCore.GetText("rate message").Replace("#", RATE_COINS.ToString("###,###,###0").Trim());
+        LabelMessage.text = Norvitia.Globals.sp.GameTextCore.GetText("rate message").Replace("#", RATE_COINS.ToString("###,###,###0").Trim());
     }
 
     public void Hide()
     {
         Go.to(SpriteBlack, 0.4f, new TweenConfig().colorProp("color", new Color(1f, 1f, 1f, 0f)));
-        global::Norvitia.Globals.sp.playScreenBehavior.UpdateSelectedItems();
-        global::Norvitia.Globals.sp.menuAdminBehavior.ClosePanel(GoContents.transform, new Vector3(0f, 0f, 0f), 0f, 0.5f, EaseType.SineIn);
-		global::Norvitia.Globals.sp.audioManager.PlayWindowIn();
+        Norvitia.Globals.sp.playScreenBehavior.UpdateSelectedItems();
+        Norvitia.Globals.sp.menuAdminBehavior.ClosePanel(GoContents.transform, new Vector3(0f, 0f, 0f), 0f, 0.5f, EaseType.SineIn);
+		Norvitia.Globals.sp.audioManager.PlayWindowIn();
     }
 
     public void OnHideFinished()
     {
-        NGUITools.SetActive(global::Norvitia.Globals.sp.menuAdminBehavior.TransformPanelMessageBox.gameObject, false);
+        NGUITools.SetActive(Norvitia.Globals.sp.menuAdminBehavior.TransformPanelMessageBox.gameObject, false);
         GoContents.transform.localPosition = new Vector3(0f, 0f, GoContents.transform.localPosition.z);
-        global::Norvitia.Globals.sp.menuAdminBehavior.TransformPanelGoals.localPosition = new Vector3(global::Norvitia.Globals.sp.menuAdminBehavior.positionHidden.x, global::Norvitia.Globals.sp.menuAdminBehavior.positionHidden.y, global::Norvitia.Globals.sp.menuAdminBehavior.TransformPanelGoals.localPosition.z);
+        Norvitia.Globals.sp.menuAdminBehavior.TransformPanelGoals.localPosition = new Vector3(Norvitia.Globals.sp.menuAdminBehavior.positionHidden.x, Norvitia.Globals.sp.menuAdminBehavior.positionHidden.y, Norvitia.Globals.sp.menuAdminBehavior.TransformPanelGoals.localPosition.z);
     }
 
     public void OnShowFinished()
@@ -55,24 +55,24 @@ public class MessageBoxBehaviour : MonoBehaviour
     {
         StartWaitTime = DateTime.Now;
         waitingForReturn = true;
-        global::Norvitia.Globals.sp.options.showAskRate = false;
-        global::Norvitia.Globals.sp.options.askRateCount = 0;
-        global::Norvitia.Globals.sp.options.Save();
+        Norvitia.Globals.sp.options.showAskRate = false;
+        Norvitia.Globals.sp.options.askRateCount = 0;
+        Norvitia.Globals.sp.options.Save();
         Application.OpenURL(NorvitiaNetwork.Instance.GetUrlRateReview());
     }
 
     private void ButtonNo()
     {
-        global::Norvitia.Globals.sp.options.showAskRate = false;
-        global::Norvitia.Globals.sp.options.askRateCount = 0;
-        global::Norvitia.Globals.sp.options.Save();
+        Norvitia.Globals.sp.options.showAskRate = false;
+        Norvitia.Globals.sp.options.askRateCount = 0;
+        Norvitia.Globals.sp.options.Save();
         Hide();
     }
 
     private void ButtonMaybe()
     {
-        global::Norvitia.Globals.sp.options.askRateCount = 0;
-        global::Norvitia.Globals.sp.options.Save();
+        Norvitia.Globals.sp.options.askRateCount = 0;
+        Norvitia.Globals.sp.options.Save();
         Hide();
     }
 
@@ -84,15 +84,15 @@ public class MessageBoxBehaviour : MonoBehaviour
             TimeSpan timeSpan = DateTime.Now.Subtract(StartWaitTime);
             if (timeSpan.TotalSeconds >= 30)
             {
-                global::Norvitia.Globals.sp.options.pengs += RATE_COINS;
-				global::Norvitia.Globals.sp.audioManager.PlayShopBuy();
-                global::Norvitia.Globals.sp.options.Save();
-                EtceteraAndroid.showAlert(global::Norvitia.Globals.sp.GameTextCore.GetText("rate successfull").Replace("#", RATE_COINS.ToString("###,###,###0").Trim()), string.Empty, global::Norvitia.Globals.sp.GameTextCore.GetText("OK"));
+                Norvitia.Globals.sp.options.pengs += RATE_COINS;
+				Norvitia.Globals.sp.audioManager.PlayShopBuy();
+                Norvitia.Globals.sp.options.Save();
+                EtceteraAndroid.showAlert(Norvitia.Globals.sp.GameTextCore.GetText("rate successfull").Replace("#", RATE_COINS.ToString("###,###,###0").Trim()), string.Empty, Norvitia.Globals.sp.GameTextCore.GetText("OK"));
             }
             else
             {
-                global::Norvitia.Globals.sp.options.showAskRate = true;
-                global::Norvitia.Globals.sp.options.Save();
+                Norvitia.Globals.sp.options.showAskRate = true;
+                Norvitia.Globals.sp.options.Save();
             }
             Hide();
         }

@@ -28,11 +28,11 @@ public class OptionsBehaviour : MonoBehaviour
     private void Awake()
     {
         originalCreditsText = LabelCredits.text;
-        if (global::Norvitia.NorvitiaPlatform.platformType == global::Norvitia.NorvitiaPlatform.PlatformType.PC || global::Norvitia.NorvitiaPlatform.platformType == global::Norvitia.NorvitiaPlatform.PlatformType.MacAppStore)
+        if (Norvitia.NorvitiaPlatform.platformType == Norvitia.NorvitiaPlatform.PlatformType.PC || Norvitia.NorvitiaPlatform.platformType == Norvitia.NorvitiaPlatform.PlatformType.MacAppStore)
         {
             Object.Destroy(GoButtonRateReview);
         }
-        if (global::Norvitia.NorvitiaPlatform.platformType == global::Norvitia.NorvitiaPlatform.PlatformType.Nook)
+        if (Norvitia.NorvitiaPlatform.platformType == Norvitia.NorvitiaPlatform.PlatformType.Nook)
         {
             Object.Destroy(GoButtonRateReview);
             Object.Destroy(CheckboxRedBlood.gameObject);
@@ -43,11 +43,11 @@ public class OptionsBehaviour : MonoBehaviour
     public void Show()
     {
         HideMessageBox();
-        SliderSound.sliderValue = global::Norvitia.Globals.sp.options.GetSoundVolume();
-        SliderMusic.sliderValue = global::Norvitia.Globals.sp.options.musicVolume;
-        CheckboxBloodSplat.isChecked = global::Norvitia.Globals.sp.options.showBloodSplats;
-        CheckboxFacebook.isChecked = global::Norvitia.Globals.sp.options.enableFacebook;
-        switch (global::Norvitia.Globals.sp.options.bloodType)
+        SliderSound.sliderValue = Norvitia.Globals.sp.options.GetSoundVolume();
+        SliderMusic.sliderValue = Norvitia.Globals.sp.options.musicVolume;
+        CheckboxBloodSplat.isChecked = Norvitia.Globals.sp.options.showBloodSplats;
+        CheckboxFacebook.isChecked = Norvitia.Globals.sp.options.enableFacebook;
+        switch (Norvitia.Globals.sp.options.bloodType)
         {
             case 0:
                 if (CheckboxRedBlood != null)
@@ -68,7 +68,7 @@ public class OptionsBehaviour : MonoBehaviour
                 }
                 break;
         }
-        LabelButtonLanguage.text = global::Norvitia.Globals.sp.GameTextCore.GetText("LANGUAGENAME");
+        LabelButtonLanguage.text = Norvitia.Globals.sp.GameTextCore.GetText("LANGUAGENAME");
     }
 
     public void HideMessageBox()
@@ -78,80 +78,80 @@ public class OptionsBehaviour : MonoBehaviour
 
     public void Save()
     {
-        if (CheckboxBloodSplat.isChecked != global::Norvitia.Globals.sp.options.showBloodSplats)
+        if (CheckboxBloodSplat.isChecked != Norvitia.Globals.sp.options.showBloodSplats)
         {
-            global::Norvitia.Globals.sp.options.allowAutoGfxChange = false;
+            Norvitia.Globals.sp.options.allowAutoGfxChange = false;
         }
-        global::Norvitia.Globals.sp.options.musicVolume = SliderMusic.sliderValue;
-        global::Norvitia.Globals.sp.options.SetSoundVolume(SliderSound.sliderValue);
-        global::Norvitia.Globals.sp.options.showBloodSplats = CheckboxBloodSplat.isChecked;
+        Norvitia.Globals.sp.options.musicVolume = SliderMusic.sliderValue;
+        Norvitia.Globals.sp.options.SetSoundVolume(SliderSound.sliderValue);
+        Norvitia.Globals.sp.options.showBloodSplats = CheckboxBloodSplat.isChecked;
         if (CheckboxRedBlood != null && CheckboxRedBlood.isChecked)
         {
-            global::Norvitia.Globals.sp.options.bloodType = 0;
+            Norvitia.Globals.sp.options.bloodType = 0;
         }
         else if (CheckboxGreenBlood != null && CheckboxGreenBlood.isChecked)
         {
-            global::Norvitia.Globals.sp.options.bloodType = 1;
+            Norvitia.Globals.sp.options.bloodType = 1;
         }
         else if (CheckboxNoneBlood != null && CheckboxNoneBlood.isChecked)
         {
-            global::Norvitia.Globals.sp.options.bloodType = 2;
+            Norvitia.Globals.sp.options.bloodType = 2;
         }
-        global::Norvitia.Globals.sp.options.enableFacebook = CheckboxFacebook.isChecked;
-        global::Norvitia.Globals.sp.options.Save();
+        Norvitia.Globals.sp.options.enableFacebook = CheckboxFacebook.isChecked;
+        Norvitia.Globals.sp.options.Save();
     }
 
     public void ClickedBack()
     {
         if (showingMessageBox ||
-            (global::Norvitia.Globals.sp.menuAdminBehavior.PanelCurrentCloseTween != null
-            && global::Norvitia.Globals.sp.menuAdminBehavior.PanelCurrentCloseTween.state == TweenState.Running
-            && (Transform)global::Norvitia.Globals.sp.menuAdminBehavior.PanelCurrentCloseTween.target == global::Norvitia.Globals.sp.menuAdminBehavior.TransformPanelOptions))
+            (Norvitia.Globals.sp.menuAdminBehavior.PanelCurrentCloseTween != null
+            && Norvitia.Globals.sp.menuAdminBehavior.PanelCurrentCloseTween.state == TweenState.Running
+            && (Transform)Norvitia.Globals.sp.menuAdminBehavior.PanelCurrentCloseTween.target == Norvitia.Globals.sp.menuAdminBehavior.TransformPanelOptions))
         {
             return;
         }
         Save();
-        global::Norvitia.Globals.sp.menuAdminBehavior.ClosePanel(global::Norvitia.Globals.sp.menuAdminBehavior.TransformPanelOptions, global::Norvitia.Globals.sp.menuAdminBehavior.positionHidden, 0f, 0.5f, EaseType.SineIn);
-        global::Norvitia.Globals.sp.menuAdminBehavior.StartMainMenu(0f);
+        Norvitia.Globals.sp.menuAdminBehavior.ClosePanel(Norvitia.Globals.sp.menuAdminBehavior.TransformPanelOptions, Norvitia.Globals.sp.menuAdminBehavior.positionHidden, 0f, 0.5f, EaseType.SineIn);
+        Norvitia.Globals.sp.menuAdminBehavior.StartMainMenu(0f);
     }
 
     public void ClickedCredits()
     {
         if (showingMessageBox ||
-            (global::Norvitia.Globals.sp.menuAdminBehavior.PanelCurrentShowTween != null
-            && global::Norvitia.Globals.sp.menuAdminBehavior.PanelCurrentShowTween.state == TweenState.Running
-            && (Transform)global::Norvitia.Globals.sp.menuAdminBehavior.PanelCurrentShowTween.target == global::Norvitia.Globals.sp.menuAdminBehavior.TransformPanelCredits))
+            (Norvitia.Globals.sp.menuAdminBehavior.PanelCurrentShowTween != null
+            && Norvitia.Globals.sp.menuAdminBehavior.PanelCurrentShowTween.state == TweenState.Running
+            && (Transform)Norvitia.Globals.sp.menuAdminBehavior.PanelCurrentShowTween.target == Norvitia.Globals.sp.menuAdminBehavior.TransformPanelCredits))
         {
             return;
         }
         Save();
         shouldShow = false;
         LabelCredits.text = originalCreditsText;
-        LabelCredits.text = LabelCredits.text.Replace("#DEVELOPEDBY#", global::Norvitia.Globals.sp.GameTextCore.GetText("DEVELOPED BY"));
-        LabelCredits.text = LabelCredits.text.Replace("#ARTBY#", global::Norvitia.Globals.sp.GameTextCore.GetText("ART BY"));
-        LabelCredits.text = LabelCredits.text.Replace("#MUSICBY#", global::Norvitia.Globals.sp.GameTextCore.GetText("MUSIC BY"));
-        LabelCredits.text = LabelCredits.text.Replace("#THANKSTO#", global::Norvitia.Globals.sp.GameTextCore.GetText("SPECIAL THANKS TO"));
-        LabelCredits.text = LabelCredits.text.Replace("#THANKSPLAYING#", global::Norvitia.Globals.sp.GameTextCore.GetText("THANKS FOR PLAYING"));
+        LabelCredits.text = LabelCredits.text.Replace("#DEVELOPEDBY#", Norvitia.Globals.sp.GameTextCore.GetText("DEVELOPED BY"));
+        LabelCredits.text = LabelCredits.text.Replace("#ARTBY#", Norvitia.Globals.sp.GameTextCore.GetText("ART BY"));
+        LabelCredits.text = LabelCredits.text.Replace("#MUSICBY#", Norvitia.Globals.sp.GameTextCore.GetText("MUSIC BY"));
+        LabelCredits.text = LabelCredits.text.Replace("#THANKSTO#", Norvitia.Globals.sp.GameTextCore.GetText("SPECIAL THANKS TO"));
+        LabelCredits.text = LabelCredits.text.Replace("#THANKSPLAYING#", Norvitia.Globals.sp.GameTextCore.GetText("THANKS FOR PLAYING"));
         LabelCredits.text = LabelCredits.text.Replace("#VERSION#", "V1.30");
-		global::Norvitia.Globals.sp.menuAdminBehavior.TransformPanelCredits.localPosition = new Vector3(global::Norvitia.Globals.sp.menuAdminBehavior.positionHidden.x, global::Norvitia.Globals.sp.menuAdminBehavior.positionHidden.y, global::Norvitia.Globals.sp.menuAdminBehavior.TransformPanelCredits.localPosition.z);
-		NGUITools.SetActive(global::Norvitia.Globals.sp.menuAdminBehavior.TransformPanelCredits.gameObject, true);
-		global::Norvitia.Globals.sp.menuAdminBehavior.ShowPanel(global::Norvitia.Globals.sp.menuAdminBehavior.TransformPanelCredits, global::Norvitia.Globals.sp.menuAdminBehavior.positionShown + new Vector3(0f, 0f, -2f), 0f, 1, EaseType.SineOut);
-		global::Norvitia.Globals.sp.audioManager.PlayWindowIn();
+		Norvitia.Globals.sp.menuAdminBehavior.TransformPanelCredits.localPosition = new Vector3(Norvitia.Globals.sp.menuAdminBehavior.positionHidden.x, Norvitia.Globals.sp.menuAdminBehavior.positionHidden.y, Norvitia.Globals.sp.menuAdminBehavior.TransformPanelCredits.localPosition.z);
+		NGUITools.SetActive(Norvitia.Globals.sp.menuAdminBehavior.TransformPanelCredits.gameObject, true);
+		Norvitia.Globals.sp.menuAdminBehavior.ShowPanel(Norvitia.Globals.sp.menuAdminBehavior.TransformPanelCredits, Norvitia.Globals.sp.menuAdminBehavior.positionShown + new Vector3(0f, 0f, -2f), 0f, 1, EaseType.SineOut);
+		Norvitia.Globals.sp.audioManager.PlayWindowIn();
     }
 
     private void OnSliderMusicChange()
     {
-        global::Norvitia.Globals.sp.audioManager.ChangeVolume(SliderMusic.sliderValue);
+        Norvitia.Globals.sp.audioManager.ChangeVolume(SliderMusic.sliderValue);
     }
 
     private void OnSliderSoundChange()
     {
-        global::Norvitia.Globals.sp.options.SetSoundVolume(SliderSound.sliderValue);
+        Norvitia.Globals.sp.options.SetSoundVolume(SliderSound.sliderValue);
     }
 
     public void OnHideFinished()
     {
-        NGUITools.SetActive(global::Norvitia.Globals.sp.menuAdminBehavior.TransformPanelOptions.gameObject, false);
+        NGUITools.SetActive(Norvitia.Globals.sp.menuAdminBehavior.TransformPanelOptions.gameObject, false);
     }
 
     public void ClickedWebsite()
@@ -161,7 +161,7 @@ public class OptionsBehaviour : MonoBehaviour
             return;
         }
         Application.OpenURL("http://www.website.example/");
-        if (global::Norvitia.NorvitiaPlatform.platformType == global::Norvitia.NorvitiaPlatform.PlatformType.GooglePlay)
+        if (Norvitia.NorvitiaPlatform.platformType == Norvitia.NorvitiaPlatform.PlatformType.GooglePlay)
         {
             FlurryAndroid.logEvent("Tapped - Website");
         }
@@ -173,7 +173,7 @@ public class OptionsBehaviour : MonoBehaviour
         {
             return;
         }
-        if (global::Norvitia.NorvitiaPlatform.platformType == global::Norvitia.NorvitiaPlatform.PlatformType.Samsung)
+        if (Norvitia.NorvitiaPlatform.platformType == Norvitia.NorvitiaPlatform.PlatformType.Samsung)
         {
             Application.OpenURL("samsungapps://ProductDetail/YOUR_PACKAGE_NAME");
         }
@@ -181,7 +181,7 @@ public class OptionsBehaviour : MonoBehaviour
         {
             NorvitiaNetwork.Instance.OpenRateReview();
         }
-        if (global::Norvitia.NorvitiaPlatform.platformType == global::Norvitia.NorvitiaPlatform.PlatformType.GooglePlay)
+        if (Norvitia.NorvitiaPlatform.platformType == Norvitia.NorvitiaPlatform.PlatformType.GooglePlay)
         {
             FlurryAndroid.logEvent("Tapped - Rate Review");
         }
@@ -194,7 +194,7 @@ public class OptionsBehaviour : MonoBehaviour
             return;
         }
         showingMessageBox = true;
-        LabelMessageBox.text = global::Norvitia.Globals.sp.GameTextCore.GetText("MESSAGE RESET STATS");
+        LabelMessageBox.text = Norvitia.Globals.sp.GameTextCore.GetText("MESSAGE RESET STATS");
         NGUITools.SetActive(PanelMessageBox, true);
     }
 
@@ -202,10 +202,10 @@ public class OptionsBehaviour : MonoBehaviour
     {
         showingMessageBox = false;
         NGUITools.SetActive(PanelMessageBox, false);
-        global::Norvitia.Globals.sp.achievementManager.ResetAchievementData();
-        global::Norvitia.Globals.sp.savegame.ClearCurrentStats();
-        global::Norvitia.Globals.sp.savegame.ClearAllGameStats();
-        global::Norvitia.Globals.sp.savegame.Save(true);
+        Norvitia.Globals.sp.achievementManager.ResetAchievementData();
+        Norvitia.Globals.sp.savegame.ClearCurrentStats();
+        Norvitia.Globals.sp.savegame.ClearAllGameStats();
+        Norvitia.Globals.sp.savegame.Save(true);
     }
 
     public void ButtonMessageBoxNo()
@@ -216,21 +216,21 @@ public class OptionsBehaviour : MonoBehaviour
 
     public void ButtonLanguage()
     {
-        global::Norvitia.Globals.GAME_LANGUAGE_TYPE languageType = global::Norvitia.Globals.GAME_LANGUAGE_TYPE.LANGUAGE_ENGLISH;
-        switch (global::Norvitia.Globals.sp.GameLanguage)
+        Norvitia.Globals.GAME_LANGUAGE_TYPE languageType = Norvitia.Globals.GAME_LANGUAGE_TYPE.LANGUAGE_ENGLISH;
+        switch (Norvitia.Globals.sp.GameLanguage)
         {
-            case global::Norvitia.Globals.GAME_LANGUAGE_TYPE.LANGUAGE_ENGLISH:
-                languageType = global::Norvitia.Globals.GAME_LANGUAGE_TYPE.LANGUAGE_NORWEGIAN;
+            case Norvitia.Globals.GAME_LANGUAGE_TYPE.LANGUAGE_ENGLISH:
+                languageType = Norvitia.Globals.GAME_LANGUAGE_TYPE.LANGUAGE_NORWEGIAN;
                 break;
-            case global::Norvitia.Globals.GAME_LANGUAGE_TYPE.LANGUAGE_NORWEGIAN:
-                languageType = global::Norvitia.Globals.GAME_LANGUAGE_TYPE.LANGUAGE_ENGLISH;
+            case Norvitia.Globals.GAME_LANGUAGE_TYPE.LANGUAGE_NORWEGIAN:
+                languageType = Norvitia.Globals.GAME_LANGUAGE_TYPE.LANGUAGE_ENGLISH;
                 break;
 		}
-		global::Norvitia.Globals.sp.GameLanguage = languageType;
-        global::Norvitia.Globals.sp.options.language = global::Norvitia.Globals.sp.GetLanguageString();
-        global::Norvitia.Globals.sp.SetGameLanguage();
-        global::Norvitia.Globals.sp.GameTextCore = new TextCore(string.Empty);
-        LabelButtonLanguage.text = global::Norvitia.Globals.sp.GameTextCore.GetText("LANGUAGENAME");
-        global::Norvitia.Globals.sp.UpdateAllLocalizedText();
+		Norvitia.Globals.sp.GameLanguage = languageType;
+        Norvitia.Globals.sp.options.language = Norvitia.Globals.sp.GetLanguageString();
+        Norvitia.Globals.sp.SetGameLanguage();
+        Norvitia.Globals.sp.GameTextCore = new TextCore(string.Empty);
+        LabelButtonLanguage.text = Norvitia.Globals.sp.GameTextCore.GetText("LANGUAGENAME");
+        Norvitia.Globals.sp.UpdateAllLocalizedText();
     }
 }

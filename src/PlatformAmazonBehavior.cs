@@ -12,7 +12,7 @@ public class PlatformAmazonBehavior : NorvitiaPlatformMonobehavior
     public override void StartIAPurchase()
     {
         state = NorvitiaPlatformMonobehavior.PurchaseState.Purchasing;
-		global::Norvitia.Globals.sp.playScreenBehavior.TheStoreItemsBehaviour.TheStoreCoinsBehaviour.StartWaiting(global::Norvitia.Globals.sp.GameTextCore.GetText("please wait"));
+		Norvitia.Globals.sp.playScreenBehavior.TheStoreItemsBehaviour.TheStoreCoinsBehaviour.StartWaiting(Norvitia.Globals.sp.GameTextCore.GetText("please wait"));
         if (!fetchedProducts)
         {
             SendItemRequest();
@@ -25,13 +25,13 @@ public class PlatformAmazonBehavior : NorvitiaPlatformMonobehavior
 
     public override void ShowOSMessageBox(string title, string message)
     {
-        EtceteraAndroid.showAlert(title, message, global::Norvitia.Globals.sp.GameTextCore.GetText("OK"));
+        EtceteraAndroid.showAlert(title, message, Norvitia.Globals.sp.GameTextCore.GetText("OK"));
     }
 
     public override void RestorePurchases()
     {
         state = NorvitiaPlatformMonobehavior.PurchaseState.Restoring;
-		global::Norvitia.Globals.sp.playScreenBehavior.TheStoreItemsBehaviour.TheStoreCoinsBehaviour.StartWaiting(global::Norvitia.Globals.sp.GameTextCore.GetText("please wait"));
+		Norvitia.Globals.sp.playScreenBehavior.TheStoreItemsBehaviour.TheStoreCoinsBehaviour.StartWaiting(Norvitia.Globals.sp.GameTextCore.GetText("please wait"));
         SendItemRequest();
     }
 
@@ -46,13 +46,13 @@ public class PlatformAmazonBehavior : NorvitiaPlatformMonobehavior
 
     protected override void FinishPurchase()
     {
-		global::Norvitia.Globals.sp.playScreenBehavior.TheStoreItemsBehaviour.TheStoreCoinsBehaviour.StopWaiting();
-		global::Norvitia.Globals.sp.playScreenBehavior.TheStoreItemsBehaviour.TheStoreCoinsBehaviour.FinishThePurchase();
+		Norvitia.Globals.sp.playScreenBehavior.TheStoreItemsBehaviour.TheStoreCoinsBehaviour.StopWaiting();
+		Norvitia.Globals.sp.playScreenBehavior.TheStoreItemsBehaviour.TheStoreCoinsBehaviour.FinishThePurchase();
     }
 
     protected override void PurchaseSuccessful()
     {
-		global::Norvitia.Globals.sp.playScreenBehavior.TheStoreItemsBehaviour.TheStoreCoinsBehaviour.PurchaseWasSuccessful();
+		Norvitia.Globals.sp.playScreenBehavior.TheStoreItemsBehaviour.TheStoreCoinsBehaviour.PurchaseWasSuccessful();
         FinishPurchase();
         state = NorvitiaPlatformMonobehavior.PurchaseState.Idle;
     }
@@ -98,7 +98,7 @@ public class PlatformAmazonBehavior : NorvitiaPlatformMonobehavior
 
     private void DelayedPurchase()
     {
-		AmazonIAP.initiatePurchaseRequest(NorvitiaPlatformMonobehavior.IAPString + global::Norvitia.Globals.sp.playScreenBehavior.TheStoreItemsBehaviour.TheStoreCoinsBehaviour.GetSelectedItem());
+		AmazonIAP.initiatePurchaseRequest(NorvitiaPlatformMonobehavior.IAPString + Norvitia.Globals.sp.playScreenBehavior.TheStoreItemsBehaviour.TheStoreCoinsBehaviour.GetSelectedItem());
     }
 
     public void purchaseFailedEventAmazon(string msg)
